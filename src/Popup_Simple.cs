@@ -1,0 +1,6 @@
+/// <summary>
+/// Simple prompt; all behaviour comes from Popup_Base.
+/// </summary>
+public class Popup_Simple : Popup_Base
+{
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Scene type with no behaviour of its own.
+/// </summary>
+public class UIScreen_BlockScreen : SGScene {
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Class that implements the vignette screen.
+/// </summary>
+public class UIScreen_Vignette : UIScreen
+{
+}
