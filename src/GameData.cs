@@ -1031,7 +1031,7 @@ public class GameData : MonoBehaviour
 		}
 	}
 
-	private void AddRewardForKill(AIEnemy enemy)
+	public void AddRewardForKill(AIEnemy enemy)
 	{
         GameDataPlayer playerData = GetInstance().GetPlayerData();
         GameDataLevelResult levelResultData = GetInstance().GetLevelResultData;

@@ -63,7 +63,7 @@ public class GameDataInterventions
 
     public void SaveCloud(Boomlagoon.JSON.JSONObject cloudSave)
     {
-        SG.Saves.Utilities.AddDictionaryToJson<string, bool>(cloudSave, "GameDataInterventions.Data", m_interventionData);
+        RENNOTIA.Saves.Utilities.AddDictionaryToJson<string, bool>(cloudSave, "GameDataInterventions.Data", m_interventionData);
     }
 
     public void Load(SGSaveFile saveFile)
@@ -102,7 +102,7 @@ public class GameDataInterventions
     public void LoadFromCloud(Boomlagoon.JSON.JSONObject cloudSave)
     {
         // A null result leaves both the current dictionary and the sequence states untouched.
-        Dictionary<string, bool> newData = SG.Saves.Utilities.GetDictionaryBoolFromJson(cloudSave, "GameDataInterventions.Data");
+        Dictionary<string, bool> newData = RENNOTIA.Saves.Utilities.GetDictionaryBoolFromJson(cloudSave, "GameDataInterventions.Data");
 
         //Cloud save is not null
         if (newData != null)

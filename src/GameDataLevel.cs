@@ -55,7 +55,7 @@ public class GameDataLevel
 
         public void SaveCloud(Boomlagoon.JSON.JSONObject cloudSave ) 
         {
-            SG.Saves.Utilities.AddCollectionToJson(cloudSave, string.Format("GameDataLevel.LevelData.{0}.Sublevels", ID), Sublevels);
+            RENNOTIA.Saves.Utilities.AddCollectionToJson(cloudSave, string.Format("GameDataLevel.LevelData.{0}.Sublevels", ID), Sublevels);
         }
 
         public void Load(SGSaveFile saveFile)
@@ -70,7 +70,7 @@ public class GameDataLevel
         {
             // A null result means the key is absent, and existing data is kept. Any non-null array
             // is taken as is, even if its length differs.
-            int[] data = SG.Saves.Utilities.GetCollectionIntFromJson(cloudSave, string.Format("GameDataLevel.LevelData.{0}.Sublevels", ID));
+            int[] data = RENNOTIA.Saves.Utilities.GetCollectionIntFromJson(cloudSave, string.Format("GameDataLevel.LevelData.{0}.Sublevels", ID));
 
             if (data != null)
             {
@@ -401,8 +401,8 @@ public class GameDataLevel
             m_levels[level.Key].SaveCloud(cloudSave);
         }
 
-        SG.Saves.Utilities.AddToJson(cloudSave, "GameDataLevel.CurrentWorld", m_currentWorld);
-        SG.Saves.Utilities.AddVector3ToJson(cloudSave, "GameDataLevel.CameraPosition", m_cameraPosition);
+        RENNOTIA.Saves.Utilities.AddToJson(cloudSave, "GameDataLevel.CurrentWorld", m_currentWorld);
+        RENNOTIA.Saves.Utilities.AddVector3ToJson(cloudSave, "GameDataLevel.CameraPosition", m_cameraPosition);
     }
 
     /// <summary>
@@ -453,8 +453,8 @@ public class GameDataLevel
             m_levels[level.Key].LoadFromCloud(cloudSave);
         }
         
-        m_currentWorld = SG.Saves.Utilities.GetStringFromJson(cloudSave, "GameDataLevel.CurrentWorld", m_currentWorld);
-        m_cameraPosition = SG.Saves.Utilities.GetVector3FromJson(cloudSave, "GameDataLevel.CameraPosition", m_cameraPosition);
+        m_currentWorld = RENNOTIA.Saves.Utilities.GetStringFromJson(cloudSave, "GameDataLevel.CurrentWorld", m_currentWorld);
+        m_cameraPosition = RENNOTIA.Saves.Utilities.GetVector3FromJson(cloudSave, "GameDataLevel.CameraPosition", m_cameraPosition);
     }
 
     /// <summary>

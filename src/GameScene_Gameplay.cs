@@ -1,5 +1,4 @@
 using UnityEngine;
-using SG;
 using com.ootii.Messages;
 
 /// <summary>

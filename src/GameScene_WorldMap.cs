@@ -1,6 +1,5 @@
 using UnityEngine;
 using DarkTonic.MasterAudio;
-using SG;
 using com.ootii.Messages;
 
 /// <summary>

@@ -43,8 +43,8 @@ public class Inventory
 
 	public void SaveCloud(Boomlagoon.JSON.JSONObject cloudSave)
 	{
-		SG.Saves.Utilities.AddDictionaryToJson(cloudSave, "Inventory.Weapons", m_weapons);
-		SG.Saves.Utilities.AddToJson(cloudSave, "Inventory.EquippedWeaponID", m_equippedWeapon.ID);
+		RENNOTIA.Saves.Utilities.AddDictionaryToJson(cloudSave, "Inventory.Weapons", m_weapons);
+		RENNOTIA.Saves.Utilities.AddToJson(cloudSave, "Inventory.EquippedWeaponID", m_equippedWeapon.ID);
 	}
 
 	public void Load(SGSaveFile saveFile)
@@ -69,8 +69,8 @@ public class Inventory
 	{
 		string equippedWeapon = DEFAULT_BOW_ID;
 
-		m_weapons = SG.Saves.Utilities.GetDictionaryIntFromJson(cloudSave, "Inventory.Weapons", m_weapons);
-		equippedWeapon = SG.Saves.Utilities.GetStringFromJson(cloudSave, "Inventory.EquippedWeaponID", DEFAULT_BOW_ID);
+		m_weapons = RENNOTIA.Saves.Utilities.GetDictionaryIntFromJson(cloudSave, "Inventory.Weapons", m_weapons);
+		equippedWeapon = RENNOTIA.Saves.Utilities.GetStringFromJson(cloudSave, "Inventory.EquippedWeaponID", DEFAULT_BOW_ID);
 		
 		GameData gameData = GameData.GetInstance();
 		

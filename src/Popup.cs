@@ -1,4 +1,3 @@
-using SG.Audio;
 
 
 public class Popup : SGScene

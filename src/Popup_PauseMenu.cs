@@ -46,7 +46,7 @@ public class Popup_PauseMenu : Popup_Settings
 	public void RestartGame()
 	{
 		GameManager.GetInstance().OnRestart();
-		GameSceneManager.GetInstance().GoToGameplayScene(m_levelDef, fromScratch: true);
+		GameSceneManager.GetInstance().GoToGameplayScene(m_levelDef, destroyInactiveScenes: true);
 		Close();
 	}
 

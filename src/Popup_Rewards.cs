@@ -157,7 +157,7 @@ public class Popup_Rewards : Popup
         if (now.Date > playerData.LastTimeVisitedRewards.Date)
         {
             playerData.LastTimeVisitedRewards = DateTime.Now;
-            playerData.SetInvitedFriendsCount(count: 0);
+            playerData.SetInvitedFriendsCount(invitedFriendsCount: 0);
         }
         if (IsRewardAvailable(Popup_Rewards.EReward.InviteFriends))
         {
@@ -378,6 +378,11 @@ public class Popup_Rewards : Popup
 
     private void SendFBInviteRequest()
     {
+    }
+
+    private void OnFBInviteRequestCompleteAction(FB_AppRequestResult result)
+    {
+        OnFBInviteRequestCompleteAction(result, false);
     }
 
     /// <summary>

@@ -1,6 +1,6 @@
 using Fabric.Crashlytics;
 using RENNOTIA.Debugging;
-using SG.Social;
+using RENNOTIA.Social;
 using UnityEngine;
 
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SGPS;
 
 /// <summary>
 /// Drives the player's health and mana bars from the Player each frame, and offers a paid mana

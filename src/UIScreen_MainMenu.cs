@@ -191,7 +191,7 @@ public class UIScreen_MainMenu : UIScreen {
     private void DisplayCreateNewProfile()
     {
         // Static popup handlers, so they apply to whichever popup is shown next.
-        Popup_Base.OnClickNegative = ShowButtons;
+        Popup_Base.OnClickNegative = () => ShowButtons();
         Popup_Base.OnClickPositive = PlayGame;
         GameSceneManager.GetInstance().ShowPopup("Popup_CreateNewProfile");
     }

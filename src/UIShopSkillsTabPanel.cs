@@ -1,5 +1,4 @@
 using UnityEngine;
-using SGPS;
 
 /// <summary>
 /// A tab button for the skills shop that holds groups of objects for its on and off states.

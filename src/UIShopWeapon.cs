@@ -1,6 +1,5 @@
 using UnityEngine;
 using ThreeDefenders;
-using SGPS;
 
 /// <summary>
 /// One weapon tile in the shop carousel. It handles locked, selected, equipped and new-ribbon

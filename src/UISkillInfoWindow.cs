@@ -1,5 +1,4 @@
 using UnityEngine;
-using SGPS;
 
 /// <summary>
 /// Gives access to the title and description labels of a skill info popup.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using SGPS;
 
 /// <summary>
 /// The top bar: currency and experience counters that animate, a player name, and back and settings

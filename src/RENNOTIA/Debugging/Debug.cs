@@ -12,8 +12,6 @@ namespace RENNOTIA.Debugging
             }
         }
 
-#if UNITY_IOS
-
         public static void LogCrashlytics(string message)
         {
             Fabric.Crashlytics.Crashlytics.Log(message);
@@ -23,8 +21,6 @@ namespace RENNOTIA.Debugging
 		{
 			Fabric.Crashlytics.Crashlytics.SetKeyValue(key, value);
         }
-
-#endif
 
         public static bool IsDebugBuild()
         {

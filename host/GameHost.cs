@@ -1,0 +1,163 @@
+// The start: does the engine's and the player's part (shared/DESIGN.md "The start"), nothing else.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public static class GameHost
+{
+	/// <summary>
+	/// Which root components a scene has where its name differs from its class, and the tags of the
+	/// blank objects that the code finds by tag ("#Tag").
+	/// </summary>
+	public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
+	{
+		{ "GlobalScene", new[] { "GlobalScene", "GameSceneManager", "GameData", "TutorialManager", "InterventionManager", "IAPManager",
+			"TipsManager", "FeatureSupport", "CameraPostProcessContainer", "UIActions", "AIStatesContainer", "GameScreens",
+			"SGAchievementsManager", "SGFOWManager", "ProjectilesManager", "PoolBoss", "MasterAudio" } },
+		{ "Scene_Forest", new[] { "GameScene_WorldMap_Forest", "#MainCamera" } },
+		{ "Scene_Swamp", new[] { "GameScene_WorldMap_Swamp", "#MainCamera" } },
+		{ "Scene_ElvenForest", new[] { "GameScene_WorldMap_ElvenForest", "#MainCamera" } },
+		{ "Scene_DeadForest", new[] { "GameScene_WorldMap_DeadForest", "#MainCamera" } },
+		{ "Scene_Inferno", new[] { "GameScene_WorldMap_Inferno", "#MainCamera" } },
+		{ "Gameplay_Base", new[] { "GameScene_Gameplay", "#MainCamera" } },
+	};
+
+	/// <summary>
+	/// Sets the data folder, loads the global scene and then the boot scene.
+	/// </summary>
+	public static void Start(string dataDir)
+	{
+		Directory.CreateDirectory(dataDir);
+		Engine.Reset();
+		Engine.PersistentDataPath = Path.GetFullPath(dataDir);
+		Engine.SceneTable = Scenes;
+		Engine.LoadScene("GlobalScene");
+		GameSceneManager.GetInstance().GoToScreen("Scene_Boot", null, null, null);
+		Engine.Step();
+	}
+
+	/// <summary>
+	/// Runs one command line; returns false for an unknown command.
+	/// </summary>
+	public static bool Execute(string line, TextWriter output)
+	{
+		string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0)
+			return true;
+		switch (words[0])
+		{
+			case "wait":
+				Engine.Run(Number(words[1]));
+				return true;
+			case "press":
+				Press(words[1], words.Length > 2 ? string.Join(" ", words.Skip(2)) : null, output);
+				Engine.Step();
+				return true;
+			case "click":
+				Click(new Vector2(Number(words[1]), Number(words[2])));
+				return true;
+			case "drag":
+				Drag(new Vector2(Number(words[1]), Number(words[2])), new Vector2(Number(words[3]), Number(words[4])));
+				return true;
+			case "pause":
+			case "resume":
+				Engine.SendToAll("OnApplicationPause", words[0] == "pause");
+				Engine.Step();
+				return true;
+			case "screen":
+				output.Write(Screen());
+				return true;
+		}
+		output.WriteLine("unknown command: " + words[0]);
+		return false;
+	}
+
+	/// <summary>
+	/// The active screens, menus and popups in order, and under each the text of its active labels.
+	/// </summary>
+	public static string Screen()
+	{
+		var text = new StringWriter();
+		foreach (SSController scene in GameSceneManager.GetInstance().GetShownScenes())
+		{
+			text.WriteLine(scene.gameObject.name);
+			foreach (UILabel label in scene.GetComponentsInChildren<UILabel>())
+				text.WriteLine("  " + label.gameObject.name + ": " + label.text);
+		}
+		return text.ToString();
+	}
+
+	private static float Number(string word)
+	{
+		return float.Parse(word, CultureInfo.InvariantCulture);
+	}
+
+	private static void Press(string target, string arg, TextWriter output)
+	{
+		int dot = target.LastIndexOf('.');
+		Type type = Engine.FindType(target.Substring(0, dot));
+		string name = target.Substring(dot + 1);
+		Object instance = type == null ? null : Object.FindObjectsOfType(type).FirstOrDefault();
+		MethodInfo method = type?.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+			.Where(m => m.Name == name && m.GetParameters().Length >= (arg == null ? 0 : 1))
+			.OrderBy(m => m.GetParameters().Length).FirstOrDefault();
+		if (method == null || (instance == null && !method.IsStatic))
+		{
+			output.WriteLine("nothing to press: " + target);
+			return;
+		}
+		ParameterInfo[] parameters = method.GetParameters();
+		var values = new object[parameters.Length];
+		for (int i = 0; i < parameters.Length; i++)
+			values[i] = i == 0 && arg != null ? Convert(arg, parameters[0].ParameterType) : parameters[i].HasDefaultValue ? parameters[i].DefaultValue : null;
+		method.Invoke(method.IsStatic ? null : instance, values);
+	}
+
+	private static object Convert(string arg, Type type)
+	{
+		if (typeof(Component).IsAssignableFrom(type))
+			return Object.FindObjectsOfType(type).ElementAtOrDefault(int.Parse(arg));
+		if (type == typeof(GameObject))
+			return Object.FindObjectsOfType(typeof(Transform)).Select(t => ((Transform)t).gameObject).ElementAtOrDefault(int.Parse(arg));
+		if (type.IsEnum)
+			return Enum.Parse(type, arg);
+		if (type == typeof(object))
+			return arg;
+		return System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
+	}
+
+	private static void Click(Vector2 position)
+	{
+		Engine.SetMouse(position, true);
+		Engine.Step();
+		Engine.Step();
+		Engine.SetMouse(position, false);
+		Engine.Step();
+		Engine.Step();
+	}
+
+	private static void Drag(Vector2 from, Vector2 to)
+	{
+		const int steps = 10;
+		Vector2 last = from;
+		Engine.SetMouse(from, true);
+		Engine.Step();
+		for (int i = 1; i <= steps; i++)
+		{
+			Vector2 position = Vector2.Lerp(from, to, i / (float)steps);
+			Engine.SetMouse(position, true);
+			IT_Gesture.Dragging(new DragInfo(position, position - last));
+			last = position;
+			Engine.Step();
+		}
+		IT_Gesture.DraggingEnd(new DragInfo(to, Vector2.zero));
+		Engine.SetMouse(to, false);
+		IT_Gesture.TouchUp(new Touch { position = to, phase = TouchPhase.Ended });
+		Engine.Step();
+	}
+}

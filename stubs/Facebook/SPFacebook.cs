@@ -1,0 +1,19 @@
+// Stand-in for Stan's SPFacebook and its results: there is no Facebook here; no request is ever sent, so no result ever arrives.
+using System;
+using System.Collections.Generic;
+
+public class SPFacebook : SA_Singleton<SPFacebook>
+{
+	public static event Action<FB_AppRequestResult> OnAppRequestCompleteAction = delegate { };
+}
+
+public class FB_Result
+{
+	public bool IsSucceeded { get; protected set; }
+}
+
+public class FB_AppRequestResult : FB_Result
+{
+	public string ReuqestId { get; private set; }
+	public List<string> Recipients { get; private set; }
+}
