@@ -124,6 +124,12 @@ public static class GameHost
 			return Object.FindObjectsOfType(type).ElementAtOrDefault(int.Parse(arg));
 		if (type == typeof(GameObject))
 			return Object.FindObjectsOfType(typeof(Transform)).Select(t => ((Transform)t).gameObject).ElementAtOrDefault(int.Parse(arg));
+		if (typeof(ScriptableObject).IsAssignableFrom(type))
+		{
+			string root = Path.Combine(AppContext.BaseDirectory, "Resources");
+			string file = Directory.GetFiles(root, arg + ".json", SearchOption.AllDirectories).FirstOrDefault();
+			return file == null ? null : Resources.Load(Path.ChangeExtension(Path.GetRelativePath(root, file), null), type);
+		}
 		if (type.IsEnum)
 			return Enum.Parse(type, arg);
 		if (type == typeof(object))

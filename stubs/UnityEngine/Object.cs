@@ -94,6 +94,14 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type componentType) { return Engine.AddComponent(this, componentType); }
 
+        /// <summary>The component types on this object: a blank added here makes no new placeholder of these.</summary>
+        List<Type> PlaceholderPath()
+        {
+            var path = new List<Type>();
+            foreach (Component c in m_components) if (!(c is Transform)) path.Add(c.GetType());
+            return path;
+        }
+
         internal Component Own(Type t)
         {
             foreach (Component c in m_components) if (!c.m_destroyed && t.IsInstanceOfType(c)) return c;
@@ -103,7 +111,7 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             Component c = Own(type);
-            if (c == null && m_placeholder && Engine.CanBlank(type)) c = Engine.AddComponent(this, type);
+            if (c == null && m_placeholder && Engine.CanBlank(type)) c = Engine.AddComponent(this, type, PlaceholderPath());
             return c;
         }
         public Component GetComponent(string type) { Type t = Engine.FindType(type); return t == null ? null : GetComponent(t); }
@@ -115,7 +123,7 @@ namespace UnityEngine
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             Component c = FindInChildren(this, type, includeInactive);
-            if (c == null && m_placeholder && Engine.CanBlank(type)) c = Engine.AddComponent(this, type);
+            if (c == null && m_placeholder && Engine.CanBlank(type)) c = Engine.AddComponent(this, type, PlaceholderPath());
             return c;
         }
         static Component FindInChildren(GameObject go, Type type, bool inactive)

@@ -33,13 +33,17 @@ namespace UnityEngine
                 if (go.activeInHierarchy) foreach (Component c in go.m_components) if (c is Camera && ((Camera)c).m_enabled && !c.m_destroyed) list.Add((Camera)c);
             return list.ToArray();
         }
-        /// <summary>The first enabled camera tagged MainCamera, else the first enabled camera.</summary>
+        /// <summary>The first enabled camera tagged MainCamera, else a blank one on an active placeholder tagged MainCamera, else the first enabled camera.</summary>
         public static Camera main
         {
             get
             {
                 Camera[] all = Enabled();
-                return Array.Find(all, c => c.m_go.tag == "MainCamera") ?? (all.Length > 0 ? all[0] : null);
+                Camera tagged = Array.Find(all, c => c.m_go.tag == "MainCamera");
+                if (tagged != null) return tagged;
+                GameObject ph = Engine.s_objects.Find(go => go.m_placeholder && go.tag == "MainCamera" && go.activeInHierarchy && go.Own(typeof(Camera)) == null);
+                if (ph != null) return ph.GetComponent<Camera>();
+                return all.Length > 0 ? all[0] : null;
             }
         }
         public static Camera current { get { return main; } }

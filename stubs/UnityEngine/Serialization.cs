@@ -153,6 +153,8 @@ namespace UnityEngine
                 object v = f.GetValue(obj);
                 if (v == null && t == typeof(GameObject))
                     f.SetValue(obj, NewPlaceholder(owner, f.Name));
+                else if (v == null && Engine.CanBlank(t) && owner.gameObject.Own(t) != null)
+                    f.SetValue(obj, owner.gameObject.Own(t));
                 else if (v == null && Engine.CanBlank(t) && path.Count < 4 && !path.Contains(t))
                 {
                     GameObject go = NewPlaceholder(owner, f.Name);
