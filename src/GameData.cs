@@ -899,8 +899,24 @@ public class GameData : MonoBehaviour
         SaveGame();
     }
 
+    /// <summary>
+    /// Records a win as the results screen does: the next difficulty opens, a first completion
+    /// opens the follow-on levels, and the level gets at least one star (stars only ever rise).
+    /// </summary>
     public void WinGame(LevelDef levelDef, EDifficulty difficulty)
     {
+        if (difficulty != EDifficulty.VeryHard)
+        {
+            m_levelData.UnlockLevel(levelDef.GetID(), (int)difficulty + 1);
+        }
+
+        if (!m_levelData.IsLevelCompleted(levelDef.GetID()))
+        {
+            m_levelData.UnlockLevel(levelDef.GetUnlockLevels());
+        }
+
+        m_levelData.SetLevelCompleted(levelDef.GetID(), GameDataLevel.LevelData.STAR1, (int)difficulty);
+        SaveGame();
     }
 
     public bool IsFeatureUnlocked(string featureId)

@@ -505,6 +505,10 @@ public class GameDataLevel
 
     public void UnlockAllLevels()
     {
+        foreach (KeyValuePair<string, LevelData> level in m_levels)
+        {
+            m_levels[level.Key].UnlockLevel();
+        }
     }
 
     /// <summary>

@@ -235,12 +235,8 @@ public class GameManager : MonoBehaviour
 			m_mineSpawner.StopSpawning();
 		}
 
+		// Popup_LevelResults pays the rewards and records the stars and unlocks.
 		FillLevelResult(succeeded);
-		if (succeeded)
-		{
-			GameData.GetInstance().WinGame(m_levelDef, s_selectedDifficulty);
-		}
-
 		MessageDispatcher.SendMessage("OnShowGameResults");
 		GameSceneManager.GetInstance().ShowPopup("Popup_LevelResults");
 	}

@@ -57,7 +57,7 @@ public class GameScene_WorldMap_Forest : GameScene_WorldMap
             {
                 // A player who already owns bow_simple has the weapons-shop entry marked complete,
                 // so that step is skipped.
-                InterventionManager.GetInstance().SetInterventionCompleted("tutorial11_forest3_enter_weapons_shop");
+                tutorialManager.SetTutorialCompleted("tutorial11_forest3_enter_weapons_shop");
             }
         }
     }

@@ -36,7 +36,7 @@ namespace Boomlagoon.JSON
 			switch (Type)
 			{
 				case JSONValueType.String: return new JValue(Str);
-				case JSONValueType.Number: return new JValue(Number);
+				case JSONValueType.Number: return Number == Math.Floor(Number) && Math.Abs(Number) < 1e15 ? new JValue((long)Number) : new JValue(Number);
 				case JSONValueType.Boolean: return new JValue(Boolean);
 				case JSONValueType.Object: return Obj.ToToken();
 				case JSONValueType.Array: return Array.ToToken();

@@ -228,9 +228,15 @@ namespace UnityEngine
                     child.m_transform.SetParent(root.m_transform, false);
                     continue;
                 }
-                Type t = FindType(e);
+                // "Name:X" names Name the placeholder made for a root field X, else adds a placeholder child Name carrying component X
+                int colon = e.IndexOf(':');
+                Transform made = colon > 0 ? root.m_transform.Find(e.Substring(colon + 1)) : null;
+                if (made != null) { made.m_go.name = e.Substring(0, colon); continue; }
+                GameObject owner = colon > 0 ? new GameObject(e.Substring(0, colon)) { m_placeholder = true } : root;
+                if (colon > 0) owner.m_transform.SetParent(root.m_transform, false);
+                Type t = FindType(e.Substring(colon + 1));
                 if (t == null || !typeof(Component).IsAssignableFrom(t)) { Debug.LogWarning("scene " + name + ": no component class " + e); continue; }
-                Component c = AddComponent(root, t);
+                Component c = AddComponent(owner, t);
                 if (c != null) Serialization.FillPlaceholders(c, new List<Type> { t });
             }
             if (active) root.SetActive(true);

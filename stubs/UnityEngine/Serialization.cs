@@ -155,6 +155,8 @@ namespace UnityEngine
                     f.SetValue(obj, NewPlaceholder(owner, f.Name));
                 else if (v == null && Engine.CanBlank(t) && owner.gameObject.Own(t) != null)
                     f.SetValue(obj, owner.gameObject.Own(t));
+                else if (v == null && t == typeof(Camera) && SceneCamera(owner) != null)
+                    f.SetValue(obj, SceneCamera(owner).GetComponent<Camera>());
                 else if (v == null && Engine.CanBlank(t) && path.Count < 4 && !path.Contains(t))
                 {
                     GameObject go = NewPlaceholder(owner, f.Name);
@@ -163,6 +165,13 @@ namespace UnityEngine
                 else if (v != null && IsPlain(t) && depth < 4)
                     Fill(v, owner, path, depth + 1);
             }
+        }
+
+        /// <summary>The scene's "#MainCamera" placeholder, when the scene table lists it before the components: their null Camera fields take it.</summary>
+        static GameObject SceneCamera(Transform owner)
+        {
+            Transform camera = owner.root.m_children.Find(c => c.m_go.m_placeholder && c.m_go.tag == "MainCamera");
+            return camera == null ? null : camera.m_go;
         }
 
         static GameObject NewPlaceholder(Transform parent, string name)
