@@ -26,7 +26,7 @@ public static class GameHost
 		{ "Scene_ElvenForest", new[] { "#MainCamera", "GameScene_WorldMap_ElvenForest" } },
 		{ "Scene_DeadForest", new[] { "#MainCamera", "GameScene_WorldMap_DeadForest" } },
 		{ "Scene_Inferno", new[] { "#MainCamera", "GameScene_WorldMap_Inferno" } },
-		{ "Gameplay_Base", new[] { "GameScene_Gameplay", "#MainCamera", "Tutorial_UIScreen_Gameplay_CastSpell:m_firstSpellTutorial",
+		{ "Gameplay_Base", new[] { "GameScene_Gameplay", "#MainCamera", "#SpawnPoint", "Tutorial_UIScreen_Gameplay_CastSpell:m_firstSpellTutorial",
 			"Tutorial_UIScreen_Gameplay_RefillMana:m_manaTutorial" } },
 		{ "Popup_LevelResults", new[] { "Popup_LevelResults", "Tutorial_Popup_LevelResults_Continue:UITutorial",
 			"Tutorial_Popup_LevelResults_Restart:UITutorial" } },

@@ -378,6 +378,8 @@ public class Popup_Rewards : Popup
 
     private void SendFBInviteRequest()
     {
+        SPFacebook.OnAppRequestCompleteAction += OnFBInviteRequestCompleteAction;
+        SPFacebook.Instance.AppRequest(m_inviteFBFriendMessage);
     }
 
     private void OnFBInviteRequestCompleteAction(FB_AppRequestResult result)

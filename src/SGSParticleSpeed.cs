@@ -12,10 +12,21 @@ public class SGSParticleSpeed : MonoBehaviour
 
 	void Update ()
 	{
-
+		if (m_speed != prevSpeed)
+		{
+			SetSpeedForShurikenSystems();
+		}
 	}
 
+	/// <summary>
+	/// Every particle system on this object and its children plays at m_speed times its normal rate.
+	/// </summary>
 	void SetSpeedForShurikenSystems()
 	{
+		foreach (ParticleSystem system in GetComponentsInChildren<ParticleSystem>())
+		{
+			system.playbackSpeed = m_speed;
+		}
+		prevSpeed = m_speed;
 	}
 }

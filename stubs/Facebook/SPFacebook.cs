@@ -5,6 +5,11 @@ using System.Collections.Generic;
 public class SPFacebook : SA_Singleton<SPFacebook>
 {
 	public static event Action<FB_AppRequestResult> OnAppRequestCompleteAction = delegate { };
+
+	public void AppRequest(string message)
+	{
+		UnityEngine.Debug.Log("SPFacebook: app request not sent (\"" + message + "\")");
+	}
 }
 
 public class FB_Result

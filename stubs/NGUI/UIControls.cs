@@ -156,7 +156,10 @@ public class UIInput : MonoBehaviour
 
 	public string defaultText = "";
 	public bool isSelected;
+	/// <summary>The label that shows the typed text (joined in the prefab).</summary>
+	public UILabel label;
 
+	/// <summary>A change shows in the label and runs onChange.</summary>
 	public string value
 	{
 		get { return mValue; }
@@ -166,6 +169,8 @@ public class UIInput : MonoBehaviour
 			if (v == mValue)
 				return;
 			mValue = v;
+			if (label != null)
+				label.text = v;
 			UIInput previous = current;
 			current = this;
 			EventDelegate.Execute(onChange);

@@ -5,54 +5,48 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
+/// <summary>
+/// The skills and bows shops. Their tiles are shop scene content: each test puts them, as the scene holds them (a tile
+/// per shipped SkillDef or WeaponDef), in the hidden shop scene that the world map preloads, then opens the shop.
+/// </summary>
 public class ShopTests
 {
-	private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+	private const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+	private const string Skills = "UIScreen_ShopSkills.", Weapons = "UIScreen_ShopWeapons.";
 
-	/// <summary>
-	/// Sets a serialized field, as the scene does.
-	/// </summary>
-	private static void Set(object target, string field, object value)
+	private static FieldInfo Field(object target, string name)
 	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
-			if (f != null)
-			{
-				f.SetValue(target, value);
-				return;
-			}
-		}
-		throw new ArgumentException(field);
+		for (Type t = target.GetType(); ; t = t.BaseType)
+			if (t.GetField(name, Any | BindingFlags.DeclaredOnly) is FieldInfo f)
+				return f;
+	}
+
+	private static object Get(object target, string field) { return Field(target, field).GetValue(target); }
+
+	private static void Set(object target, string field, object value) { Field(target, field).SetValue(target, value); }
+
+	private static bool On(object target, string field)
+	{
+		object value = Get(target, field);
+		return (value as GameObject ?? ((Component)value).gameObject).activeSelf;
 	}
 
 	/// <summary>
-	/// An object under parent with a T whose empty object fields hold child objects, as the shop prefab's.
+	/// An object under parent with a T whose empty object fields hold child objects, as in the shop's prefabs.
 	/// </summary>
 	private static T Make<T>(Transform parent, string name) where T : Component
 	{
 		GameObject go = new GameObject(name);
 		go.transform.SetParent(parent, false);
 		T component = go.AddComponent<T>();
-		foreach (FieldInfo f in typeof(T).GetFields(Fields))
-		{
-			if (f.GetValue(component) != null)
-				continue;
-			if (f.FieldType == typeof(GameObject))
-				f.SetValue(component, Make<Transform>(go.transform, f.Name).gameObject);
-			else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
-				f.SetValue(component, Make<Transform>(go.transform, f.Name).gameObject.AddComponent(f.FieldType));
-		}
+		foreach (FieldInfo f in typeof(T).GetFields(Any).Where(f => f.GetValue(component) == null))
+			if (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))
+			{
+				GameObject child = new GameObject(f.Name);
+				child.transform.SetParent(go.transform, false);
+				f.SetValue(component, f.FieldType == typeof(GameObject) ? child : (object)child.AddComponent(f.FieldType));
+			}
 		return component;
-	}
-
-	/// <summary>
-	/// The loaded (hidden) shop scene of that name.
-	/// </summary>
-	private static T Scene<T>() where T : Component
-	{
-		MethodInfo get = typeof(SSSceneManager).GetMethod("GetScene", BindingFlags.Instance | BindingFlags.NonPublic);
-		return ((SSController)get.Invoke(GameSceneManager.GetInstance(), new object[] { typeof(T).Name })).GetComponent<T>();
 	}
 
 	private static T[] Many<T>(Transform parent, int count) where T : Component
@@ -60,55 +54,313 @@ public class ShopTests
 		return Enumerable.Range(0, count).Select(i => Make<T>(parent, typeof(T).Name + i)).ToArray();
 	}
 
+	private static T Scene<T>() where T : Component
+	{
+		MethodInfo get = typeof(SSSceneManager).GetMethod("GetScene", Any);
+		return ((SSController)get.Invoke(GameSceneManager.GetInstance(), new object[] { typeof(T).Name })).GetComponent<T>();
+	}
+
+	private static void EffectLabels(Component shop, int rows)
+	{
+		foreach (string labels in new[] { "m_effectNameLabel", "m_effectCurrentValueLabel", "m_effectNextValueLabel" })
+			Set(shop, labels, Many<UILabel>(shop.transform, rows));
+	}
+
 	/// <summary>
-	/// The skills shop's content: two tab sets (skills, spells), their toggles, the effect labels and a tile per SkillDef.
+	/// Two tab sets (skills, spells) with their toggles, a tile per SkillDef in its set, one row of effect labels.
 	/// </summary>
-	private static UIScreen_ShopSkills SkillsShop()
+	private static GameObject[] SkillsShop()
 	{
 		UIScreen_ShopSkills shop = Scene<UIScreen_ShopSkills>();
 		GameObject[] sets = Many<Transform>(shop.transform, 2).Select(t => t.gameObject).ToArray();
 		Set(shop, "m_skillSets", sets);
 		Set(shop, "m_tabs", Many<UIToggle>(shop.transform, 2));
-		foreach (string labels in new[] { "m_effectNameLabel", "m_effectCurrentValueLabel", "m_effectNextValueLabel" })
-			Set(shop, labels, Many<UILabel>(shop.transform, 1));
+		EffectLabels(shop, 1);
 		GameDataAssets assets = GameData.GetInstance().GetAssetsData();
-		UIShopSkill[] tiles = Enumerable.Range(0, assets.GetSkillAssetsCount()).Select(i =>
+		Set(shop, "m_UISkills", Enumerable.Range(0, assets.GetSkillAssetsCount()).Select(i => assets.GetSkillAssetByIndex(i)).Select(def =>
 		{
-			SkillDef def = assets.GetSkillAssetByIndex(i);
 			UIShopSkill tile = Make<UIShopSkill>(sets[def is SkillSpellDef ? 1 : 0].transform, def.ID);
 			Set(tile, "m_skillDef", def);
 			return tile;
-		}).ToArray();
-		Set(shop, "m_UISkills", tiles);
+		}).ToArray());
+		return sets;
+	}
+
+	/// <summary>
+	/// A tile per WeaponDef in level order on the carousel, 2 apart, each with a collider tagged Weapon; the selector's
+	/// trigger at the carousel's centre; two rows of effect labels.
+	/// </summary>
+	private static UIScreen_ShopWeapons WeaponsShop()
+	{
+		UIScreen_ShopWeapons shop = Scene<UIScreen_ShopWeapons>();
+		Transform carousel = ((Component)Get(shop, "m_scrollView")).transform;
+		Set(shop, "m_weapons", GameData.GetInstance().GetAssetsData().GetWeapons().OrderBy(w => w.LevelRequired).Select((def, i) =>
+		{
+			UIShopWeapon tile = Make<UIShopWeapon>(carousel, def.ID);
+			Set(tile, "m_weapon", def);
+			tile.gameObject.tag = ThreeDefenders.TAG.WEAPON;
+			tile.gameObject.AddComponent<SphereCollider>();
+			tile.transform.localPosition = new Vector3(2 * i, 0, 0);
+			return tile;
+		}).ToArray());
+		EffectLabels(shop, 2);
+		UIShopWeaponSelector selector = Make<UIShopWeaponSelector>(shop.transform, "selector");
+		Set(selector, "m_shop", shop);
+		Set(selector, "m_onWeaponSelected", new EventDelegate[0]);
+		Set(selector, "m_notifyIfWeapon", new UIShopWeapon[0]);
+		selector.gameObject.AddComponent<SphereCollider>().isTrigger = true;
 		return shop;
 	}
 
-	private static string Press(string method, string id)
+	/// <summary>
+	/// A new profile on the world map with that level and currency.
+	/// </summary>
+	private static TestGame WorldMap(int level, int gold, int crystals = 0)
 	{
-		int index = Array.FindIndex(Object.FindObjectsOfType<UIShopSkill>(), t => t.SkillDef.ID == id);
-		return "press " + method + " " + index;
+		TestGame game = new TestGame();
+		game.Run("press GameData.CreateNewProfile Bob", "press UIScreen_MainMenu.OnPressedPlay", "wait 3");
+		Player.SetLevel(level);
+		Player.AddCurrency(ECurrencyType.Gold, gold);
+		Player.AddCurrency(ECurrencyType.HardCurrency, crystals);
+		return game;
 	}
 
-	private static int Progress(string id)
+	private static void Open(TestGame game, string shop) { game.Run("press GameSceneManager.ShowPopup " + shop.TrimEnd('.'), "wait 1"); }
+
+	private static GameDataPlayer Player { get { return GameData.GetInstance().GetPlayerData(); } }
+
+	private static Inventory Bows { get { return GameData.GetInstance().GetInventory(); } }
+
+	private static int Gold { get { return Player.GetCurrency(ECurrencyType.Gold); } }
+
+	private static SkillDef SkillDef(string id) { return GameData.GetInstance().GetAssetsData().GetSkillAssetByID(id); }
+
+	private static UIShopSkill Skill(string id) { return Object.FindObjectsOfType<UIShopSkill>().First(t => t.SkillDef?.ID == id); }
+
+	private static UIShopWeapon Bow(string id) { return Object.FindObjectsOfType<UIShopWeapon>().First(t => t.GetWeaponDefinition().ID == id); }
+
+	/// <summary>
+	/// The host command passing a shown tile: its index among the shown tiles.
+	/// </summary>
+	private static string Press(string method, Component arg)
 	{
-		return ((SGAchievementCounter)SGAchievementsManager.Instance.GetAchievement(id)).GetCurrentCount();
+		return "press " + method + " " + Array.IndexOf(Object.FindObjectsOfType(arg.GetType()), arg);
+	}
+
+	/// <summary>
+	/// Scrolls the carousel until that bow sits in the selector.
+	/// </summary>
+	private static void Scroll(TestGame game, string id)
+	{
+		Transform tile = Bow(id).transform;
+		tile.parent.localPosition = -tile.localPosition;
+		game.Wait(0.2f);
+	}
+
+	private static int Progress(string id) { return ((SGAchievementCounter)SGAchievementsManager.Instance.GetAchievement(id)).GetCurrentCount(); }
+
+	private static bool Shown(string shop) { return GameSceneManager.GetInstance().GetShownScenes().Any(s => s.name == shop.TrimEnd('.')); }
+
+	[Fact]
+	public void SkillsShopSellsAndUpgradesSkillsAndSpellsAndTheProfileKeepsThem()
+	{
+		using (TestGame game = WorldMap(1, 20))
+		{
+			GameObject[] sets = SkillsShop();
+			Open(game, Skills);
+			game.Run(Press(Skills + "SelectSkill", Skill("skill_criticalshot")));
+			Assert.Contains("m_titleLabel: SKILL_CRITICALSHOT\n", game.Screen());
+			Assert.Contains("m_label: BUY\n", game.Screen());
+			game.Run("press " + Skills + "BuySkill", "press " + Skills + "BuySkill", "wait 1");
+			Assert.Contains("m_label: UPGRADE\n", game.Screen());
+			Assert.Contains("m_softCurrencyLabel: 11\n", game.Screen());
+			Assert.Contains("m_levelLabel: 2\n", game.Screen());
+			Scene<UIScreen_ShopSkills>().SelectTab(sets[1]);
+			game.Run(Press(Skills + "SelectSkill", Skill("spell_explosion1")), "press " + Skills + "BuySkill");
+			Assert.Equal(1, Progress("buy_first_spell"));
+			game.Run("press " + Skills + "GoBackToWorldScreen");
+			Assert.False(Shown(Skills));
+			using (game.Restart())
+			{
+				Assert.Equal(new[] { 2, 1, 8, 12 }, new[] { Player.GetSkillLevel("skill_criticalshot"), Player.GetSkillLevel("spell_explosion1"), Gold, Progress("spend_gold1") });
+			}
+		}
 	}
 
 	[Fact]
-	public void Explore()
+	public void BowsShopSellsEquipsAndUpgradesTheCentredBowAndTheProfileKeepsIt()
 	{
-		using (var game = new TestGame())
+		using (TestGame game = WorldMap(1, 30))
 		{
-			game.Run("press GameData.CreateNewProfile Bob", "press UIScreen_MainMenu.OnPressedPlay", "wait 3");
+			WeaponsShop();
+			Open(game, Weapons);
+			Assert.Contains("m_weaponNameLabel: BOW_DEFAULT\n", game.Screen());
+			Scroll(game, "bow_simple");
+			Assert.Contains("m_weaponNameLabel: BOW_SIMPLE\n  m_descriptionLabel: BOW_SIMPLE_DESC\n  m_currentDamageLabel: 5 - 8\n", game.Screen());
+			game.Run("press " + Weapons + "BuyWeapon", "press " + Weapons + "EquipWeapon", "press " + Weapons + "UpgradeWeapon");
+			Assert.Contains("m_currentDamageLabel: 6 - 10\n  m_nextDamageLabel: 7 - 12\n", game.Screen());
+			Assert.True(On(Bow("bow_simple"), "m_equippedLabel") && !On(Bow("bow_default"), "m_equippedLabel"));
+			game.Run("press " + Weapons + "GoBackToWorldScreen");
+			Assert.False(Shown(Weapons));
+			using (game.Restart())
+			{
+				Assert.Equal("bow_simple", Bows.GetEquippedWeapon().ID);
+				Assert.Equal(new[] { 2, 10, 1 }, new[] { Bows.GetWeaponLevel("bow_simple"), Gold, Progress("buy_first_bow") });
+			}
+		}
+	}
+
+	[Fact]
+	public void EachUnmetRequirementRefusesTheSkillAndChangesNothing()
+	{
+		using (TestGame game = WorldMap(1, 2))
+		{
 			SkillsShop();
-			GameDataPlayer player = GameData.GetInstance().GetPlayerData();
-			player.AddCurrency(ECurrencyType.Gold, 10);
-			Console.WriteLine(game.Run("press GameSceneManager.ShowPopup UIScreen_ShopSkills", "wait 3", "screen"));
-			Console.WriteLine(game.Run(Press("UIScreen_ShopSkills.SelectSkill", "skill_criticalshot"), "screen"));
-			Console.WriteLine(game.Run("press UIScreen_ShopSkills.BuySkill", "wait 1", "screen"));
-			Console.WriteLine(player.GetSkillLevel("skill_criticalshot") + " " + player.GetCurrency(ECurrencyType.Gold) + " " + Progress("spend_gold1"));
-			Console.WriteLine(game.Run("press UIScreen_ShopSkills.OnKeyBack", "wait 1", "screen"));
-			Console.WriteLine(game.Run("press UIScreen_ShopSkills.GoBackToWorldScreen", "wait 1", "screen"));
+			Open(game, Skills);
+			SGUIButton buy = (SGUIButton)Get(Scene<UIScreen_ShopSkills>(), "m_buyButton");
+			Action<string, string> refused = (id, label) =>
+			{
+				game.Run(Press(Skills + "SelectSkill", Skill(id)), "press " + Skills + "BuySkill");
+				Assert.False(UIScreen_ShopSkills.CheckBuyRequirements(SkillDef(id)));
+				Assert.Contains(label, game.Screen());
+				Assert.False(buy.gameObject.activeSelf && buy.isEnabled);
+			};
+			refused("skill_haste", "m_requirementLabel: SKILL_REQUIRED\n- SKILL_REACH_LEVEL 2\n");
+			refused("skill_wall1", "m_label: BUY\n");
+			Player.SetLevel(5);
+			refused("skill_wall2", "m_requirementLabel: SKILL_REQUIRED\n- SKILL_LEVEL_AT\n");
+			Assert.False(Player.HasSkill("skill_wall1") || Player.HasSkill("skill_wall2") || Player.HasSkill("skill_haste"));
+			Assert.Equal(2, Gold);
+
+			// Bought up to its max level (3 + 6 + 9 + 12 + 15), then refused.
+			Player.AddCurrency(ECurrencyType.Gold, 43);
+			game.Run(Enumerable.Repeat("press " + Skills + "BuySkill", 5).Prepend(Press(Skills + "SelectSkill", Skill("skill_wall1"))).ToArray());
+			Assert.Equal(new[] { 5, 0, 1 }, new[] { Player.GetSkillLevel("skill_wall1"), Gold, Progress("upgrade_wall1_max") });
+			Player.AddCurrency(ECurrencyType.Gold, 100);
+			refused("skill_wall1", "m_requirementLabel: \n");
+			Assert.Equal(new[] { 5, 100 }, new[] { Player.GetSkillLevel("skill_wall1"), Gold });
+			Assert.True(UIScreen_ShopSkills.CheckBuyRequirements(SkillDef("skill_wall2")));
+		}
+	}
+
+	[Fact]
+	public void BargainTakesItsPercentOffSkillsAndBowsTruncated()
+	{
+		using (TestGame game = WorldMap(5, 95))
+		{
+			SkillsShop();
+			Player.GiveSkill("skill_wall1");
+			Player.GiveSkill("skill_bargain");
+			WeaponDef elven = GameData.GetInstance().GetAssetsData().GetWeaponAsset("bow_elven");
+			Assert.Equal(new[] { 3, 950, 950, 1425 }, new[] { SkillSystem.GetSkillCost(SkillDef("skill_criticalshot")),
+				UIScreen_ShopWeapons.GetWeaponCost(elven), UIScreen_ShopWeapons.GetWeaponCost(elven, 2), UIScreen_ShopWeapons.GetWeaponCost(elven, 3) });
+			Open(game, Skills);
+			Assert.Equal("95", ((UILabel)Get(Skill("skill_wall2"), "m_costLabel")).text);
+			game.Run(Press(Skills + "SelectSkill", Skill("skill_wall2")), "press " + Skills + "BuySkill");
+			Assert.Equal(new[] { 1, 0 }, new[] { Player.GetSkillLevel("skill_wall2"), Gold });
+		}
+	}
+
+	[Fact]
+	public void ABowUpgradesAtItsListedCostsUpToItsMaxLevel()
+	{
+		using (TestGame game = WorldMap(1, 54))
+		{
+			UIScreen_ShopWeapons shop = WeaponsShop();
+			Open(game, Weapons);
+			Scroll(game, "bow_simple");
+			int[] gold = new[] { "BuyWeapon", "UpgradeWeapon", "UpgradeWeapon", "UpgradeWeapon" }.Select(m => { game.Run("press " + Weapons + m); return Gold; }).ToArray();
+			Assert.Equal(new[] { 44, 34, 19, 19 }, gold);
+			Player.AddCurrency(ECurrencyType.Gold, 1);
+			game.Run("press " + Weapons + "UpgradeWeapon", "press " + Weapons + "UpgradeWeapon");
+			Assert.Equal(new[] { 4, 0 }, new[] { Bows.GetWeaponLevel("bow_simple"), Gold });
+			Assert.True(Bows.IsMaxLevel(Bow("bow_simple").GetWeaponDefinition()));
+			Assert.False(On(shop, "m_upgradeButton"));
+		}
+	}
+
+	[Fact]
+	public void LockedAndUnaffordableBowsCannotBeBoughtAndOnlyOwnedBowsEquip()
+	{
+		using (TestGame game = WorldMap(3, 100))
+		{
+			UIScreen_ShopWeapons shop = WeaponsShop();
+			Open(game, Weapons);
+			Assert.Equal(new[] { true, false, false }, new[] { "bow_bamboo", "bow_simple", "bow_archer" }.Select(id => On(Bow(id), "m_newRibbon")));
+			Assert.True(On(Bow("bow_archer"), "m_lock") && !On(Bow("bow_bamboo"), "m_lock"));
+			Assert.Equal(Color.black, Bow("bow_archer").GetImage().color);
+			Scroll(game, "bow_archer");
+			Assert.Contains("m_weaponNameLabel: ???\n", game.Screen());
+			Assert.False(On(shop, "m_buyButton"));
+			Scroll(game, "bow_bamboo");
+			Assert.True(On(shop, "m_buyButton") && !((SGUIButton)Get(shop, "m_buyButton")).isEnabled && !On(shop, "m_equipButton"));
+			game.Run("press " + Weapons + "BuyWeapon");
+			Bows.EquipWeapon(Bow("bow_bamboo").GetWeaponDefinition());
+			Assert.False(Bows.HasWeapon("bow_bamboo"));
+			Assert.Equal("bow_default", Bows.GetEquippedWeapon().ID);
+			Assert.Equal(100, Gold);
+		}
+	}
+
+	[Fact]
+	public void SpendAchievementsCountGoldAndCrystalsApart()
+	{
+		using (TestGame game = WorldMap(7, 10, 40))
+		{
+			WeaponsShop();
+			Open(game, Weapons);
+			Scroll(game, "bow_simple");
+			game.Run("press " + Weapons + "BuyWeapon");
+			Scroll(game, "bow_willow");
+			game.Run("press " + Weapons + "BuyWeapon");
+			Assert.Equal(new[] { 10, 10, 40, 40 }, new[] { "spend_gold1", "spend_gold7", "spend_crystals2", "spend_crystals7" }.Select(Progress));
+			Assert.Equal(new[] { 0, 0 }, new[] { Gold, Player.GetCurrency(ECurrencyType.HardCurrency) });
+		}
+	}
+
+	[Fact]
+	public void BackKeyWaitsForEachShopsTutorial()
+	{
+		using (TestGame game = WorldMap(1, 10))
+		{
+			SkillsShop();
+			WeaponsShop();
+			Open(game, Skills);
+			game.Run("press GameSceneManager.KeyBack");
+			Assert.True(Shown(Skills));
+			TutorialManager.GetInstance().SetTutorialCompleted("tutorial8_forest1_buy_first_spell");
+			game.Run("press GameSceneManager.KeyBack");
+			Assert.False(Shown(Skills));
+
+			Open(game, Weapons);
+			game.Run("press GameSceneManager.KeyBack");
+			Assert.True(Shown(Weapons));
+			Scroll(game, "bow_simple");
+			game.Run("press " + Weapons + "BuyWeapon", "press " + Weapons + "GoBackToWorldScreen");
+			Open(game, Weapons);
+			game.Run("press GameSceneManager.KeyBack");
+			Assert.False(Shown(Weapons));
+		}
+	}
+
+	[Fact]
+	public void TabsShowOneSetAndThePremiumKeyTileItsDescription()
+	{
+		using (TestGame game = WorldMap(1, 0))
+		{
+			GameObject[] sets = SkillsShop();
+			UIShopSkill key = Make<UIShopSkill>(sets[0].transform, "premiumKey");
+			UIScreen_ShopSkills shop = Scene<UIScreen_ShopSkills>();
+			Open(game, Skills);
+			shop.SelectTab(sets[1]);
+			Assert.Equal(new[] { false, true }, sets.Select(s => s.activeSelf));
+			shop.SelectTab(sets[0]);
+			game.Run(Press(Skills + "SelectPremiumKey", key));
+			Assert.Contains("m_titleLabel: PREMIUM_KEY\n", game.Screen());
+			Assert.True(On(shop, "m_premiumKeyDescLabel"));
+			game.Run("press " + Skills + "DeselectSkill");
+			Assert.DoesNotContain("m_titleLabel", game.Screen());
+			Assert.False(On(shop, "m_premiumKeyDescLabel"));
 		}
 	}
 }

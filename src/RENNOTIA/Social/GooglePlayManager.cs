@@ -5,7 +5,8 @@ namespace RENNOTIA.Social
 	/// <summary>
 	/// The game's wrapper over Google Play Games (sign-in, saved games, achievements UI). Google Play
 	/// Games is not here: the player is never signed in, SignIn answers false at once, cloud loads
-	/// answer at once with no data (null), and saves, deletes and the achievements UI do nothing.
+	/// answer at once with no data (null), and saves and the achievements UI do nothing; sign-ins
+	/// and deletes are printed.
 	/// </summary>
 	public class GooglePlayManager
 	{
@@ -41,6 +42,7 @@ namespace RENNOTIA.Social
 
 		public void SignIn(bool interactive, Action<bool> onResult)
 		{
+			UnityEngine.Debug.Log("GooglePlayManager: sign in (interactive " + interactive + "): not signed in");
 			if (onResult != null)
 			{
 				onResult(false);
@@ -65,6 +67,7 @@ namespace RENNOTIA.Social
 
 		public void DeleteCloudSave(string fileName)
 		{
+			UnityEngine.Debug.Log("GooglePlayManager: delete cloud save " + fileName);
 		}
 	}
 }

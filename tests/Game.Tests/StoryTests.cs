@@ -1,0 +1,168 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class StoryTests
+{
+	private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.NonPublic;
+
+	private static readonly string[] NewProfile = { "press UIScreen_MainMenu.OnPressedPlay", "wait 2",
+		"press Popup_CreateNewProfile.CreateNewProfile", "press Popup_CreateNewProfile.PressPositiveButton", "wait 5" };
+
+	/// <summary>
+	/// Whether the overlay object named by the tutorial ID runs its tutorial.
+	/// </summary>
+	private static bool Running(string tutorialID)
+	{
+		GameObject overlay = GameObject.Find(tutorialID);
+		return overlay != null && (bool)typeof(BaseTutorial).GetField("m_isTutorialActive", Fields).GetValue(overlay.GetComponent<BaseTutorial>());
+	}
+
+	/// <summary>
+	/// Loads Popup_Dialog with its three portraits (Adonia, Peasant, Diri), as its scene holds them.
+	/// </summary>
+	private static GameObject[] Portraits()
+	{
+		MethodInfo get = typeof(SSSceneManager).GetMethod("GetScene", Fields);
+		Popup_Dialog dialog = ((SSController)get.Invoke(GameSceneManager.GetInstance(), new object[] { "Popup_Dialog" })).GetComponent<Popup_Dialog>();
+		var portraits = new GameObject[3];
+		for (int i = 0; i < 3; i++)
+		{
+			portraits[i] = new GameObject("Portrait" + i);
+			portraits[i].transform.SetParent(dialog.transform, false);
+		}
+		typeof(Popup_Dialog).GetField("m_characters", Fields).SetValue(dialog, portraits);
+		return portraits;
+	}
+
+	/// <summary>
+	/// What the overlay's highlighted button does.
+	/// </summary>
+	private static void Finish(string tutorialID)
+	{
+		GameObject.Find(tutorialID).GetComponent<BaseTutorial>().FinishTutorial();
+	}
+
+	/// <summary>
+	/// A profile that has won the first two forest levels and reached the given ones.
+	/// </summary>
+	private static GameDataLevel Profile(TestGame game, params string[] unlocked)
+	{
+		game.Run("press GameData.CreateNewProfile Bob");
+		GameDataLevel levels = GameData.GetInstance().LevelData;
+		levels.SetLevelCompleted("S1F1");
+		levels.SetLevelCompleted("S1F1_2");
+		levels.UnlockLevel(unlocked);
+		return levels;
+	}
+
+	/// <summary>
+	/// The stored state of a tutorial or dialog sequence in the profile's save file: false once done.
+	/// </summary>
+	private static bool Saved(string key, string id)
+	{
+		var file = new SGSaveFile(GameData.GetInstance().GetCurrentProfile().SaveFileName);
+		file.StartRead();
+		bool value = file.ReadDictionary<string, bool>(key, null)[id];
+		file.EndRead();
+		return value;
+	}
+
+	[Fact]
+	public void ANewPlayerIsShownIntoTheFirstVillageAndTheStepIsStored()
+	{
+		using (var game = new TestGame())
+		{
+			game.Run(NewProfile);
+			Assert.True(Running("Tutorial_Scene_Forest_EnterVillage1"));
+			game.Run("press Tutorial.FinishTutorial", "wait 1");
+			Assert.False(Running("Tutorial_Scene_Forest_EnterVillage1"));
+			Assert.False(TutorialManager.GetInstance().IsTutorialActive());
+			Assert.False(Saved("GameDataTutorials.Data", "tutorial1_forest1_enter_village1"));
+		}
+	}
+
+	[Fact]
+	public void AScreenOffersItsFirstEligibleTutorialAndOnlyRepeatableOnesStayOnOffer()
+	{
+		using (var game = new TestGame())
+		{
+			GameDataLevel levels = Profile(game);
+			TutorialManager tutorials = TutorialManager.GetInstance();
+			InterventionManager.GetInstance().SetInterventionCompleted("forest2_dialog3_seq");
+			game.Run("press UIScreen_MainMenu.OnPressedPlay", "wait 3");
+			Assert.False(tutorials.IsTutorialActive());
+			levels.UnlockLevel(new[] { "S1F2", "S1F3" });
+			game.Run("press GameSceneManager.ShowPopup Popup_Settings");
+			Assert.False(tutorials.CheckForTutorials());
+			game.Run("press GameSceneManager.ClosePopup");
+			Assert.True(tutorials.CheckForTutorials());
+			game.Wait(1);
+			Assert.True(Running("Tutorial_UIScreen_World_PressButton_WeaponsShop"));
+			Assert.False(Running("Tutorial_UIScreen_World_PressButton_SkillsShop"));
+			Finish("Tutorial_UIScreen_World_PressButton_WeaponsShop");
+			game.Run("press GameSceneManager.ShowPopup UIScreen_ShopWeapons", "wait 1");
+			Assert.True(Running("Tutorial_UIScreen_ShopWeapons_BuyBow"));
+			Finish("Tutorial_UIScreen_ShopWeapons_BuyBow");
+			Assert.False(Saved("GameDataTutorials.Data", "tutorial12_forest3_buy_first_bow"));
+			Assert.False(Saved("GameDataTutorials.Data", "tutorial11_forest3_enter_weapons_shop"));
+			Assert.Null(tutorials.GetTutorialSequence("tutorial12_forest3_buy_first_bow"));
+			Assert.True(tutorials.GetTutorialSequence("tutorial11_forest3_enter_weapons_shop").IsEnded());
+			game.Restart().Run("press UIScreen_MainMenu.OnPressedPlay", "wait 3");
+			Assert.Null(TutorialManager.GetInstance().GetTutorialSequence("tutorial12_forest3_buy_first_bow"));
+			Assert.False(TutorialManager.GetInstance().GetTutorialSequence("tutorial11_forest3_enter_weapons_shop").IsUnlocked());
+		}
+	}
+
+	[Fact]
+	public void ADialogWaitsForItsMissionsItsDependencyItsScreenAndNoOpenPopup()
+	{
+		using (var game = new TestGame())
+		{
+			GameDataLevel levels = Profile(game);
+			InterventionManager dialogs = InterventionManager.GetInstance();
+			Portraits();
+			game.Run("press UIScreen_MainMenu.OnPressedPlay", "wait 3");
+			Assert.False(dialogs.CheckForInterventions());
+			levels.UnlockLevel("S1F2");
+			Assert.False(dialogs.CheckForInterventions());
+			dialogs.SetInterventionCompleted("forest1_dialog8_seq");
+			game.Run("press GameSceneManager.ShowPopup Popup_Settings");
+			Assert.False(dialogs.CheckForInterventions());
+			game.Run("press GameSceneManager.ClosePopup");
+			Assert.True(dialogs.CheckForInterventions());
+			game.Wait(1);
+			Assert.Contains("m_textLabel: FOREST1_DIALOG9_1_1", game.Screen());
+		}
+	}
+
+	[Fact]
+	public void TheFirstLevelOpensWithAStoryDialogThatIsTappedThroughAndRemembered()
+	{
+		using (var game = new TestGame())
+		{
+			game.Run(NewProfile);
+			game.Run("press Tutorial.FinishTutorial");
+			GameManager level = TestLevel.Enter(game);
+			game.Wait(3);
+			Assert.Contains("m_characterNameLabel: CHARACTER_ADONIA", game.Screen());
+			Assert.Contains("m_textLabel: FOREST1_DIALOG2_1_1", game.Screen());
+			Assert.False(level.IsGameRunning());
+			game.Run("press Popup_Dialog.OnClick", "wait 1");
+			Assert.Contains("m_textLabel: FOREST1_DIALOG2_1_2", game.Screen());
+			game.Run("press Popup_Dialog.OnClick", "wait 1");
+			Assert.Contains("m_characterNameLabel: CHARACTER_PEASANT", game.Screen());
+			Assert.True(InterventionManager.GetInstance().IsIntereventionActive());
+			game.Run("press Popup_Dialog.OnClick", "wait 1");
+			Assert.DoesNotContain("Popup_Dialog", game.Screen());
+			Assert.False(InterventionManager.GetInstance().IsIntereventionActive());
+			Assert.True(level.IsGameRunning());
+			Assert.False(Saved("GameDataInterventions.Data", "forest1_dialog2_seq"));
+			game.Restart();
+			TestLevel.Enter(game);
+			game.Wait(3);
+			Assert.DoesNotContain("Popup_Dialog", game.Screen());
+			Assert.True(GameManager.GetInstance().IsGameRunning());
+		}
+	}
+}

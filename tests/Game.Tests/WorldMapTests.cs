@@ -1,0 +1,327 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// World map (issue 5). The map's content, which scenes hold and placeholders lack, is made here as the
+/// scene would hold it, on the scenes the manager has loaded and not yet shown: the forest camera looking
+/// down from 10 units up, levels S1F1 (x 0) and S1F2 (x -2) and the swamp gate (x 2) on the ground, so a
+/// point at x shows at screen x 640 + 100 (x - camera x); fog tiles around the origin, revealed a tile around
+/// an open level; and the level preview's three difficulty rows.
+/// </summary>
+public class WorldMapTests
+{
+	const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+	static object Get(object o, string name)
+	{
+		Type type = o.GetType();
+		while (type.GetField(name, All | BindingFlags.DeclaredOnly) == null)
+			type = type.BaseType;
+		return type.GetField(name, All | BindingFlags.DeclaredOnly).GetValue(o);
+	}
+
+	static void Set(object o, string name, object value)
+	{
+		Type type = o.GetType();
+		while (type.GetField(name, All | BindingFlags.DeclaredOnly) == null)
+			type = type.BaseType;
+		type.GetField(name, All | BindingFlags.DeclaredOnly).SetValue(o, value);
+	}
+
+	static GameObject Child(GameObject parent, string name, float x = 0)
+	{
+		var child = new GameObject(name);
+		child.transform.SetParent(parent.transform, false);
+		child.transform.position = new Vector3(x, 0, 0);
+		return child;
+	}
+
+	static GameObject Scene(string name)
+	{
+		return ((SSController)typeof(SSSceneManager).GetMethod("GetScene", All).Invoke(GameSceneManager.GetInstance(), new object[] { name })).gameObject;
+	}
+
+	static TestGame Start(out GameScene_WorldMap map)
+	{
+		var game = new TestGame(boot: false);
+		GameHost.Start(game.DataDir);
+		Set(SGFOWManager.Instance, "m_origin", new Vector3(-64, 0, -64));
+		map = Scene("Scene_Forest").GetComponent<GameScene_WorldMap>();
+		Set(map, "m_cameraPosition", new Vector3(0, 10, 0));
+		var camera = (Camera)Get(map, "m_camera");
+		camera.transform.rotation = Quaternion.Euler(90, 0, 0);
+		Set(camera.GetComponent<CameraMovement>(), "bound", new Rect(-10, -10, 20, 20));
+		Set(camera.GetComponent<CameraMovement>(), "m_speed", 0.01f);
+		foreach (string id in new[] { "S1F1", "S1F2" })
+		{
+			GameObject go = Child((GameObject)Get(map, "m_mapLevelsParent"), id, id == "S1F1" ? 0 : -2);
+			go.AddComponent<SphereCollider>();
+			MapLevel level = go.AddComponent<MapLevel>();
+			Set(level, "m_levelDef", Resources.Load("Levels/" + id, typeof(LevelDef)));
+			Set(level, "m_earnedStarsNumber", Enumerable.Range(0, 10).Select(i => Child(go, "stars" + i)).ToArray());
+			foreach (string part in new[] { "m_progressPanel", "m_lock", "m_fowParent" })
+				Set(level, part, Child(go, part, go.transform.position.x));
+			Set(Part(map, id, "m_fowParent").AddComponent<SGFOWRevealer>(), "m_radius", (byte)1);
+		}
+		GameObject gate = (GameObject)Get(map, "m_gateSwamp");
+		gate.transform.position = new Vector3(2, 0, 0);
+		gate.AddComponent<SphereCollider>();
+		Set(gate.AddComponent<GateToNextRegion>(), "m_worldID", "Scene_Swamp");
+		game.Wait(15);
+		return game;
+	}
+
+	static MapLevel Level(GameScene_WorldMap map, string id)
+	{
+		return ((GameObject)Get(map, "m_mapLevelsParent")).transform.Find(id).GetComponent<MapLevel>();
+	}
+
+	static GameObject Part(GameScene_WorldMap map, string level, string part)
+	{
+		return (GameObject)Get(Level(map, level), part);
+	}
+
+	static Popup_LevelPreview.LevelDifficulty[] PreviewRows()
+	{
+		GameObject popup = Scene("Popup_LevelPreview");
+		var rows = new Popup_LevelPreview.LevelDifficulty[3];
+		for (int i = 0; i < 3; i++)
+		{
+			var row = rows[i] = new Popup_LevelPreview.LevelDifficulty();
+			GameObject parent = Child(popup, "difficulty" + i), stars = Child(parent, "stars");
+			foreach (string part in new[] { "m_selection", "m_lock", "m_icon" })
+				Set(row, part, Child(parent, part));
+			Set(row, "m_reward", Child(parent, "reward" + i));
+			Set(row, "m_rewardLabel", ((GameObject)Get(row, "m_reward")).AddComponent<UILabel>());
+			Set(row, "m_stars", Enumerable.Range(0, 3).Select(k => Child(stars, "star" + k).AddComponent<UIStar>()).ToArray());
+			foreach (UIStar star in (UIStar[])Get(row, "m_stars"))
+				Set(star, "m_star", Child(star.gameObject, "lit"));
+		}
+		Set(popup.GetComponent<Popup_LevelPreview>(), "m_difficulties", rows);
+		return rows;
+	}
+
+	static void Enter(TestGame game, string world = null)
+	{
+		GameDataLevel levels = GameData.GetInstance().LevelData;
+		levels.SetCurrentWorldID(world ?? levels.GetCurrentWorldID());
+		game.Run("press GameSceneManager.GoToWorldScene", "wait 3", "press UIScreen_Loading.OnClickScreen", "wait 2");
+	}
+
+	static void NoTutorialsOrDialogs()
+	{
+		TutorialManager.GetInstance().IsEnabled = false;
+		InterventionManager.GetInstance().IsEnabled = false;
+	}
+
+	[Fact]
+	public void TheMapShowsTheProfilesLevelsAndHudAndADragMovesItsCamera()
+	{
+		using (TestGame game = Start(out GameScene_WorldMap map))
+		{
+			GameData.GetInstance().CreateNewProfile("Bob");
+			game.Run("press UIScreen_MainMenu.OnPressedPlay", "wait 3", "drag 640 360 440 360");
+			Assert.True(GameScene_WorldMap.IsHUDShown());
+			Assert.False(Part(map, "S1F1", "m_lock").activeSelf);
+			Assert.True(Part(map, "S1F2", "m_lock").activeSelf);
+			Assert.True(SGFOWManager.Instance.IsRevealed(Vector3.zero));
+			Assert.False(SGFOWManager.Instance.IsRevealed(new Vector3(-2, 0, 0)));
+			Assert.False(((GameObject)Get(map, "m_gateSwamp")).activeSelf);
+			Assert.Equal(new Vector3(0, 10, 0), Camera.main.transform.position);
+
+			GameDataLevel levels = GameData.GetInstance().LevelData;
+			levels.SetLevelCompleted("S1F1", 2);
+			levels.UnlockLevel("S1F2");
+			levels.SetCameraPosition(new Vector3(3, 0, 4));
+			NoTutorialsOrDialogs();
+			Enter(game);
+			Assert.Equal(new Vector3(3, 10, 4), Camera.main.transform.position);
+			Assert.True(Part(map, "S1F1", "m_progressPanel").activeSelf);
+			Assert.Equal(2, Array.FindIndex((GameObject[])Get(Level(map, "S1F1"), "m_earnedStarsNumber"), stars => stars.activeSelf));
+			Assert.False(Part(map, "S1F2", "m_lock").activeSelf);
+			Assert.True(SGFOWManager.Instance.IsRevealed(new Vector3(-2, 0, 0)));
+
+			game.Run("drag 640 360 440 360", "press GameScene_WorldMap.GoToMainMenu", "wait 2");
+			Assert.Equal(new Vector3(5, 10, 4), levels.GetCameraPosition());
+			Assert.Equal("UIScreen_MainMenu", game.Screen().Split('\n').Last(l => l.Length > 0 && l[0] != ' '));
+			Assert.False(GameScene_WorldMap.IsHUDShown());
+		}
+	}
+
+	[Fact]
+	public void ThePremiumRewardAndThenTheGameCompletedNoticeShowOnce()
+	{
+		using (TestGame game = new TestGame())
+		{
+			GameData data = GameData.GetInstance();
+			data.CreateNewProfile("Bob");
+			data.GetPlayerData().SetLevel(5);
+			data.HasPremiumKey = true;
+			foreach (string id in new[] { "S1F1", "S1F1_2", "S6I11" })
+				data.LevelData.SetLevelCompleted(id);
+			NoTutorialsOrDialogs();
+			game.Run("press UIScreen_MainMenu.OnPressedPlay", "wait 3");
+			Assert.Contains("POPUP_PREMIUM_KEY_PURCHASED_TITLE", game.Screen());
+			game.Run("press Popup_Simple.PressPositiveButton", "wait 1");
+			Assert.Contains("POPUP_GAME_COMPLETED_TITLE", game.Screen());
+			Assert.True(data.GetPlayerData().IsGameCompleted);
+			game.Run("press Popup_Simple.PressPositiveButton");
+			Enter(game);
+			Assert.DoesNotContain("Popup_Simple", game.Screen());
+		}
+	}
+
+	[Fact]
+	public void TappingTheSwampGateTravelsThereThroughTheLoadingScreen()
+	{
+		using (TestGame game = Start(out GameScene_WorldMap map))
+		{
+			GameData data = GameData.GetInstance();
+			data.CreateNewProfile("Bob");
+			data.LevelData.UnlockLevel("S2S1");
+			data.LevelData.SetLevelCompleted("S1F7A");
+			NoTutorialsOrDialogs();
+			game.Run("press UIScreen_MainMenu.OnPressedPlay", "wait 3");
+			Enter(game);
+			game.Run("click 840 360", "wait 1");
+			Assert.Contains("m_title: GATE_TO_NEXT_REGION_ENTER_TITLE", game.Screen());
+			game.Run("press Popup_Simple.PressPositiveButton", "wait 3");
+			Assert.Contains("UIScreen_Loading", game.Screen());
+			game.Run("press UIScreen_Loading.OnClickScreen", "wait 1", "pause");
+			Assert.StartsWith("Scene_Swamp", game.Screen());
+			using (TestGame again = game.Restart())
+				Assert.StartsWith("Scene_Swamp", again.Screen());
+		}
+	}
+
+	[Fact]
+	public void EachMapShowsItsGateOnceTheNextRegionIsOpen()
+	{
+		using (TestGame game = new TestGame())
+		{
+			GameData.GetInstance().CreateNewProfile("Bob");
+			GameDataLevel levels = GameData.GetInstance().LevelData;
+			NoTutorialsOrDialogs();
+			game.Run("press UIScreen_MainMenu.OnPressedPlay", "wait 3");
+			levels.UnlockLevel("S2S1");
+			foreach (string[] gate in new[] { new[] { "Scene_Forest", "m_gateSwamp", "S1F7A" }, new[] { "Scene_Swamp", "m_gate", "S4EF1" },
+				new[] { "Scene_ElvenForest", "m_gate", "S5DF1" }, new[] { "Scene_DeadForest", "m_gate", "S6I1" } })
+			{
+				Enter(game, gate[0]);
+				Assert.False(((GameObject)Get(Scene(gate[0]).GetComponent<GameScene_WorldMap>(), gate[1])).activeSelf);
+				levels.UnlockLevel(gate[2]);
+				levels.SetLevelCompleted(gate[2]);
+				Enter(game);
+				Assert.True(((GameObject)Get(Scene(gate[0]).GetComponent<GameScene_WorldMap>(), gate[1])).activeSelf);
+			}
+		}
+	}
+
+	[Fact]
+	public void MapInputIsBlockedWithoutProfileBeforeS1F2UntilDialog9UnderMenusAndShopsAndInTutorials()
+	{
+		using (TestGame game = new TestGame())
+		{
+			CameraMovement camera = Camera.main.GetComponent<CameraMovement>();
+			Func<bool> freed = () =>
+			{
+				GameScene_WorldMap.SetMapInputEnabled(false);
+				GameScene_WorldMap.SetMapInputEnabled(true);
+				return camera.IsEnabled();
+			};
+			GameSceneManager.GetInstance().HideMenu();
+			Assert.False(freed());
+			GameData.GetInstance().CreateNewProfile("Bob");
+			Assert.False(freed());
+			GameData.GetInstance().LevelData.UnlockLevel("S1F2");
+			Assert.False(freed());
+			InterventionManager.GetInstance().SetInterventionCompleted("forest1_dialog9_seq");
+			Assert.True(freed());
+			TutorialManager.GetInstance().StartTutorial("tutorial1_forest1_enter_village1");
+			Assert.False(freed());
+			TutorialManager.GetInstance().IsEnabled = false;
+			Assert.True(freed());
+			GameSceneManager.GetInstance().ShowMenu();
+			Assert.False(freed());
+			GameSceneManager.GetInstance().HideMenu();
+			GameSceneManager.GetInstance().ShowPopup("UIScreen_ShopWeapons");
+			Assert.False(freed());
+		}
+	}
+
+	[Fact]
+	public void TappingAnOpenLevelPreviewsItAndEnterLevelLoadsItsGameplay()
+	{
+		using (TestGame game = Start(out GameScene_WorldMap map))
+		{
+			PreviewRows();
+			GameData.GetInstance().CreateNewProfile("Bob");
+			game.Run("press UIScreen_MainMenu.OnPressedPlay", "wait 3", "click 440 360", "wait 1");
+			Assert.DoesNotContain("Popup_LevelPreview", game.Screen());
+			game.Run("click 640 360", "wait 1");
+			Assert.Contains("m_title: LEVEL_S1F1", game.Screen());
+			Assert.Contains("reward0: 10", game.Screen());
+			game.Run("press Popup_LevelPreview.SelectHard", "press Popup_LevelPreview.EnterLevel", "wait 3");
+			Assert.StartsWith("Gameplay_Base", game.Screen());
+			Assert.Equal(EDifficulty.Normal, GameManager.GetSelectedLevelDifficulty());
+			Assert.Equal("S1F1", GameManager.GetInstance().GetSelectedLevelDef().GetID());
+		}
+	}
+
+	[Fact]
+	public void ThePreviewSelectsTheHardestOpenDifficultyAndShowsTheBossRewardUntilTheBossIsBeaten()
+	{
+		using (TestGame game = new TestGame())
+		{
+			Popup_LevelPreview.LevelDifficulty[] rows = PreviewRows();
+			GameData.GetInstance().CreateNewProfile("Bob");
+			GameDataLevel levels = GameData.GetInstance().LevelData;
+			var boss = (LevelDef)Resources.Load("Levels/S1F7A", typeof(LevelDef));
+			Func<int> selected = () => Array.FindIndex(rows, r => ((GameObject)Get(r, "m_selection")).activeSelf);
+			levels.UnlockLevel("S1F7A");
+			GameSceneManager.GetInstance().ShowPopup("Popup_LevelPreview", boss);
+			Assert.Contains("reward0: 34", game.Screen());
+			game.Run("press Popup_LevelPreview.SelectHard");
+			Assert.Equal(0, selected());
+			game.Run("press Popup_LevelPreview.Close");
+
+			levels.SetLevelCompleted("S1F7A", 2);
+			levels.UnlockLevel("S1F7A", 2);
+			levels.UnlockLevel("S1F7A", 3);
+			GameSceneManager.GetInstance().ShowPopup("Popup_LevelPreview", boss);
+			Assert.Contains("reward0: 14", game.Screen());
+			Assert.Contains("reward2: 24", game.Screen());
+			Assert.Equal(2, selected());
+			Assert.Equal(2, ((UIStar[])Get(rows[0], "m_stars")).Count(star => ((GameObject)Get(star, "m_star")).activeSelf));
+			game.Run("press Popup_LevelPreview.SelectHard");
+			Assert.Equal(1, selected());
+		}
+	}
+
+	[Fact]
+	public void OnlyAPressReleasedNearWhereItBeganIsATap()
+	{
+		using (TestGame game = Start(out GameScene_WorldMap map))
+		{
+			GameData data = GameData.GetInstance();
+			data.CreateNewProfile("Bob");
+			data.LevelData.UnlockLevel("S2S1");
+			data.LevelData.SetLevelCompleted("S1F7A");
+			NoTutorialsOrDialogs();
+			game.Run("press UIScreen_MainMenu.OnPressedPlay", "wait 3");
+			Enter(game);
+			PreviewRows();
+			game.Run("drag 840 360 846 360", "wait 1");
+			Assert.DoesNotContain("Popup_Simple", game.Screen());
+			game.Run("drag 640 360 700 360", "wait 1");
+			Assert.DoesNotContain("Popup_LevelPreview", game.Screen());
+			game.Run("drag 640 360 646 360", "wait 1");
+			Assert.Contains("Popup_LevelPreview", game.Screen());
+			game.Run("press Popup_LevelPreview.Close", "drag 840 360 844 360", "wait 1");
+			Assert.Contains("Popup_Simple", game.Screen());
+		}
+	}
+}
