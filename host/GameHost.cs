@@ -64,7 +64,15 @@ public static class GameHost
 				Engine.Run(Number(words[1]));
 				return true;
 			case "press":
-				Press(words[1], words.Length > 2 ? string.Join(" ", words.Skip(2)) : null, output);
+				try
+				{
+					Press(words[1], words.Length > 2 ? string.Join(" ", words.Skip(2)) : null, output);
+				}
+				catch (Exception e)
+				{
+					// As the engine does with a message that throws: the error is printed and the game goes on.
+					output.WriteLine("Exception: " + (e is TargetInvocationException ? e.InnerException : e));
+				}
 				Engine.Step();
 				return true;
 			case "click":

@@ -28,8 +28,8 @@ public class AIEnemy : MonoBehaviour
 	/// Seconds from the start of one attack until the unit is ready for the next.
 	/// </summary>
 	[SerializeField] private float m_attackCooldown = 2.0f;
-	[SerializeField] private int m_currencyReward = 1;
-	[SerializeField] private int m_expReward = 1;
+	[SerializeField] private int m_currencyReward = 5;
+	[SerializeField] private int m_expReward = 20;
 	[SerializeField] private EUnitType m_unitType = EUnitType.Ground;
 	[SerializeField] private bool m_isBoss;
 

@@ -226,7 +226,7 @@ public class GameManager : MonoBehaviour
 		GameData.GetInstance().AddRewardForKill(enemy);
 	}
 
-	private void EndGame(bool succeeded)
+	public void EndGame(bool succeeded)
 	{
 		m_isGameRunning = false;
 		m_player.SetShootingEnabled(false);

@@ -87,7 +87,6 @@ public class Popup_LevelResults : Popup
         m_playerData = gameData.GetPlayerData();
         m_levelDef = GameManager.GetInstance().GetSelectedLevelDef();
         m_skipStatsAllowed = false;
-        m_rewardReceived = false;
 
         m_currentStarIndex = 0;
         m_starsToAward = 0;
@@ -158,7 +157,7 @@ public class Popup_LevelResults : Popup
         // SetUpStars needs the old count so it can light only the earlier stars.
         SetUpStars();
         // OnSet can run again for the same popup, but the currency, experience and unlocks are
-        // granted at most once, because m_rewardReceived is set to false just before this.
+        // granted at most once per result: m_rewardReceived is cleared only by Restart and Continue.
         AwardPlayer();
     }
 
@@ -264,6 +263,7 @@ public class Popup_LevelResults : Popup
         // m_attempts counts consecutive restarts of the same level. It chooses the health bonus
         // tier in WatchRewardedVideo and decides whether the video button appears after a loss.
         m_attempts++;
+        m_rewardReceived = false;
         GameManager.GetInstance().OnRestart();
         GameSceneManager.GetInstance().RestartGameplayScene(m_levelDef);
         Close();
@@ -284,6 +284,7 @@ public class Popup_LevelResults : Popup
         }
         // Leaving for the world scene starts the restart count again from the first attempt.
         m_attempts = 1;
+        m_rewardReceived = false;
         GameManager.GetInstance().OnExit();
         Close();
         GameSceneManager.GetInstance().GoToWorldScene();
@@ -829,12 +830,12 @@ public class Popup_LevelResults : Popup
         if (isShow)
         {
             // The tutorial step runs only the first time the buttons appear on this screen, and
-            // only while S1F1 is still marked as not completed. AwardPlayer has already saved the
-            // completion on a win, so the win branch depends on the saved state at that moment.
+            // only while S1F1 had not been completed before this result (AwardPlayer has already
+            // saved the completion on a win, so the result's flag is read, not the saved state).
             if (!m_isStatsShown)
             {
                 // If player comes into this screen for the first time and the current level is "Forest 1", start the matching tutorial.
-                if (m_levelDef.GetID() == "S1F1" && !m_levelData.IsLevelCompleted("S1F1"))
+                if (m_levelDef.GetID() == "S1F1" && !m_levelResult.IsLevelCompleted)
                 {
                     TutorialManager tutorialManager = TutorialManager.GetInstance();
 

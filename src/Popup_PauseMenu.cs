@@ -59,5 +59,8 @@ public class Popup_PauseMenu : Popup_Settings
 
 	public void WinLevel()
 	{
+		GameManager.GetInstance().ResumeGame();
+		Close();
+		GameManager.GetInstance().EndGame(succeeded: true);
 	}
 }

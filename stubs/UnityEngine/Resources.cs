@@ -169,6 +169,11 @@ namespace UnityEngine
                 if (ct == null) Debug.LogWarning("Resources: " + where + ": no component class " + cls);
                 Component c = ct == null ? null : Engine.AddComponent(go, ct);
                 if (jo != null && c != null) Populate(c, jo, where);
+                // an object given inline in a prefab is a part of it (a child, as a muzzle or spawn point is)
+                if (jo != null && c != null)
+                    foreach (FieldInfo f in Serialization.DataFields(c.GetType()))
+                        if (jo[f.Name] is JObject && f.GetValue(c) is Object && !(f.GetValue(c) is ScriptableObject))
+                            (f.GetValue(c) is GameObject ? ((GameObject)f.GetValue(c)).transform : ((Component)f.GetValue(c)).transform).SetParent(go.transform, false);
                 if (jo == null) s_prefabs[cls] = go;
             }
             if (type == typeof(GameObject)) return go;

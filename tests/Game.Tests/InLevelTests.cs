@@ -24,7 +24,11 @@ public class InLevelTests
 		ground.transform.position = new Vector3(0, 0, TestLevel.SpawnPoint.z + 1000);
 		foreach (string id in new[] { "spell_explosion1", "spell_lightingstrike1", "spell_tornado1" })
 			Prefabs((SkillSpellDef)GameData.GetInstance().GetAssetsData().GetSkillAssetByID(id));
-		return TestLevel.Enter(game);
+		GameManager gm = TestLevel.Enter(game);
+		game.Wait(3);
+		for (int i = 0; i < 30 && game.Screen().Contains("Popup_Dialog"); i++)
+			game.Run("press Popup_Dialog.OnClick", "wait 1");
+		return gm;
 	}
 
 	private static void Prefabs(SkillSpellDef spell)
@@ -61,8 +65,39 @@ public class InLevelTests
 			Vector3 p = Camera.main.WorldToScreenPoint(gm.GetEnemies()[0].transform.position);
 			Console.WriteLine(game.Run(FormattableString.Invariant($"drag 640 200 {p.x:F0} {p.y:F0}"), "wait 0.5"));
 			foreach (var e in gm.GetEnemies()) Console.WriteLine("enemy " + e.transform.position + " hp " + e.GetComponent<AIEnemy>().CurrentHealth);
+			foreach (var s in UnityEngine.Object.FindObjectsOfType<Spell>()) Console.WriteLine("spell " + s.transform.position + " act " + s.gameObject.activeInHierarchy + " dmg " + s.Damage + " col " + s.GetComponent<Collider>());
+			foreach (var s in UnityEngine.Object.FindObjectsOfType<SpellMarker>()) Console.WriteLine("marker " + s.transform.position);
+			foreach (var e in gm.GetEnemies()) Console.WriteLine("enemy col " + e.GetComponent<Collider>() + " tag " + e.tag+ " act " + e.activeInHierarchy);
 			Console.WriteLine("mana " + player.CurrentMana + " used " + gm.UsedSpell + " killed " + gm.GetNumberKilledEnemies());
 			Console.WriteLine(game.Screen());
+		}
+	}
+
+	[Fact]
+	public void ExplorePause()
+	{
+		using (var game = new TestGame())
+		{
+			GameManager gm = Enter(game, "spell_explosion1");
+			game.Wait(2);
+			Console.WriteLine("A running " + gm.IsGameRunning() + " ts " + Time.timeScale);
+			Console.WriteLine(game.Run("press GameScene_Gameplay.PauseGame", "wait 1", "screen"));
+			Console.WriteLine("B running " + gm.IsGameRunning() + " ts " + Time.timeScale);
+			Console.WriteLine(game.Run("press Popup_PauseMenu.ResumeGame", "wait 1", "screen"));
+			Console.WriteLine("C running " + gm.IsGameRunning() + " ts " + Time.timeScale);
+			Console.WriteLine(game.Run("pause", "wait 1", "screen"));
+			Console.WriteLine("D running " + gm.IsGameRunning() + " ts " + Time.timeScale);
+			Console.WriteLine(game.Run("resume", "press Popup_PauseMenu.OnKeyBack", "wait 1", "screen"));
+			Console.WriteLine("E running " + gm.IsGameRunning() + " ts " + Time.timeScale);
+			Player.SetHealthBoost(10);
+			game.Wait(5);
+			Console.WriteLine("F hp " + gm.GetPlayer().CurrentHealth + " killed " + gm.GetNumberKilledEnemies()+ " spawned " + gm.GetNumberSpawnedEnemies());
+			Console.WriteLine(game.Run("press GameScene_Gameplay.PauseGame", "press Popup_PauseMenu.RestartGame", "wait 3", "screen", "press UIScreen_Loading.OnClickScreen", "wait 1", "screen"));
+			gm = GameManager.GetInstance();
+			Console.WriteLine("G running " + gm.IsGameRunning() + " ts " + Time.timeScale + " hp " + gm.GetPlayer().CurrentHealth + "/" + gm.GetPlayer().MaxHealth + " spawned " + gm.GetNumberSpawnedEnemies() + " enemies " + gm.GetEnemies().Count);
+			Console.WriteLine(game.Run("press GameScene_Gameplay.PauseGame", "press Popup_PauseMenu.WinLevel", "wait 3", "screen"));
+			Console.WriteLine("H result " + GameData.GetInstance().GetLevelResultData.GameSucceeded + " stars " + GameData.GetInstance().GetLevelResultData.EarnedStars);
+			Console.WriteLine(game.Run("press Popup_LevelResults.Continue", "wait 3", "screen"));
 		}
 	}
 }

@@ -13,6 +13,9 @@ public class ResultsTests
 	/// </summary>
 	static GameManager Enter(TestGame game, string level = "S1F1", EDifficulty difficulty = EDifficulty.Normal)
 	{
+		game.Run("press GameData.CreateNewProfile Bob", "wait 1");
+		// The world map's first tutorial ends with the tap on the village, as MapLevel does.
+		TutorialManager.GetInstance().FinishCurrentTutorial();
 		GameManager gm = TestLevel.Enter(game, level, difficulty);
 		Popup_LevelResults popup = TestLevel.Scene<Popup_LevelResults>("Popup_LevelResults");
 		GameObject[] stats = TestLevel.Get<GameObject[]>(popup, "m_stats");
@@ -46,15 +49,17 @@ public class ResultsTests
 		using (var game = new TestGame())
 		{
 			GameManager gm = Enter(game);
-			GameData.GetInstance().LevelData.UnlockLevel("S1F3_2A");
-			End(gm, false, 0f);
-			game.Wait(20);
-			Dump(game, "lost");
-			Console.WriteLine(game.Run("press Popup_LevelResults.WatchRewardedVideo", "screen", "press Popup_Simple.PressPositiveButton", "screen"));
-			Dump(game, "video");
-			Console.WriteLine(game.Run("press Popup_Simple.PressPositiveButton", "wait 3", "screen"));
-			game.Run("press UIScreen_Loading.OnClickScreen", "wait 1");
-			Dump(game, "restarted");
+			GameData.GetInstance().GetLevelResultData.EarnedSoftCurrency = 120;
+			GameData.GetInstance().GetLevelResultData.EarnedExperience = 60;
+			End(gm, true, 0.6f);
+			var tm = TutorialManager.GetInstance();
+			Console.WriteLine("tm before: cur " + TestLevel.Get<TutorialDef>(tm, "m_currentTutorialEntry")?.GetTutorialID() + " enabled " + TestLevel.Get<bool>(tm, "m_isEnabled") + " seq " + (tm.GetTutorialSequence("tutorial2_forest1_continue") != null));
+			game.Wait(25);
+			Console.WriteLine("tm after: cur " + TestLevel.Get<TutorialDef>(tm, "m_currentTutorialEntry")?.GetTutorialID() + " enabled " + TestLevel.Get<bool>(tm, "m_isEnabled") + " seq " + (tm.GetTutorialSequence("tutorial2_forest1_continue") != null));
+			Dump(game, "won");
+			Console.WriteLine("tut " + TutorialManager.GetInstance().IsTutorialActive("Tutorial_Popup_LevelResults_Continue") + " " + TutorialManager.GetInstance().IsTutorialActive("Tutorial_Popup_LevelResults_Restart"));
+			Console.WriteLine("bar " + TestLevel.Get<UISlider>(TestLevel.Scene<Popup_LevelResults>("Popup_LevelResults"), "m_expBar").value);
+			Console.WriteLine(game.Run("press Popup_LevelResults.RestartGame", "wait 3", "press UIScreen_Loading.OnClickScreen", "wait 1", "screen"));
 			Console.WriteLine("health " + gm.GetPlayer().CurrentHealth + "/" + gm.GetPlayer().MaxHealth + " running " + gm.IsGameRunning());
 		}
 	}

@@ -1,6 +1,7 @@
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class StoryTests
 {
@@ -148,12 +149,12 @@ public class StoryTests
 			Assert.Contains("m_characterNameLabel: CHARACTER_ADONIA", game.Screen());
 			Assert.Contains("m_textLabel: FOREST1_DIALOG2_1_1", game.Screen());
 			Assert.False(level.IsGameRunning());
-			game.Run("press Popup_Dialog.OnClick", "wait 1");
+			game.Run("press Popup_Dialog.OnClick", "wait 2");
 			Assert.Contains("m_textLabel: FOREST1_DIALOG2_1_2", game.Screen());
-			game.Run("press Popup_Dialog.OnClick", "wait 1");
+			game.Run("press Popup_Dialog.OnClick", "wait 2");
 			Assert.Contains("m_characterNameLabel: CHARACTER_PEASANT", game.Screen());
 			Assert.True(InterventionManager.GetInstance().IsIntereventionActive());
-			game.Run("press Popup_Dialog.OnClick", "wait 1");
+			game.Run("press Popup_Dialog.OnClick", "wait 2");
 			Assert.DoesNotContain("Popup_Dialog", game.Screen());
 			Assert.False(InterventionManager.GetInstance().IsIntereventionActive());
 			Assert.True(level.IsGameRunning());
@@ -163,6 +164,47 @@ public class StoryTests
 			game.Wait(3);
 			Assert.DoesNotContain("Popup_Dialog", game.Screen());
 			Assert.True(GameManager.GetInstance().IsGameRunning());
+		}
+	}
+
+	[Fact]
+	public void AGameplayDialogShowsOnlyOnItsLevelAndPausesItUntilItEnds()
+	{
+		using (var game = new TestGame())
+		{
+			Profile(game, "S1F2");
+			game.Run("press UIScreen_MainMenu.OnPressedPlay", "wait 2");
+			GameObject[] portraits = Portraits();
+			GameManager level = TestLevel.Enter(game, "S1F2");
+			game.Wait(3);
+			Assert.Contains("m_textLabel: FOREST2_DIALOG1_1_1", game.Screen());
+			Assert.True(portraits[2].activeSelf);
+			Assert.False(level.IsGameRunning());
+			game.Run("press Popup_Dialog.OnClick", "wait 2", "press Popup_Dialog.OnClick", "wait 2");
+			Assert.DoesNotContain("Popup_Dialog", game.Screen());
+			Assert.True(level.IsGameRunning());
+			Assert.False(InterventionManager.GetInstance().IsInterventionCompleted("forest1_dialog2_seq"));
+			Assert.True(Running("Tutorial_UIScreen_Gameplay_CastSpell"));
+		}
+	}
+
+	[Fact]
+	public void ADialogCutShortByLeavingTheLevelIsNotStoredAsDone()
+	{
+		using (var game = new TestGame())
+		{
+			game.Run(NewProfile);
+			TestLevel.FillGameplay(TestLevel.Scene<GameScene_Gameplay>("Gameplay_Base"));
+			game.Run("press GameSceneManager.GoToGameplayScene S1F1", "wait 3");
+			InterventionManager dialogs = InterventionManager.GetInstance();
+			Assert.True(dialogs.CheckForInterventions());
+			game.Run("press GameSceneManager.GoToWorldScene", "wait 3", "press UIScreen_Loading.OnClickScreen", "wait 3");
+			Assert.False(dialogs.IsIntereventionActive());
+			Assert.DoesNotContain("Popup_Dialog", game.Screen());
+			Assert.True(Saved("GameDataInterventions.Data", "forest1_dialog2_seq"));
+			TestLevel.Enter(game);
+			game.Wait(3);
+			Assert.Contains("m_textLabel: FOREST1_DIALOG2_1_1", game.Screen());
 		}
 	}
 }

@@ -51,7 +51,7 @@ public static class TestLevel
 	public static GameManager Enter(TestGame game, string levelId = "S1F1", EDifficulty difficulty = EDifficulty.Normal)
 	{
 		if (!GameData.GetInstance().IsGameSaveLoaded())
-			game.Run("press GameData.CreateNewProfile Bob", "press UIScreen_MainMenu.OnPressedPlay", "wait 2");
+			Profile(game);
 		FillGameplay(Scene<GameScene_Gameplay>("Gameplay_Base"));
 		GameManager.SetSelectedLevelDifficulty(difficulty);
 		game.Run("press GameSceneManager.GoToGameplayScene " + levelId, "wait 3");
@@ -60,6 +60,15 @@ public static class TestLevel
 		Set(dialog, "m_characters", Enumerable.Range(0, 3).Select(i => Make<Transform>(dialog.transform, "Portrait" + i).gameObject).ToArray());
 		game.Run("press UIScreen_Loading.OnClickScreen");
 		return GameManager.GetInstance();
+	}
+
+	/// <summary>
+	/// A new profile, the main menu left by Play (its skills and weapons can be set before Enter).
+	/// </summary>
+	public static GameDataPlayer Profile(TestGame game)
+	{
+		game.Run("press GameData.CreateNewProfile Bob", "press UIScreen_MainMenu.OnPressedPlay", "wait 2");
+		return GameData.GetInstance().GetPlayerData();
 	}
 
 	/// <summary>

@@ -15,21 +15,17 @@ public class WorldMapTests
 {
 	const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-	static object Get(object o, string name)
+	static FieldInfo Field(object o, string name)
 	{
 		Type type = o.GetType();
 		while (type.GetField(name, All | BindingFlags.DeclaredOnly) == null)
 			type = type.BaseType;
-		return type.GetField(name, All | BindingFlags.DeclaredOnly).GetValue(o);
+		return type.GetField(name, All | BindingFlags.DeclaredOnly);
 	}
 
-	static void Set(object o, string name, object value)
-	{
-		Type type = o.GetType();
-		while (type.GetField(name, All | BindingFlags.DeclaredOnly) == null)
-			type = type.BaseType;
-		type.GetField(name, All | BindingFlags.DeclaredOnly).SetValue(o, value);
-	}
+	static object Get(object o, string name) { return Field(o, name).GetValue(o); }
+
+	static void Set(object o, string name, object value) { Field(o, name).SetValue(o, value); }
 
 	static GameObject Child(GameObject parent, string name, float x = 0)
 	{
