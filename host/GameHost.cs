@@ -11,8 +11,9 @@ using Object = UnityEngine.Object;
 public static class GameHost
 {
 	/// <summary>
-	/// Which root components a scene has where its name differs from its class, and the tags of the
-	/// blank objects that the code finds by tag ("#Tag").
+	/// Which root components a scene has where its name differs from its class, the tags of the
+	/// blank objects that the code finds by tag ("#Tag"), and the names of the tutorial overlays that
+	/// the code finds by name ("Name:Component", or "Name:m_field" for the overlay a field holds).
 	/// </summary>
 	public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
 	{
@@ -83,7 +84,12 @@ public static class GameHost
 				return true;
 			case "pause":
 			case "resume":
+				// As a phone does: leaving the app takes the focus, then pauses; coming back resumes, then focuses.
+				if (words[0] == "pause")
+					Engine.SendToAll("OnApplicationFocus", false);
 				Engine.SendToAll("OnApplicationPause", words[0] == "pause");
+				if (words[0] == "resume")
+					Engine.SendToAll("OnApplicationFocus", true);
 				Engine.Step();
 				return true;
 			case "screen":

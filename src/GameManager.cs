@@ -305,11 +305,13 @@ public class GameManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The gameplay scene is loaded again next; the video health boost stays for it.
+	/// The gameplay scene is loaded again next (its player and castle are read once, so the level
+	/// starts from scratch); the video health boost stays for it.
 	/// </summary>
 	public void OnRestart()
 	{
 		ClearLevel();
+		Destroy(transform.root.gameObject);
 	}
 
 	public void OnExit()

@@ -26,14 +26,17 @@ public class PoolBoss : MonoBehaviour
 			while (free.Count > 0 && spawned == null)
 				spawned = free.Pop();
 		}
+		// The pose is given before the object wakes, so its Awake/OnEnable see (and may change) it.
 		if (spawned == null)
 		{
-			spawned = ((GameObject)Object.Instantiate(transToSpawn.gameObject)).transform;
+			spawned = ((GameObject)Object.Instantiate(transToSpawn.gameObject, position, rotation)).transform;
 			s_prefabOf[spawned] = transToSpawn;
 		}
-
-		spawned.position = position;
-		spawned.rotation = rotation;
+		else
+		{
+			spawned.position = position;
+			spawned.rotation = rotation;
+		}
 		spawned.gameObject.SetActive(true);
 		return spawned;
 	}

@@ -11,12 +11,13 @@ public class LevelTests
 	}
 
 	/// <summary>
-	/// A profile that has seen the first level's dialog, so nothing pauses the level it enters.
+	/// A profile that has seen the first level's dialog (nothing pauses the level) and reached S1F1_2.
 	/// </summary>
 	private static GameDataPlayer Profile(TestGame game)
 	{
 		GameDataPlayer player = TestLevel.Profile(game);
 		InterventionManager.GetInstance().SetInterventionCompleted("forest1_dialog2_seq");
+		GameData.GetInstance().LevelData.UnlockLevel("S1F1_2");
 		return player;
 	}
 

@@ -1,12 +1,12 @@
-using System.Reflection;
+using System.Linq;
 using UnityEngine;
 using Xunit;
-using Object = UnityEngine.Object;
 
+/// <summary>
+/// Tutorials (overlays named by their tutorial IDs) and story dialogs (Popup_Dialog).
+/// </summary>
 public class StoryTests
 {
-	private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.NonPublic;
-
 	private static readonly string[] NewProfile = { "press UIScreen_MainMenu.OnPressedPlay", "wait 2",
 		"press Popup_CreateNewProfile.CreateNewProfile", "press Popup_CreateNewProfile.PressPositiveButton", "wait 5" };
 
@@ -16,24 +16,16 @@ public class StoryTests
 	private static bool Running(string tutorialID)
 	{
 		GameObject overlay = GameObject.Find(tutorialID);
-		return overlay != null && (bool)typeof(BaseTutorial).GetField("m_isTutorialActive", Fields).GetValue(overlay.GetComponent<BaseTutorial>());
+		return overlay != null && TestLevel.Get<bool>(overlay.GetComponent<BaseTutorial>(), "m_isTutorialActive");
 	}
 
 	/// <summary>
-	/// Loads Popup_Dialog with its three portraits (Adonia, Peasant, Diri), as its scene holds them.
+	/// Gives Popup_Dialog its three portraits (Adonia, Peasant, Diri), as its scene holds them.
 	/// </summary>
-	private static GameObject[] Portraits()
+	private static void Portraits()
 	{
-		MethodInfo get = typeof(SSSceneManager).GetMethod("GetScene", Fields);
-		Popup_Dialog dialog = ((SSController)get.Invoke(GameSceneManager.GetInstance(), new object[] { "Popup_Dialog" })).GetComponent<Popup_Dialog>();
-		var portraits = new GameObject[3];
-		for (int i = 0; i < 3; i++)
-		{
-			portraits[i] = new GameObject("Portrait" + i);
-			portraits[i].transform.SetParent(dialog.transform, false);
-		}
-		typeof(Popup_Dialog).GetField("m_characters", Fields).SetValue(dialog, portraits);
-		return portraits;
+		Popup_Dialog dialog = TestLevel.Scene<Popup_Dialog>("Popup_Dialog");
+		TestLevel.Set(dialog, "m_characters", Enumerable.Range(0, 3).Select(i => TestLevel.Make<Transform>(dialog.transform, "Portrait" + i).gameObject).ToArray());
 	}
 
 	/// <summary>
@@ -70,7 +62,7 @@ public class StoryTests
 	}
 
 	[Fact]
-	public void ANewPlayerIsShownIntoTheFirstVillageAndTheStepIsStored()
+	public void ANewPlayerIsLedIntoTheFirstVillageAndAfterTheWinToTheNext()
 	{
 		using (var game = new TestGame())
 		{
@@ -80,6 +72,14 @@ public class StoryTests
 			Assert.False(Running("Tutorial_Scene_Forest_EnterVillage1"));
 			Assert.False(TutorialManager.GetInstance().IsTutorialActive());
 			Assert.False(Saved("GameDataTutorials.Data", "tutorial1_forest1_enter_village1"));
+			TestLevel.Enter(game);
+			TestLevel.KillAll(game);
+			for (int i = 0; i < 30 && !Running("Tutorial_Popup_LevelResults_Continue"); i++)
+				game.Wait(1);
+			Assert.True(Running("Tutorial_Popup_LevelResults_Continue"));
+			game.Restart().Run("press UIScreen_MainMenu.OnPressedPlay", "wait 3");
+			Assert.True(Running("Tutorial_Scene_Forest_EnterVillage2"));
+			Assert.False(Running("Tutorial_Scene_Forest_EnterVillage1"));
 		}
 	}
 
@@ -112,6 +112,57 @@ public class StoryTests
 			game.Restart().Run("press UIScreen_MainMenu.OnPressedPlay", "wait 3");
 			Assert.Null(TutorialManager.GetInstance().GetTutorialSequence("tutorial12_forest3_buy_first_bow"));
 			Assert.False(TutorialManager.GetInstance().GetTutorialSequence("tutorial11_forest3_enter_weapons_shop").IsUnlocked());
+		}
+	}
+
+	[Fact]
+	public void TheSkillsShopTakesTurnsOfDialogAndTutorialForEachFirstSkillThenTheMapsDialogFollows()
+	{
+		using (var game = new TestGame())
+		{
+			Profile(game, "S1F2");
+			Portraits();
+			UIScreen_ShopSkills shop = TestLevel.Scene<UIScreen_ShopSkills>("UIScreen_ShopSkills");
+			TestLevel.Set(shop, "m_skillSets", new[] { new GameObject("Skills"), new GameObject("Spells") });
+			TestLevel.Set(shop, "m_tabs", new[] { TestLevel.Make<UIToggle>(shop.transform, "Tab0"), TestLevel.Make<UIToggle>(shop.transform, "Tab1") });
+			game.Run("press UIScreen_MainMenu.OnPressedPlay", "wait 3");
+			Finish("Tutorial_UIScreen_World_PressButton_SkillsShop");
+			game.Run("press GameSceneManager.ShowPopup UIScreen_ShopSkills", "wait 2");
+			string[] skills = { "skill_criticalshot", "skill_wall1", "spell_explosion1" };
+			string[] overlays = { "BuyDamageSkill", "BuyDefensiveSkill", "BuySpell" };
+			for (int i = 0; i < 3; i++)
+			{
+				Assert.Contains("m_textLabel: FOREST1_DIALOG" + (5 + i) + "_1_1", game.Screen());
+				while (TestLevel.SkipDialog(game))
+					continue;
+				Assert.True(Running("Tutorial_UIScreen_ShopSkills_" + overlays[i]));
+				GameData.GetInstance().GetPlayerData().GiveSkill(skills[i]);
+				Finish("Tutorial_UIScreen_ShopSkills_" + overlays[i]);
+				game.Run("press UIScreen_ShopSkills.CheckForTutorial", "wait 2");
+			}
+			Assert.Contains("m_textLabel: FOREST1_DIALOG8_1_1", game.Screen());
+			while (TestLevel.SkipDialog(game))
+				continue;
+			Assert.True(Running("Tutorial_UIScreen_ShopSkills_Exit"));
+			Finish("Tutorial_UIScreen_ShopSkills_Exit");
+			game.Run("press UIScreen_ShopSkills.GoBackToWorldScreen", "press UIActions.CheckForInterventions", "wait 2");
+			Assert.Contains("m_textLabel: FOREST1_DIALOG9_1_1", game.Screen());
+		}
+	}
+
+	[Fact]
+	public void APlayerWhoAlreadyOwnsTheFirstBowIsNotSentToTheWeaponsShop()
+	{
+		using (var game = new TestGame())
+		{
+			Profile(game, "S1F2", "S1F3");
+			TutorialManager.GetInstance().SetTutorialCompleted("tutorial5_forest1_enter_skills");
+			TutorialManager.GetInstance().SetTutorialCompleted("tutorial8_forest1_buy_first_spell");
+			GameData.GetInstance().GetInventory().AddWeapon("bow_simple");
+			GameData.GetInstance().SaveGame();
+			game.Restart().Run("press UIScreen_MainMenu.OnPressedPlay", "wait 3");
+			Assert.False(Running("Tutorial_UIScreen_World_PressButton_WeaponsShop"));
+			Assert.False(Saved("GameDataTutorials.Data", "tutorial11_forest3_enter_weapons_shop"));
 		}
 	}
 
@@ -174,8 +225,9 @@ public class StoryTests
 		{
 			Profile(game, "S1F2");
 			game.Run("press UIScreen_MainMenu.OnPressedPlay", "wait 2");
-			GameObject[] portraits = Portraits();
+			Finish("Tutorial_UIScreen_World_PressButton_SkillsShop");
 			GameManager level = TestLevel.Enter(game, "S1F2");
+			GameObject[] portraits = TestLevel.Get<GameObject[]>(TestLevel.Scene<Popup_Dialog>("Popup_Dialog"), "m_characters");
 			game.Wait(3);
 			Assert.Contains("m_textLabel: FOREST2_DIALOG1_1_1", game.Screen());
 			Assert.True(portraits[2].activeSelf);
@@ -201,7 +253,7 @@ public class StoryTests
 			game.Run("press GameSceneManager.GoToWorldScene", "wait 3", "press UIScreen_Loading.OnClickScreen", "wait 3");
 			Assert.False(dialogs.IsIntereventionActive());
 			Assert.DoesNotContain("Popup_Dialog", game.Screen());
-			Assert.True(Saved("GameDataInterventions.Data", "forest1_dialog2_seq"));
+			Assert.True(GameData.GetInstance().GetInterventionsData.GetDataDictionary()["forest1_dialog2_seq"]);
 			TestLevel.Enter(game);
 			game.Wait(3);
 			Assert.Contains("m_textLabel: FOREST1_DIALOG2_1_1", game.Screen());

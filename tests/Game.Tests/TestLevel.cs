@@ -77,7 +77,7 @@ public static class TestLevel
 	public static void KillAll(TestGame game, float seconds = 300)
 	{
 		GameManager gm = GameManager.GetInstance();
-		for (float t = 0; t < seconds && gm.IsGameRunning() || SkipDialog(game); t += 0.2f)
+		for (float t = 0; t < seconds && (gm.IsGameRunning() || SkipDialog(game)); t += 0.2f)
 		{
 			AIEnemy enemy = gm.GetEnemies().Select(e => e.GetComponent<AIEnemy>()).FirstOrDefault(e => e.CurrentHealth > 0);
 			if (enemy == null)
@@ -96,7 +96,7 @@ public static class TestLevel
 	/// </summary>
 	public static void LetCastleFall(TestGame game, float seconds = 300)
 	{
-		for (float t = 0; t < seconds && GameManager.GetInstance().IsGameRunning() || SkipDialog(game); t += 1)
+		for (float t = 0; t < seconds && (GameManager.GetInstance().IsGameRunning() || SkipDialog(game)); t += 1)
 			game.Wait(1);
 	}
 
