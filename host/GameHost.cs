@@ -166,6 +166,7 @@ public static class GameHost
 		Engine.Step();
 		Engine.Step();
 		Engine.SetMouse(position, false);
+		IT_Gesture.TouchUp(new Touch { position = position, phase = TouchPhase.Ended });
 		Engine.Step();
 		Engine.Step();
 	}
