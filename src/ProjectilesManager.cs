@@ -130,7 +130,7 @@ public class ProjectilesManager : MonoBehaviour
 	{
 		for (int i = m_projectiles.Count - 1; i >= 0; --i)
 		{
-			if (m_projectiles[i] != null && m_projectiles[i].gameObject.activeInHierarchy)
+			if (m_projectiles[i] != null)
 			{
 				Despawn(m_projectiles[i]);
 			}

@@ -29,11 +29,6 @@ public class SGAchievementCounter : SGAchievement
 		m_currentCount = Clamp(m_currentCount + count);
 	}
 
-	public override void MarkCompleted()
-	{
-		m_currentCount = Target;
-	}
-
 	public override void Save(SGSaveFile saveFile, JSONObject cloudSave)
 	{
 		saveFile.Write<int>(Key, m_currentCount);

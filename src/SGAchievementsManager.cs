@@ -37,8 +37,6 @@ public class SGAchievementsManager : MonoBehaviour
 		}
 		definitions.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
 
-		m_achievements.Clear();
-		m_achievementsByID.Clear();
 		for (int i = 0; i < definitions.Count; i++)
 		{
 			// Every kind counts towards its target; a task is done at its first step.

@@ -9,7 +9,7 @@ public class SGUIButton : UIButton
 	private UILabel m_label = null;
 
 	/// <summary>
-	/// Enables or disables the button: its clicks, its collider and its look (see UIButton.isEnabled).
+	/// Enables or disables the button: its collider and its look (see UIButton.isEnabled).
 	/// </summary>
 	public void SetEnabled(bool isEnabled)
 	{

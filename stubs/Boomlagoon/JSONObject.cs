@@ -25,9 +25,7 @@ namespace Boomlagoon.JSON
 		public JSONValue(JSONObject obj) { if (obj == null) Type = JSONValueType.Null; else { Type = JSONValueType.Object; Obj = obj; } }
 		public JSONValue(JSONArray array) { if (array == null) Type = JSONValueType.Null; else { Type = JSONValueType.Array; Array = array; } }
 
-		public static implicit operator JSONValue(string str) { return new JSONValue(str); }
 		public static implicit operator JSONValue(double number) { return new JSONValue(number); }
-		public static implicit operator JSONValue(bool boolean) { return new JSONValue(boolean); }
 		public static implicit operator JSONValue(JSONObject obj) { return new JSONValue(obj); }
 		public static implicit operator JSONValue(JSONArray array) { return new JSONValue(array); }
 
@@ -70,7 +68,7 @@ namespace Boomlagoon.JSON
 		private readonly List<JSONValue> m_values = new List<JSONValue>();
 
 		public void Add(JSONValue value) { m_values.Add(value); }
-		public JSONValue this[int index] { get { return m_values[index]; } set { m_values[index] = value; } }
+		public JSONValue this[int index] { get { return m_values[index]; } }
 		public int Length { get { return m_values.Count; } }
 
 		internal JToken ToToken()
@@ -92,8 +90,6 @@ namespace Boomlagoon.JSON
 
 		/// <summary>Sets the key, replacing any value it held.</summary>
 		public void Add(string key, JSONValue value) { m_values[key] = value; }
-		public void Remove(string key) { m_values.Remove(key); }
-		public bool ContainsKey(string key) { return m_values.ContainsKey(key); }
 
 		public JSONValue GetValue(string key)
 		{
@@ -101,13 +97,7 @@ namespace Boomlagoon.JSON
 			return m_values.TryGetValue(key, out value) ? value : null;
 		}
 
-		public JSONValue this[string key] { get { return GetValue(key); } set { m_values[key] = value; } }
-
-		public string GetString(string key) { JSONValue v = GetValue(key); return v != null && v.Type == JSONValueType.String ? v.Str : null; }
 		public double GetNumber(string key) { JSONValue v = GetValue(key); return v != null && v.Type == JSONValueType.Number ? v.Number : double.NaN; }
-		public bool GetBoolean(string key) { JSONValue v = GetValue(key); return v != null && v.Type == JSONValueType.Boolean && v.Boolean; }
-		public JSONObject GetObject(string key) { JSONValue v = GetValue(key); return v != null && v.Type == JSONValueType.Object ? v.Obj : null; }
-		public JSONArray GetArray(string key) { JSONValue v = GetValue(key); return v != null && v.Type == JSONValueType.Array ? v.Array : null; }
 
 		/// <summary>Null when the text is not a JSON object.</summary>
 		public static JSONObject Parse(string text)

@@ -12,13 +12,9 @@ public class SPFacebook : SA_Singleton<SPFacebook>
 	}
 }
 
-public class FB_Result
+public class FB_AppRequestResult
 {
-	public bool IsSucceeded { get; protected set; }
-}
-
-public class FB_AppRequestResult : FB_Result
-{
+	public bool IsSucceeded { get; private set; }
 	public string ReuqestId { get; private set; }
 	public List<string> Recipients { get; private set; }
 }

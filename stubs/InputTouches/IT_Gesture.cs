@@ -8,12 +8,6 @@ public class DragInfo
 {
 	public Vector2 pos;
 	public Vector2 delta;
-	public int fingerCount = 1;
-	public bool isMouse;
-
-	public DragInfo()
-	{
-	}
 
 	public DragInfo(Vector2 pos, Vector2 delta)
 	{

@@ -1,4 +1,4 @@
-// Stand-in for LeanTween (value, rotate, rotateAroundLocal, cancel) and LTDescr/LeanTweenType: tweens run over stepped
+// Stand-in for LeanTween (value, rotate, rotateAroundLocal, cancel, cancelAll) and LTDescr/LeanTweenType: tweens run over stepped
 // time in the Update of one hidden runner object (made on first use, DontDestroyOnLoad); a few eases only.
 using System;
 using System.Collections.Generic;
@@ -6,11 +6,8 @@ using UnityEngine;
 
 public enum LeanTweenType
 {
-	notUsed,
 	linear,
-	easeInQuad,
 	easeOutQuad,
-	easeInOutQuad,
 	easeShake,
 }
 
@@ -23,66 +20,39 @@ public class LTDescr
 		RotateAroundLocal,
 	}
 
-	private static int s_nextId;
-
-	public readonly int id;
-	public GameObject gameObject;
-	public float time;
-	public float delay;
-	public float passed;
-	public Vector3 from;
-	public Vector3 to;
-	public bool useUnscaledTime;
-
+	internal GameObject gameObject;
+	internal float time;
+	internal float passed;
+	internal Vector3 from;
+	internal Vector3 to;
+	internal bool useUnscaledTime;
 	internal Kind kind;
 	internal Vector3 axis;
 	internal Quaternion startRotation;
 	internal bool cancelled;
 	internal LeanTweenType ease = LeanTweenType.linear;
-	internal int loops = 1;				// -1 forever
-	internal bool pingPong;
+	internal bool loop;
 	internal Action<float> onUpdate;
 	internal Action onComplete;
-
-	internal LTDescr()
-	{
-		id = ++s_nextId;
-	}
 
 	public LTDescr setOnUpdate(Action<float> onUpdate) { this.onUpdate = onUpdate; return this; }
 	public LTDescr setOnComplete(Action onComplete) { this.onComplete = onComplete; return this; }
 	public LTDescr setEase(LeanTweenType ease) { this.ease = ease; return this; }
-	public LTDescr setDelay(float delay) { this.delay = delay; return this; }
 	public LTDescr setIgnoreTimeScale(bool useUnscaledTime) { this.useUnscaledTime = useUnscaledTime; return this; }
 	public LTDescr setTo(Vector3 to) { this.to = to; return this; }
-	public LTDescr setLoopClamp() { loops = -1; pingPong = false; return this; }
-	public LTDescr setLoopPingPong() { loops = -1; pingPong = true; return this; }
+	public LTDescr setLoopClamp() { loop = true; return this; }
 
 	/// <summary>Advances by dt; true once the tween has ended (after its last update, before onComplete).</summary>
 	internal bool Step(float dt)
 	{
-		if (delay > 0f)
-		{
-			delay -= dt;
-			if (delay > 0f)
-				return false;
-			dt = -delay;
-			delay = 0f;
-		}
 		passed += dt;
 		bool ended = false;
 		float ratio;
 		if (time <= 0f || passed >= time)
 		{
-			if (loops < 0)
+			if (loop)
 			{
 				passed = time > 0f ? passed % time : 0f;
-				if (pingPong)
-				{
-					Vector3 start = from;
-					from = to;
-					to = start;
-				}
 				ratio = time > 0f ? passed / time : 1f;
 			}
 			else
@@ -103,9 +73,7 @@ public class LTDescr
 	{
 		switch (ease)
 		{
-			case LeanTweenType.easeInQuad: return t * t;
 			case LeanTweenType.easeOutQuad: return -t * (t - 2f);
-			case LeanTweenType.easeInOutQuad: return t < 0.5f ? 2f * t * t : -1f + (4f - 2f * t) * t;
 			case LeanTweenType.easeShake: return Mathf.Sin(t * Mathf.PI * 2f);		// out to +1, back through -1, home
 			default: return t;
 		}
@@ -212,30 +180,11 @@ public class LeanTween : MonoBehaviour
 		return d;
 	}
 
-	public static bool isTweening(GameObject gameObject)
-	{
-		for (int i = 0; i < s_tweens.Count; i++)
-		{
-			if (s_tweens[i].gameObject == gameObject)
-				return true;
-		}
-		return false;
-	}
-
 	public static void cancel(GameObject gameObject)
 	{
 		for (int i = s_tweens.Count - 1; i >= 0; i--)
 		{
 			if (s_tweens[i].gameObject == gameObject)
-				Remove(s_tweens[i]);
-		}
-	}
-
-	public static void cancel(int id)
-	{
-		for (int i = s_tweens.Count - 1; i >= 0; i--)
-		{
-			if (s_tweens[i].id == id)
 				Remove(s_tweens[i]);
 		}
 	}

@@ -1,5 +1,4 @@
-// Stand-in for DarkTonic's MasterAudio: keeps the volumes, the mute flag and the playlist that would play;
-// plays nothing. The single playlist controller is made on first use.
+// Stand-in for DarkTonic's MasterAudio: keeps the volumes and the mute flag; plays nothing. The single playlist controller is made on first use.
 using UnityEngine;
 
 namespace DarkTonic.MasterAudio
@@ -20,12 +19,6 @@ namespace DarkTonic.MasterAudio
 
 		public static bool PlaylistsMuted { get; private set; }
 
-		/// <summary>The playlist that would be playing, or null.</summary>
-		public static string CurrentPlaylist { get; private set; }
-
-		/// <summary>The last sound asked for.</summary>
-		public static string LastSound { get; private set; }
-
 		public static PlaylistController OnlyPlaylistController
 		{
 			get
@@ -45,9 +38,8 @@ namespace DarkTonic.MasterAudio
 			s_instance = this;
 		}
 
-		public static void PlaySound(string sType, float volumePercentage = 1f)
+		public static void PlaySound(string sType)
 		{
-			LastSound = sType;
 		}
 
 		public static void MutePlaylist()
@@ -62,12 +54,10 @@ namespace DarkTonic.MasterAudio
 
 		public static void StartPlaylist(string playlistName)
 		{
-			CurrentPlaylist = playlistName;
 		}
 
 		public static void StopPlaylist()
 		{
-			CurrentPlaylist = null;
 		}
 	}
 

@@ -1,5 +1,5 @@
 // Stand-in for the legacy Standard Assets MeshCombineUtility: Combine joins the instances' vertices (moved by their
-// matrices) and the triangles of their chosen submeshes into one Mesh. No normals, UVs or strips.
+// matrices) and the triangles of their chosen submeshes into one Mesh. No normals or UVs.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -12,7 +12,7 @@ public class MeshCombineUtility
 		public Matrix4x4 transform;
 	}
 
-	public static Mesh Combine(MeshInstance[] combines, bool generateStrips = false)
+	public static Mesh Combine(MeshInstance[] combines)
 	{
 		List<Vector3> vertices = new List<Vector3>();
 		List<int> triangles = new List<int>();

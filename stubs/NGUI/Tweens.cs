@@ -1,5 +1,5 @@
 // Stand-in for NGUI's tweens (UITweener, TweenAlpha, TweenScale, TweenPosition, TweenColor): run in Update over
-// stepped time (unscaled when ignoreTimeScale), linear curve, delay, Once/Loop/PingPong, onFinished EventDelegates.
+// stepped unscaled time, linear curve, delay, Once/PingPong, onFinished EventDelegates.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,12 +8,10 @@ public abstract class UITweener : MonoBehaviour
 	public enum Style
 	{
 		Once,
-		Loop,
 		PingPong,
 	}
 
 	public Style style = Style.Once;
-	public bool ignoreTimeScale = true;
 	public float delay;
 	public float duration = 1f;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
@@ -27,14 +25,13 @@ public abstract class UITweener : MonoBehaviour
 	public float tweenFactor
 	{
 		get { return m_factor; }
-		set { m_factor = Mathf.Clamp01(value); }
 	}
 
 	/// <summary>Advances one frame. A finished Once tween disables itself first and then runs onFinished,
 	/// so a callback may restart it or replace the list.</summary>
 	protected void Update()
 	{
-		float dt = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
+		float dt = Time.unscaledDeltaTime;
 		if (!m_started)
 		{
 			m_started = true;
@@ -49,11 +46,7 @@ public abstract class UITweener : MonoBehaviour
 			m_delayLeft = 0f;
 		}
 		m_factor += (duration > 0f ? dt / duration : 1f) * m_direction;
-		if (style == Style.Loop)
-		{
-			m_factor -= Mathf.Floor(m_factor);
-		}
-		else if (style == Style.PingPong && (m_factor > 1f || m_factor < 0f))
+		if (style == Style.PingPong && (m_factor > 1f || m_factor < 0f))
 		{
 			m_factor = m_factor > 1f ? 2f - m_factor : -m_factor;
 			m_factor = Mathf.Clamp01(m_factor);
@@ -62,40 +55,26 @@ public abstract class UITweener : MonoBehaviour
 		if (style == Style.Once && (duration <= 0f || (m_direction > 0 ? m_factor >= 1f - 1e-4f : m_factor <= 1e-4f)))
 		{
 			m_factor = m_direction > 0 ? 1f : 0f;
-			Sample(m_factor, true);
+			OnUpdate(m_factor);
 			enabled = false;
 			EventDelegate.Execute(onFinished);
 			return;
 		}
-		Sample(m_factor, false);
+		OnUpdate(m_factor);
 	}
 
-	public void Sample(float factor, bool isFinished)
-	{
-		OnUpdate(Mathf.Clamp01(factor), isFinished);
-	}
-
-	protected abstract void OnUpdate(float factor, bool isFinished);
+	/// <summary>Applies the value at factor (0..1).</summary>
+	protected abstract void OnUpdate(float factor);
 
 	public void Play()
 	{
-		Play(true);
-	}
-
-	public void Play(bool forward)
-	{
-		m_direction = forward ? 1 : -1;
+		m_direction = 1;
 		enabled = true;
 	}
 
 	public void PlayForward()
 	{
-		Play(true);
-	}
-
-	public void PlayReverse()
-	{
-		Play(false);
+		Play();
 	}
 
 	/// <summary>Back to the start of the current direction (the delay runs again), value applied at once.</summary>
@@ -103,32 +82,12 @@ public abstract class UITweener : MonoBehaviour
 	{
 		m_started = false;
 		m_factor = m_direction < 0 ? 1f : 0f;
-		Sample(m_factor, false);
-	}
-
-	public void SetOnFinished(EventDelegate.Callback del)
-	{
-		EventDelegate.Set(onFinished, del);
+		OnUpdate(m_factor);
 	}
 
 	public void SetOnFinished(EventDelegate del)
 	{
 		EventDelegate.Set(onFinished, del);
-	}
-
-	public void AddOnFinished(EventDelegate.Callback del)
-	{
-		EventDelegate.Add(onFinished, del);
-	}
-
-	public void AddOnFinished(EventDelegate del)
-	{
-		EventDelegate.Add(onFinished, del);
-	}
-
-	public void RemoveOnFinished(EventDelegate del)
-	{
-		onFinished.Remove(del);
 	}
 
 	/// <summary>The tween of type T on go (added if missing), set to play forward once from the start.</summary>
@@ -151,7 +110,7 @@ public abstract class UITweener : MonoBehaviour
 	{
 		if (duration <= 0f)
 		{
-			Sample(1f, true);
+			OnUpdate(1f);
 			enabled = false;
 		}
 	}
@@ -202,7 +161,7 @@ public class TweenAlpha : UITweener
 		}
 	}
 
-	protected override void OnUpdate(float factor, bool isFinished)
+	protected override void OnUpdate(float factor)
 	{
 		value = from + (to - from) * factor;
 	}
@@ -229,7 +188,7 @@ public class TweenScale : UITweener
 		set { transform.localScale = value; }
 	}
 
-	protected override void OnUpdate(float factor, bool isFinished)
+	protected override void OnUpdate(float factor)
 	{
 		value = from * (1f - factor) + to * factor;
 	}
@@ -256,7 +215,7 @@ public class TweenPosition : UITweener
 		set { transform.localPosition = value; }
 	}
 
-	protected override void OnUpdate(float factor, bool isFinished)
+	protected override void OnUpdate(float factor)
 	{
 		value = from * (1f - factor) + to * factor;
 	}
@@ -299,7 +258,7 @@ public class TweenColor : UITweener
 		}
 	}
 
-	protected override void OnUpdate(float factor, bool isFinished)
+	protected override void OnUpdate(float factor)
 	{
 		value = from * (1f - factor) + to * factor;
 	}

@@ -1,36 +1,17 @@
 // Stand-in for NGUI's controls (buttons, progress bars/sliders/scroll bars, toggles, input, popup list, grid,
-// scroll view, centre-on-child, UICamera, UIFollowTarget): real state and onChange/onClick EventDelegates; no input, no drawing.
-using System.Collections.Generic;
+// scroll view, centre-on-child, UICamera, UIFollowTarget): they hold their state; no input, no drawing.
 using UnityEngine;
 
-public class UIWidgetContainer : MonoBehaviour
-{
-}
-
-public class UIButtonColor : UIWidgetContainer
+public class UIButton : MonoBehaviour
 {
 	public Color disabledColor = Color.grey;
 
-	protected bool m_isEnabled = true;
-
-	public virtual bool isEnabled
-	{
-		get { return enabled && m_isEnabled; }
-		set { m_isEnabled = value; }
-	}
-}
-
-public class UIButton : UIButtonColor
-{
-	public static UIButton current;
-
-	public List<EventDelegate> onClick = new List<EventDelegate>();
-
+	private bool m_isEnabled = true;
 	private Color m_defaultColor;
 	private bool m_hasDefaultColor;
 
 	/// <summary>Turning it off disables its colliders and tints its widget with disabledColor.</summary>
-	public override bool isEnabled
+	public bool isEnabled
 	{
 		get { return enabled && m_isEnabled; }
 		set
@@ -50,45 +31,20 @@ public class UIButton : UIButtonColor
 			widgets[0].color = value ? m_defaultColor : disabledColor;
 		}
 	}
-
-	/// <summary>What UICamera sends on a click: runs onClick while the button is enabled.</summary>
-	protected virtual void OnClick()
-	{
-		if (!isEnabled)
-			return;
-		UIButton previous = current;
-		current = this;
-		EventDelegate.Execute(onClick);
-		current = previous;
-	}
 }
 
-public class UIProgressBar : UIWidgetContainer
+public class UIProgressBar : MonoBehaviour
 {
-	public static UIProgressBar current;
-
-	public List<EventDelegate> onChange = new List<EventDelegate>();
-
 	[SerializeField]
 	protected float mValue = 1f;
 
 	private float m_alpha = 1f;
 
-	/// <summary>0..1; a change runs onChange.</summary>
+	/// <summary>0..1.</summary>
 	public float value
 	{
 		get { return mValue; }
-		set
-		{
-			float v = Mathf.Clamp01(value);
-			if (v == mValue)
-				return;
-			mValue = v;
-			UIProgressBar previous = current;
-			current = this;
-			EventDelegate.Execute(onChange);
-			current = previous;
-		}
+		set { mValue = Mathf.Clamp01(value); }
 	}
 
 	/// <summary>Applied to the widgets under the bar.</summary>
@@ -117,40 +73,19 @@ public class UIScrollBar : UISlider
 {
 }
 
-public class UIToggle : UIWidgetContainer
+public class UIToggle : MonoBehaviour
 {
-	public static UIToggle current;
-
-	public List<EventDelegate> onChange = new List<EventDelegate>();
-
 	[SerializeField]
 	private bool mIsActive;
 
-	public bool value
-	{
-		get { return mIsActive; }
-		set { Set(value); }
-	}
-
-	/// <summary>A change runs onChange.</summary>
 	public void Set(bool state)
 	{
-		if (state == mIsActive)
-			return;
 		mIsActive = state;
-		UIToggle previous = current;
-		current = this;
-		EventDelegate.Execute(onChange);
-		current = previous;
 	}
 }
 
 public class UIInput : MonoBehaviour
 {
-	public static UIInput current;
-
-	public List<EventDelegate> onChange = new List<EventDelegate>();
-
 	[SerializeField]
 	private string mValue = "";
 
@@ -159,93 +94,38 @@ public class UIInput : MonoBehaviour
 	/// <summary>The label that shows the typed text (joined in the prefab).</summary>
 	public UILabel label;
 
-	/// <summary>A change shows in the label and runs onChange.</summary>
+	/// <summary>A change shows in the label.</summary>
 	public string value
 	{
 		get { return mValue; }
 		set
 		{
-			string v = value ?? "";
-			if (v == mValue)
-				return;
-			mValue = v;
+			mValue = value ?? "";
 			if (label != null)
-				label.text = v;
-			UIInput previous = current;
-			current = this;
-			EventDelegate.Execute(onChange);
-			current = previous;
+				label.text = mValue;
 		}
 	}
 }
 
-public class UIPopupList : UIWidgetContainer
+public class UIPopupList : MonoBehaviour
 {
-	public static UIPopupList current;
-
-	public List<string> items = new List<string>();
-	public List<EventDelegate> onChange = new List<EventDelegate>();
-
-	[SerializeField]
-	private string mSelectedItem;
-
-	public string value
-	{
-		get { return mSelectedItem; }
-		set
-		{
-			if (value == mSelectedItem)
-				return;
-			mSelectedItem = value;
-			UIPopupList previous = current;
-			current = this;
-			EventDelegate.Execute(onChange);
-			current = previous;
-		}
-	}
+	public string value;
 }
 
-public class UIGrid : UIWidgetContainer
+public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement
-	{
-		Horizontal,
-		Vertical,
-	}
-
-	public Arrangement arrangement = Arrangement.Horizontal;
 	public float cellWidth = 200f;
-	public float cellHeight = 200f;
-	/// <summary>Cells per row (column when vertical); 0 puts everything on one line.</summary>
-	public int maxPerLine;
-	public bool hideInactive = true;
 
-	/// <summary>The children that take a cell, in hierarchy order.</summary>
-	public List<Transform> GetChildList()
+	/// <summary>Places the active children in one row, a cell apart, in hierarchy order.</summary>
+	public void Reposition()
 	{
-		List<Transform> list = new List<Transform>();
 		Transform t = transform;
+		int cell = 0;
 		for (int i = 0; i < t.childCount; i++)
 		{
 			Transform child = t.GetChild(i);
-			if (!hideInactive || child.gameObject.activeSelf)
-				list.Add(child);
-		}
-		return list;
-	}
-
-	/// <summary>Places the children cell by cell, left to right and top to bottom (columns first when vertical).</summary>
-	public virtual void Reposition()
-	{
-		List<Transform> list = GetChildList();
-		for (int i = 0; i < list.Count; i++)
-		{
-			int along = maxPerLine > 0 ? i % maxPerLine : i;
-			int across = maxPerLine > 0 ? i / maxPerLine : 0;
-			float z = list[i].localPosition.z;
-			list[i].localPosition = arrangement == Arrangement.Horizontal
-				? new Vector3(along * cellWidth, -across * cellHeight, z)
-				: new Vector3(across * cellWidth, -along * cellHeight, z);
+			if (child.gameObject.activeSelf)
+				child.localPosition = new Vector3(cell++ * cellWidth, 0f, child.localPosition.z);
 		}
 	}
 }

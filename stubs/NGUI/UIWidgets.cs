@@ -1,5 +1,5 @@
 // Stand-in for NGUI's widgets (UIRect, UIWidget, UIBasicSprite, UISprite, UITexture, UILabel, UIPanel):
-// they hold their state (text, sprite name, colour, alpha, size, fill, clipping offset); nothing is drawn.
+// they hold their state (text, sprite name, colour, alpha, fill, clipping offset); nothing is drawn.
 using UnityEngine;
 
 public abstract class UIRect : MonoBehaviour
@@ -19,10 +19,6 @@ public abstract class UIRect : MonoBehaviour
 public class UIWidget : UIRect
 {
 	protected Color m_color = Color.white;
-
-	public int width = 100;
-	public int height = 100;
-	public int depth;
 
 	public Color color
 	{

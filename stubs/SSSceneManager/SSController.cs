@@ -16,10 +16,6 @@ public class SSController : MonoBehaviour
 	{
 	}
 
-	public virtual void Start()
-	{
-	}
-
 	public virtual void OnEnable()
 	{
 	}

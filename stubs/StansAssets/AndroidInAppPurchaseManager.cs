@@ -59,7 +59,6 @@ public class BillingResult
 	public string message { get; private set; }
 	public GooglePurchaseTemplate purchase { get; private set; }
 	public bool isSuccess { get { return response == AndroidInAppPurchaseManager.BILLING_RESPONSE_RESULT_OK; } }
-	public bool isFailure { get { return !isSuccess; } }
 }
 
 public class AndroidInventory
@@ -77,7 +76,6 @@ public class GoogleProductTemplate
 {
 	public string SKU;
 	public string LocalizedPrice;
-	public string Title;
 }
 
 public class GooglePurchaseTemplate

@@ -8,25 +8,18 @@ namespace UnityEngine
     public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
     public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1, BasedOnClipBounds = 2, BasedOnUserBounds = 3 }
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-    public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-    public enum AnimationBlendMode { Blend = 0, Additive = 1 }
-
-    public class Motion : Object { }
 
     /// <summary>A clip without data: 1 second long unless set.</summary>
-    public class AnimationClip : Motion
+    public class AnimationClip : Object
     {
         public float length { get; set; } = 1;
-        public float frameRate { get; set; } = 60;
         public WrapMode wrapMode { get; set; }
         public bool legacy { get; set; } = true;
         public AnimationClip() { }
     }
 
-    public class TrackedReference { }
-
     [Serializable]
-    public class AnimationState : TrackedReference
+    public class AnimationState
     {
         internal string m_name;
         public AnimationClip clip { get; internal set; }
@@ -37,7 +30,6 @@ namespace UnityEngine
         public float weight { get; set; } = 1;
         public int layer { get; set; }
         public WrapMode wrapMode { get; set; }
-        public AnimationBlendMode blendMode { get; set; }
         public float length { get { return clip != null ? clip.length : 1; } }
         public float normalizedTime { get { return length > 0 ? time / length : 0; } set { time = value * length; } }
     }
@@ -48,7 +40,6 @@ namespace UnityEngine
         public AnimationClip clip { get; set; }
         public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
-        public bool animatePhysics { get; set; }
         public AnimationCullingType cullingType { get; set; }
 
         AnimationState State(string name, bool create)
@@ -73,7 +64,6 @@ namespace UnityEngine
         public AnimationState this[string name] { get { return State(name, true); } }
         public bool isPlaying { get { return m_states.Exists(s => s.enabled); } }
         public bool IsPlaying(string name) { AnimationState s = State(name, false); return s != null && s.enabled; }
-        public int GetClipCount() { return m_states.Count; }
         public AnimationClip GetClip(string name) { AnimationState s = State(name, false); return s == null ? null : s.clip; }
         public void AddClip(AnimationClip clip, string newName)
         {
@@ -82,8 +72,6 @@ namespace UnityEngine
             Add(clip, newName);
         }
         public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame, bool addLoopFrame = false) { AddClip(clip, newName); }
-        public void RemoveClip(string clipName) { m_states.RemoveAll(s => s.name == clipName); }
-        public void RemoveClip(AnimationClip clip) { m_states.RemoveAll(s => s.clip == clip); }
 
         public bool Play() { return Play(PlayMode.StopSameLayer); }
         public bool Play(PlayMode mode)
@@ -102,14 +90,9 @@ namespace UnityEngine
             if (!s.enabled) { s.enabled = true; s.time = 0; }
             return true;
         }
-        public void CrossFade(string animation, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer) { Play(animation, mode); }
-        public AnimationState PlayQueued(string animation, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer) { Play(animation, mode); return State(animation, true); }
-        public AnimationState CrossFadeQueued(string animation, float fadeLength = 0.3f, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer) { return PlayQueued(animation, queue, mode); }
         public void Blend(string animation, float targetWeight = 1, float fadeLength = 0.3f) { AnimationState s = State(animation, true); s.weight = targetWeight; s.enabled = true; }
         public void Stop() { foreach (AnimationState s in m_states) { s.enabled = false; s.time = 0; } }
         public void Stop(string name) { AnimationState s = State(name, false); if (s != null) { s.enabled = false; s.time = 0; } }
-        public void Rewind() { foreach (AnimationState s in m_states) s.time = 0; }
-        public void Rewind(string name) { AnimationState s = State(name, false); if (s != null) s.time = 0; }
         public void Sample() { }
         public IEnumerator GetEnumerator() { return m_states.ToArray().GetEnumerator(); }
 

@@ -16,37 +16,18 @@ namespace UnityEngine
         internal static bool s_inFixed;
         public static float time { get { return (float)(s_inFixed ? s_fixedTime : s_time); } }
         public static float deltaTime { get { return s_inFixed ? s_fixedDelta : s_delta; } }
-        public static float smoothDeltaTime { get { return s_delta; } }
         public static float unscaledDeltaTime { get { return s_unscaledDelta; } }
-        public static float unscaledTime { get { return (float)s_unscaledTime; } }
-        public static float realtimeSinceStartup { get { return (float)s_unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return (float)s_time; } }
-        public static float fixedTime { get { return (float)s_fixedTime; } }
         public static float fixedDeltaTime { get { return s_fixedDelta; } set { s_fixedDelta = Math.Max(value, 0.0001f); } }
-        public static float maximumDeltaTime { get; set; }
         public static float timeScale { get { return s_timeScale; } set { s_timeScale = Math.Max(0, value); } }
-        public static int frameCount { get { return s_frame; } }
     }
 
     public class YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction { internal readonly float m_seconds; public WaitForSeconds(float seconds) { m_seconds = seconds; } }
-    public sealed class WaitForSecondsRealtime : YieldInstruction { internal readonly float m_seconds; public WaitForSecondsRealtime(float time) { m_seconds = time; } }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-    /// <summary>An IEnumerator whose MoveNext is keepWaiting: runs as a nested coroutine.</summary>
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public void Reset() { }
-    }
-    public sealed class WaitUntil : CustomYieldInstruction { readonly Func<bool> m_p; public WaitUntil(Func<bool> predicate) { m_p = predicate; } public override bool keepWaiting { get { return !m_p(); } } }
-    public sealed class WaitWhile : CustomYieldInstruction { readonly Func<bool> m_p; public WaitWhile(Func<bool> predicate) { m_p = predicate; } public override bool keepWaiting { get { return m_p(); } } }
 
     public sealed class Coroutine : YieldInstruction
     {
-        internal enum Wait { Frame, Seconds, Realtime, EndOfFrame, Fixed, Nested }
+        internal enum Wait { Frame, Seconds, EndOfFrame, Nested }
         internal MonoBehaviour m_owner;
         internal IEnumerator m_routine;
         internal string m_method;
@@ -72,7 +53,6 @@ namespace UnityEngine
         static readonly Queue<KeyValuePair<Vector2, bool>> s_mouse = new Queue<KeyValuePair<Vector2, bool>>();
         static GameObject s_mouseTarget;
         static bool s_inStep, s_endOfFramePassed;
-        static int s_fixedCount;
 
         // ---- the host's calls ----
 
@@ -97,8 +77,6 @@ namespace UnityEngine
                 {
                     CallAll("FixedUpdate");
                     Physics.Simulate(Time.s_fixedDelta);
-                    s_fixedCount++;
-                    Resume(Coroutine.Wait.Fixed);
                 }
                 finally { Time.s_inFixed = false; }
             }
@@ -376,7 +354,6 @@ namespace UnityEngine
             return null;
         }
 
-        internal static bool HasMessage(Object target, string name) { return Methods(target.GetType(), name).Length > 0; }
 
         /// <summary>Calls a message by name; exceptions are logged, not thrown (as Unity). Returns false when there is no such method.</summary>
         internal static bool Send(Object target, string name, object arg)
@@ -456,9 +433,7 @@ namespace UnityEngine
             object y = co.m_routine.Current;
             co.m_waitFor = null;
             if (y is WaitForSeconds) { co.m_wait = Coroutine.Wait.Seconds; co.m_until = Time.s_time + ((WaitForSeconds)y).m_seconds; }
-            else if (y is WaitForSecondsRealtime) { co.m_wait = Coroutine.Wait.Realtime; co.m_until = Time.s_unscaledTime + ((WaitForSecondsRealtime)y).m_seconds; }
             else if (y is WaitForEndOfFrame) { co.m_wait = Coroutine.Wait.EndOfFrame; co.m_until = s_inStep && !s_endOfFramePassed ? Time.s_frame : Time.s_frame + 1; }
-            else if (y is WaitForFixedUpdate) { co.m_wait = Coroutine.Wait.Fixed; co.m_until = s_fixedCount + 1; }
             else if (y is Coroutine || y is IEnumerator)
             {
                 Coroutine child = y as Coroutine ?? StartCoroutine(co.m_owner, (IEnumerator)y, null);
@@ -493,9 +468,7 @@ namespace UnityEngine
                 {
                     case Coroutine.Wait.Frame: ready = phase == Coroutine.Wait.Frame && Time.s_frame >= co.m_until; break;
                     case Coroutine.Wait.Seconds: ready = phase == Coroutine.Wait.Frame && Time.s_time >= co.m_until - 1e-5; break;
-                    case Coroutine.Wait.Realtime: ready = phase == Coroutine.Wait.Frame && Time.s_unscaledTime >= co.m_until - 1e-5; break;
                     case Coroutine.Wait.EndOfFrame: ready = phase == Coroutine.Wait.EndOfFrame && Time.s_frame >= co.m_until; break;
-                    case Coroutine.Wait.Fixed: ready = phase == Coroutine.Wait.Fixed && s_fixedCount >= co.m_until; break;
                     default: ready = false; break;
                 }
                 if (ready) Advance(co);
@@ -514,7 +487,6 @@ namespace UnityEngine
             s_invokes.Add(new InvokeCall { target = target, method = method, time = Time.s_time + delay, repeat = repeat });
         }
         internal static void CancelInvokes(MonoBehaviour target, string method) { s_invokes.RemoveAll(i => i.target == (object)target && (method == null || i.method == method)); }
-        internal static bool IsInvoking(MonoBehaviour target, string method) { return s_invokes.Exists(i => i.target == (object)target && (method == null || i.method == method)); }
 
         static void RunInvokes()
         {

@@ -11,12 +11,10 @@ namespace UnityEngine
         internal readonly int m_instanceId = ++s_nextId;
         internal string m_name = "";
         internal bool m_destroyed;
-        public HideFlags hideFlags { get; set; }
 
         public string name { get { return GetName(); } set { SetName(value); } }
         internal virtual string GetName() { return m_name; }
         internal virtual void SetName(string value) { m_name = value; }
-        public int GetInstanceID() { return m_instanceId; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_destroyed; }
@@ -40,9 +38,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Engine.Destroy(obj, 0); }
         public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj); }
-        public static void DestroyObject(Object obj) { Engine.Destroy(obj, 0); }
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target is Component ? ((Component)target).gameObject : null);
@@ -81,7 +76,6 @@ namespace UnityEngine
         public bool isStatic { get; set; }
         public int layer { get; set; }
         public string tag { get { return m_tag; } set { m_tag = value; } }
-        public bool CompareTag(string t) { return m_tag == t; }
 
         public void SetActive(bool value)
         {
@@ -151,7 +145,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return Collect<T>(this, false, true, includeInactive); }
 
         static Component[] Cast(Component[] all, Type type) { return Array.FindAll(all, c => type.IsInstanceOfType(c)); }
         static T[] Collect<T>(GameObject go, bool children, bool parents, bool inactive)
@@ -208,8 +201,7 @@ namespace UnityEngine
             foreach (GameObject go in Engine.s_objects) if (go.m_name == name && go.activeInHierarchy) return go;
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag)
+        public static GameObject FindWithTag(string tag)
         {
             foreach (GameObject go in Engine.s_objects) if (go.m_tag == tag && go.activeInHierarchy) return go;
             return null;
@@ -225,7 +217,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return m_go; } }
         public Transform transform { get { return m_go == null ? null : m_go.m_transform; } }
         public string tag { get { return m_go.tag; } set { m_go.tag = value; } }
-        public bool CompareTag(string t) { return m_go.CompareTag(t); }
         internal override string GetName() { return m_go != null ? m_go.m_name : m_name; }
         internal override void SetName(string value) { if (m_go != null) m_go.m_name = value; else m_name = value; }
         internal virtual bool IsEnabled { get { return true; } }
@@ -248,7 +239,6 @@ namespace UnityEngine
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return m_go.GetComponentsInChildren(type, includeInactive); }
         public T GetComponentInParent<T>() { return m_go.GetComponentInParent<T>(); }
         public Component GetComponentInParent(Type type) { return m_go.GetComponentInParent(type); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return m_go.GetComponentsInParent<T>(includeInactive); }
         public void SendMessage(string methodName) { m_go.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { m_go.SendMessage(methodName, value); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { m_go.SendMessage(methodName, value, options); }
@@ -265,16 +255,13 @@ namespace UnityEngine
             get { return m_enabled; }
             set { if (m_enabled != value) { m_enabled = value; Engine.EnabledChanged(this); } }
         }
-        public bool isActiveAndEnabled { get { return m_enabled && m_go != null && m_go.activeInHierarchy; } }
         internal override bool IsEnabled { get { return m_enabled; } }
     }
 
     public class MonoBehaviour : Behaviour
     {
         internal bool m_started;
-        public bool useGUILayout { get; set; }
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
         public Coroutine StartCoroutine(string methodName, object value)
         {
@@ -285,12 +272,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
         public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Engine.CancelInvokes(this, null); }
-        public void CancelInvoke(string methodName) { Engine.CancelInvokes(this, methodName); }
-        public bool IsInvoking() { return Engine.IsInvoking(this, null); }
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class ScriptableObject : Object
@@ -315,7 +296,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return m_localPosition; } set { m_localPosition = value; } }
         public Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = value; } }
         public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; } }
-        public Vector3 localEulerAngles { get { return m_localRotation.eulerAngles; } set { m_localRotation = Quaternion.Euler(value); } }
         public Vector3 position
         {
             get { return m_parent == null ? m_localPosition : m_parent.TransformPoint(m_localPosition); }
@@ -331,7 +311,6 @@ namespace UnityEngine
         public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
         public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-        public bool hasChanged { get; set; }
 
         public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
         public Transform root { get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
@@ -339,16 +318,6 @@ namespace UnityEngine
         public Transform GetChild(int index) { return m_children[index]; }
         public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
         public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
-        public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.m_children.IndexOf(this); }
-        public void SetSiblingIndex(int index)
-        {
-            if (m_parent == null) return;
-            m_parent.m_children.Remove(this);
-            m_parent.m_children.Insert(Mathf.Clamp(index, 0, m_parent.m_children.Count), this);
-        }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void DetachChildren() { foreach (Transform c in m_children.ToArray()) c.SetParent(null); }
 
         /// <summary>Child by name, or a path "a/b/c" of child names (inactive children too).</summary>
         public Transform Find(string path)
@@ -363,7 +332,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string path) { return Find(path); }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
@@ -399,9 +367,6 @@ namespace UnityEngine
         public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
         public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
-        public Vector3 InverseTransformVector(Vector3 v) { return InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero); }
         public Matrix4x4 localToWorldMatrix
         {
             get
@@ -437,12 +402,6 @@ namespace UnityEngine
         {
             Quaternion q = Quaternion.AngleAxis(angle, axis);
             if (relativeTo == Space.Self) m_localRotation = m_localRotation * q; else rotation = q * rotation;
-        }
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
         }
         public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)

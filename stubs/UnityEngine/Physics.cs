@@ -23,11 +23,6 @@ namespace UnityEngine
         {
             get { for (Transform t = transform; t != null; t = t.m_parent) { Rigidbody rb = (Rigidbody)t.m_go.Own(typeof(Rigidbody)); if (rb != null) return rb; } return null; }
         }
-        public Vector3 ClosestPointOnBounds(Vector3 p)
-        {
-            Vector3 d = p - WorldCenter;
-            return d.magnitude <= WorldRadius ? p : WorldCenter + d.normalized * WorldRadius;
-        }
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = new RaycastHit();
@@ -64,38 +59,22 @@ namespace UnityEngine
         internal override float LocalRadius { get { return radius; } }
     }
 
-    public class MeshCollider : Collider
-    {
-        public Mesh sharedMesh { get; set; }
-        public bool convex { get; set; }
-    }
-
     public class PhysicMaterial : Object
     {
-        public float bounciness { get; set; }
-        public float dynamicFriction { get; set; }
-        public float staticFriction { get; set; }
     }
 
     public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-    public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
 
     /// <summary>Moves by its velocity each fixed step unless kinematic; forces change the velocity. No gravity (there is no ground to stop on).</summary>
     public class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
         public float mass { get; set; } = 1;
         public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
-        public bool detectCollisions { get; set; } = true;
-        public RigidbodyConstraints constraints { get; set; }
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-        public void MovePosition(Vector3 p) { transform.position = p; }
-        public void MoveRotation(Quaternion r) { transform.rotation = r; }
         public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
         public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z), ForceMode.Force); }
         public void AddForce(Vector3 force, ForceMode mode)
@@ -110,8 +89,6 @@ namespace UnityEngine
                 default: velocity += force; break;
             }
         }
-        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.TransformDirection(force), mode); }
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { }
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0, ForceMode mode = ForceMode.Force)
         {
             Vector3 d = position - explosionPosition;
@@ -121,15 +98,6 @@ namespace UnityEngine
             Vector3 dir = (dist > 1e-4f ? d / dist : Vector3.up) + Vector3.up * upwardsModifier;
             AddForce(dir.normalized * explosionForce * k, mode);
         }
-        public void Sleep() { velocity = Vector3.zero; }
-        public void WakeUp() { }
-        public bool IsSleeping() { return velocity == Vector3.zero; }
-    }
-
-    public struct ContactPoint
-    {
-        public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
     }
 
     public class Collision
@@ -138,8 +106,6 @@ namespace UnityEngine
         public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
         public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
         public Transform transform { get { return collider == null ? null : collider.transform; } }
-        public Vector3 relativeVelocity { get; internal set; }
-        public ContactPoint[] contacts { get; internal set; }
     }
 
     public struct RaycastHit
@@ -156,13 +122,10 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
         public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
-        public static bool queriesHitTriggers { get; set; } = true;
         static readonly Dictionary<long, KeyValuePair<Collider, Collider>> s_touching = new Dictionary<long, KeyValuePair<Collider, Collider>>();
-        static readonly HashSet<long> s_ignored = new HashSet<long>();
 
-        internal static void Clear() { s_touching.Clear(); s_ignored.Clear(); }
+        internal static void Clear() { s_touching.Clear(); }
         static long Key(Collider a, Collider b) { int x = a.m_instanceId, y = b.m_instanceId; return x < y ? ((long)x << 32) | (uint)y : ((long)y << 32) | (uint)x; }
         static bool Usable(Collider c) { return c != null && c.m_enabled && Engine.Live(c); }
 
@@ -197,7 +160,7 @@ namespace UnityEngine
             foreach (Collider c in Colliders())
             {
                 float t;
-                if ((mask & (1 << c.gameObject.layer)) == 0 || (c.isTrigger && !queriesHitTriggers)) continue;
+                if ((mask & (1 << c.gameObject.layer)) == 0) continue;
                 if (Intersect(c, ray, out t) && t <= maxDistance) hits.Add(MakeHit(c, ray, t));
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
@@ -216,14 +179,6 @@ namespace UnityEngine
             return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
         }
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Raycast(new Ray(origin, direction), maxDistance, layerMask); }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Cast(ray, maxDistance, layerMask).ToArray(); }
-        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers) { return Raycast(start, end - start, (end - start).magnitude, layerMask); }
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
-        {
-            return Colliders().FindAll(c => (layerMask & (1 << c.gameObject.layer)) != 0 && (c.WorldCenter - position).magnitude <= radius + c.WorldRadius).ToArray();
-        }
-        public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers) { return OverlapSphere(position, radius, layerMask).Length > 0; }
-        public static void IgnoreCollision(Collider a, Collider b, bool ignore = true) { if (ignore) s_ignored.Add(Key(a, b)); else s_ignored.Remove(Key(a, b)); }
 
         /// <summary>One fixed step: rigidbodies move, then overlaps that began or ended send trigger/collision messages to both sides.</summary>
         internal static void Simulate(float dt)
@@ -248,7 +203,6 @@ namespace UnityEngine
                     if (!a.isTrigger && !b.isTrigger && a.attachedRigidbody == null && b.attachedRigidbody == null) continue;
                     if (a.gameObject == b.gameObject) continue;
                     long k = Key(a, b);
-                    if (s_ignored.Contains(k)) continue;
                     float r = a.WorldRadius + b.WorldRadius;
                     if ((a.WorldCenter - b.WorldCenter).sqrMagnitude >= r * r) continue;
                     now.Add(k);
@@ -273,9 +227,8 @@ namespace UnityEngine
                 if (Usable(a) && Usable(b)) Engine.SendToObject(b.gameObject, "OnTrigger" + phase, a);
                 return;
             }
-            Vector3 va = a.attachedRigidbody != null ? a.attachedRigidbody.velocity : Vector3.zero, vb = b.attachedRigidbody != null ? b.attachedRigidbody.velocity : Vector3.zero;
-            if (Usable(a) && Usable(b)) Engine.SendToObject(a.gameObject, "OnCollision" + phase, new Collision { collider = b, relativeVelocity = vb - va, contacts = new ContactPoint[0] });
-            if (Usable(a) && Usable(b)) Engine.SendToObject(b.gameObject, "OnCollision" + phase, new Collision { collider = a, relativeVelocity = va - vb, contacts = new ContactPoint[0] });
+            if (Usable(a) && Usable(b)) Engine.SendToObject(a.gameObject, "OnCollision" + phase, new Collision { collider = b });
+            if (Usable(a) && Usable(b)) Engine.SendToObject(b.gameObject, "OnCollision" + phase, new Collision { collider = a });
         }
     }
 }

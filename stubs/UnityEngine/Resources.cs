@@ -40,7 +40,6 @@ namespace UnityEngine
             Object a = LoadAsset(path, systemTypeInstance);
             return a != null && systemTypeInstance.IsInstanceOfType(a) ? a : null;
         }
-        public static void UnloadAsset(Object assetToUnload) { }
 
         /// <summary>The asset at a path relative to Resources/ without ".json"; made once, then the same instance.</summary>
         static Object LoadAsset(string path, Type type)

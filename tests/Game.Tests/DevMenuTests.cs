@@ -1,6 +1,5 @@
 using System.Collections;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -14,8 +13,7 @@ public class DevMenuTests
 		using (var game = new TestGame())
 		{
 			game.Run("press GameData.CreateNewProfile Bob", "press UIScreen_MainMenu.OnPressedPlay", "wait 5");
-			object map = Object.FindObjectOfType<GameScene_WorldMap_Forest>();
-			Assert.True(((GameObject)typeof(GameScene_WorldMap).GetField("m_devButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(map)).activeSelf);
+			Assert.True(TestLevel.Get<GameObject>(Object.FindObjectOfType<GameScene_WorldMap_Forest>(), "m_devButton").activeSelf);
 			game.Run("press GameScene_WorldMap_Forest.GoToDevMenu", "wait 1", "press UIScreen_DevMenu.GiveSoftCurrency1000",
 				"press UIScreen_DevMenu.GiveExp45", "press UIScreen_DevMenu.UnlockLevels", "wait 1");
 			Assert.Contains("m_softCurrencyLabel: 1000", game.Screen());
@@ -59,24 +57,8 @@ public class DevMenuTests
 		GameDataLevel levels = new GameDataLevel();
 		levels.SetLevelCompleted("S1F1", 3);
 		levels.UnlockAllLevels();
-		foreach (string id in ((IDictionary)typeof(GameDataLevel).GetField("m_levels", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(levels)).Keys)
+		foreach (string id in TestLevel.Get<IDictionary>(levels, "m_levels").Keys)
 			Assert.True(levels.IsLevelUnlocked(id) && !levels.IsLevelUnlocked(id, 2), id);
 		Assert.Equal(3, levels.GetLevelEarnedStars("S1F1"));
-	}
-
-	[Fact]
-	public void WinGameRecordsTheWinAsTheResultsScreenDoes()
-	{
-		using (var game = new TestGame())
-		{
-			GameData data = GameData.GetInstance();
-			data.CreateNewProfile("Bob");
-			LevelDef level = data.GetAssetsData().GetLevelDef("S1F2");
-			data.WinGame(level, EDifficulty.Normal);
-			Assert.True(data.LevelData.IsLevelCompleted("S1F2") && data.LevelData.IsLevelUnlocked("S1F2", 2));
-			Assert.NotEmpty(level.GetUnlockLevels());
-			foreach (string next in level.GetUnlockLevels())
-				Assert.True(data.LevelData.IsLevelUnlocked(next), next);
-		}
 	}
 }

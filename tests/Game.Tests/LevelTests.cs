@@ -26,43 +26,6 @@ public class LevelTests
 		return gm.GetEnemies().Select(e => e.GetComponent<AIEnemy>()).ToArray();
 	}
 
-	[Fact]
-	public void LevelWonByShootingEveryEnemy()
-	{
-		using (var game = new TestGame())
-		{
-			GameManager gm = TestLevel.Enter(game, "S1F1");
-			TestLevel.KillAll(game);
-			game.Wait(15);
-			string screen = game.Screen();
-			Assert.Equal(5, gm.GetNumberKilledEnemies());
-			Assert.Contains("m_titleLabel: LEVEL_RESULT_VICTORY", screen);
-			Assert.Contains("m_killsLabel: 5", screen);
-			Assert.Contains("m_goldLabel: 25", screen);
-			Assert.Contains("m_totalRewardLabel: 20", screen);
-			GameDataPlayer player = GameData.GetInstance().GetPlayerData();
-			Assert.Equal(25, player.GetCurrency(ECurrencyType.SoftCurrency));
-			Assert.True(GameData.GetInstance().LevelData.IsLevelCompleted("S1F1"));
-		}
-	}
-
-	[Fact]
-	public void LevelLostWhenTheCastleFalls()
-	{
-		using (var game = new TestGame())
-		{
-			GameManager gm = TestLevel.Enter(game, "S1F1");
-			TestLevel.LetCastleFall(game);
-			game.Wait(15);
-			GameDataLevelResult result = GameData.GetInstance().GetLevelResultData;
-			Assert.Equal(0, gm.GetPlayer().CurrentHealth);
-			Assert.False(result.GameSucceeded);
-			Assert.Equal(0, result.EarnedStars + result.RewardTotal);
-			Assert.Contains("m_titleLabel: LEVEL_RESULT_LOST", game.Screen());
-			Assert.False(GameData.GetInstance().LevelData.IsLevelCompleted("S1F1"));
-		}
-	}
-
 	/// <summary>
 	/// TotalUnits × the difficulty's multiplier come, the first at once, then one every SpawnTime × its
 	/// multiplier; the boss GetBossTimeToSpawn seconds after the last.

@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using DarkTonic.MasterAudio;
 using Newtonsoft.Json.Linq;
@@ -12,16 +10,6 @@ using Object = UnityEngine.Object;
 
 public class MainMenuTests
 {
-	internal static object Field(object o, string name, object value = null)
-	{
-		FieldInfo f = null;
-		for (Type t = o.GetType(); f == null; t = t.BaseType)
-			f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-		if (value != null)
-			f.SetValue(o, value);
-		return f.GetValue(o);
-	}
-
 	internal static T Shown<T>() where T : Component
 	{
 		return Object.FindObjectOfType<T>();
@@ -29,7 +17,7 @@ public class MainMenuTests
 
 	internal static bool ButtonsShown()
 	{
-		return ((GameObject)Field(Shown<UIScreen_MainMenu>(), "m_buttonsContent")).activeSelf;
+		return TestLevel.Get<GameObject>(Shown<UIScreen_MainMenu>(), "m_buttonsContent").activeSelf;
 	}
 
 	internal static JObject Saved(TestGame game, string file)
@@ -58,9 +46,7 @@ public class MainMenuTests
 			GameData.GetInstance().CreateNewProfile(name);
 			GameData.GetInstance().SaveGame();
 		}
-		GameSceneManager.GetInstance().PreLoadScene("Popup_Profiles");
-		var scenes = (Dictionary<string, SSController>)Field(GameSceneManager.GetInstance(), "m_scenes");
-		Field(scenes["Popup_Profiles"], "m_newProfileTemplate", new GameObject("NewProfile"));
+		TestLevel.Set(TestLevel.Scene<Popup_Profiles>("Popup_Profiles"), "m_newProfileTemplate", new GameObject("NewProfile"));
 		return game;
 	}
 
@@ -140,7 +126,7 @@ public class MainMenuTests
 			Assert.Equal(new[] { "Bob", "Ann" }, tiles.Select(t => t.GetProfileData().PlayerName));
 			Assert.Matches(@"m_playerName: Bob\s+m_playerLevel: PLAYER_LEVEL\s+m_timeStamp: \d\d-\d\d-\d{4}\s+m_playerName: Ann", game.Screen());
 			// Bob is current: his tile has no delete button.
-			Assert.Equal(new[] { false, true }, tiles.Select(t => ((UIButton)Field(t, "m_deleteButton")).gameObject.activeSelf));
+			Assert.Equal(new[] { false, true }, tiles.Select(t => TestLevel.Get<UIButton>(t, "m_deleteButton").gameObject.activeSelf));
 
 			game.Run("press Popup_Profiles.CreateNewProfile", "press Popup_CreateNewProfile.PressNegativeButton");
 			Assert.True(GameSceneManager.GetInstance().IsPopUpActive("Popup_Profiles"));
@@ -195,9 +181,9 @@ public class MainMenuTests
 		{
 			game.Run("press UIScreen_MainMenu.OpenSettings");
 			var popup = Shown<Popup_Settings>();
-			((UISlider)Field(popup, "m_musicSlider")).value = 0.4f;
-			((UISlider)Field(popup, "m_sfxSlider")).value = 0.6f;
-			((UIPopupList)Field(popup, "m_languagePopup")).value = "Deutsch";
+			TestLevel.Get<UISlider>(popup, "m_musicSlider").value = 0.4f;
+			TestLevel.Get<UISlider>(popup, "m_sfxSlider").value = 0.6f;
+			TestLevel.Get<UIPopupList>(popup, "m_languagePopup").value = "Deutsch";
 			game.Run("press Popup_Settings.OnMusicSliderValueChange", "press Popup_Settings.OnSfxSliderValueChange",
 				"press Popup_Settings.OnLanguageChanged", "press Popup_Settings.ToggleMusic");
 			Assert.Equal(SystemLanguage.German, SGLocalisation.GetLanguage());
@@ -220,7 +206,7 @@ public class MainMenuTests
 				Assert.Equal(0f, MasterAudio.MasterVolumeLevel);
 				// Unmuting gives back the kept volumes.
 				next.Run("press UIScreen_MainMenu.OpenSettings", "press Popup_Settings.ToggleMusic", "press Popup_Settings.ToggleSfx");
-				Assert.Equal(0.4f, ((UISlider)Field(Shown<Popup_Settings>(), "m_musicSlider")).value);
+				Assert.Equal(0.4f, TestLevel.Get<UISlider>(Shown<Popup_Settings>(), "m_musicSlider").value);
 				Assert.False(MasterAudio.PlaylistsMuted);
 				Assert.Equal(0.6f, MasterAudio.MasterVolumeLevel);
 			}
@@ -242,7 +228,7 @@ public class MainMenuTests
 			string screen = game.Screen();
 			Assert.Contains("m_counter: 1/" + rows.Length, screen);
 			Assert.Contains("m_title: ACH_KILL_TOTAL1_TITLE\n  m_description: ACH_KILL_TOTAL1_DESC\n  m_progressLabel: 30/100", screen.Replace("\r", ""));
-			Func<string, string> sprite = id => ((UISprite)Field(rows.First(r => ((SGAchievement)Field(r, "m_achievement")).GetDefinition().GetID() == id), "m_sprite")).spriteName;
+			Func<string, string> sprite = id => TestLevel.Get<UISprite>(rows.First(r => TestLevel.Get<SGAchievement>(r, "m_achievement").GetDefinition().GetID() == id), "m_sprite").spriteName;
 			Assert.Equal("achievement_unlocked", sprite("buy_first_bow"));
 			Assert.Equal("achievement_locked", sprite("kill_total1"));
 

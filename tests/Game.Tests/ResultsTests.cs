@@ -5,28 +5,20 @@ using Xunit;
 
 public class ResultsTests
 {
-	private static readonly string[] s_counts = { "CountKills", "CountGold", "CountExperience", "CountLevel", "CountBaseReward",
-		"CountHealthReward", "DisplayTotalReward", "CountTotalReward" };
-
 	private static GameData Data { get { return GameData.GetInstance(); } }
 	private static GameDataPlayer Player { get { return Data.GetPlayerData(); } }
 	private static int Crystals { get { return Player.GetCurrency(ECurrencyType.HardCurrency); } }
 	private static Popup_LevelResults Popup { get { return TestLevel.Scene<Popup_LevelResults>("Popup_LevelResults"); } }
 
 	/// <summary>
-	/// A profile whose first tutorial the village tap has ended, then the level entered with the results
-	/// popup's stats wired as its scene would: each stat's scale tween ends in its count.
+	/// A profile whose first tutorial the village tap has ended, then the level entered.
 	/// </summary>
 	private static GameManager Enter(TestGame game, Action<GameDataLevel> progress = null)
 	{
 		TestLevel.Profile(game);
 		TutorialManager.GetInstance().FinishCurrentTutorial();
 		progress?.Invoke(Data.LevelData);
-		GameManager gm = TestLevel.Enter(game);
-		GameObject[] stats = TestLevel.Get<GameObject[]>(Popup, "m_stats");
-		for (int i = 0; i < stats.Length; i++)
-			stats[i].GetComponent<TweenScale>().SetOnFinished(new EventDelegate(Popup, s_counts[i]));
-		return gm;
+		return TestLevel.Enter(game);
 	}
 
 	/// <summary>
@@ -57,24 +49,29 @@ public class ResultsTests
 	}
 
 	[Fact]
-	public void WonLevelCountsPaysAndSaves()
+	public void LevelWonByShootingEveryEnemyCountsPaysAndSaves()
 	{
 		using (var game = new TestGame())
 		{
-			Enter(game);
+			GameManager gm = Enter(game);
 			TestLevel.KillAll(game);
 			game.Wait(25);
 			GameDataLevelResult result = Data.GetLevelResultData;
 			string screen = game.Screen();
+			Assert.Equal(5, gm.GetNumberKilledEnemies());
 			Assert.Contains("m_titleLabel: LEVEL_RESULT_VICTORY", screen);
 			Assert.Contains("m_killsLabel: 5", screen);
+			Assert.Contains("m_goldLabel: 25", screen);
 			Assert.Contains("m_totalRewardLabel: " + result.RewardTotal, screen);
+			Assert.Equal(20, result.RewardTotal);
 			Assert.True(Shown("m_continueButton") && Shown("m_restartButton"));
 			Assert.All(TestLevel.Get<UIStar[]>(Popup, "m_stars").Take(result.EarnedStars), s => Assert.True(TestLevel.Get<GameObject>(s, "m_star").activeSelf));
 			Assert.True(TutorialManager.GetInstance().IsTutorialActive("Tutorial_Popup_LevelResults_Continue"));
 			Assert.Equal(5, ((SGAchievementCounter)SGAchievementsManager.Instance.GetAchievement("kill_goblins_forest1")).GetCurrentCount());
 			int crystals = Crystals, gold = Player.GetCurrency(ECurrencyType.SoftCurrency);
-			Assert.True(crystals >= 10 && gold > 0);
+			Assert.True(crystals >= 10);
+			Assert.Equal(25, gold);
+			Assert.True(Data.LevelData.IsLevelCompleted("S1F1"));
 
 			using (game.Restart())
 			{
@@ -121,19 +118,24 @@ public class ResultsTests
 	}
 
 	[Fact]
-	public void LostLevelRestartsThenContinuesToTheMap()
+	public void LevelLostWhenTheCastleFallsRestartsThenContinuesToTheMap()
 	{
 		using (var game = new TestGame())
 		{
-			Enter(game);
+			GameManager gm = Enter(game);
 			TestLevel.LetCastleFall(game);
 			game.Wait(25);
+			GameDataLevelResult result = Data.GetLevelResultData;
+			Assert.Equal(0, gm.GetPlayer().CurrentHealth);
+			Assert.False(result.GameSucceeded);
+			Assert.Equal(0, result.EarnedStars + result.RewardTotal);
+			Assert.False(Data.LevelData.IsLevelCompleted("S1F1"));
 			Assert.Contains("m_titleLabel: LEVEL_RESULT_LOST", game.Screen());
 			Assert.True(TutorialManager.GetInstance().IsTutorialActive("Tutorial_Popup_LevelResults_Restart"));
 			Assert.Equal(0, Crystals);
 			Assert.False(Data.LevelData.IsLevelUnlocked("S1F1_2"));
 
-			GameManager gm = Restart(game);
+			gm = Restart(game);
 			Assert.True(gm.IsGameRunning());
 			Assert.Equal(gm.GetPlayer().MaxHealth, gm.GetPlayer().CurrentHealth);
 			End(game, true);

@@ -10,7 +10,7 @@ using Xunit;
 
 /// <summary>
 /// Issue 13: components that scenes carry, made as a scene would (inactive object, component,
-/// serialized fields, then activated), and Poly2Tri's triangulation.
+/// serialized fields, then activated), and the game's triangulation calls.
 /// </summary>
 public class SceneEffectsTests
 {
@@ -18,13 +18,7 @@ public class SceneEffectsTests
 	private static T Set<T>(T target, params object[] fields)
 	{
 		for (int i = 0; i < fields.Length; i += 2)
-		{
-			Type t = target.GetType();
-			FieldInfo f = null;
-			while ((f = t.GetField((string)fields[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) == null)
-				t = t.BaseType;
-			f.SetValue(target, fields[i + 1]);
-		}
+			TestLevel.Set(target, (string)fields[i], fields[i + 1]);
 		return target;
 	}
 
@@ -139,7 +133,7 @@ public class SceneEffectsTests
 			FeatureSupport support = Set(global.AddComponent<FeatureSupport>(),
 				"m_lowEndMemoryCutoff", lowMemory, "m_mediumEndMemoryCutoff", mediumMemory, "m_mediumEndProcessorsCountCutoff", mediumCores);
 			Type feature = typeof(FeatureSupport).GetNestedType("Feature", BindingFlags.NonPublic);
-			System.Collections.IList features = (System.Collections.IList)feature.DeclaringType.GetField("m_features", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(support);
+			System.Collections.IList features = TestLevel.Get<System.Collections.IList>(support, "m_features");
 			features.Add(Set(Activator.CreateInstance(feature, true), "m_featureType", FeatureType.Vignette, "m_supportedDevices", FeatureSupport.DeviceType.MediumEnd));
 			features.Add(Set(Activator.CreateInstance(feature, true), "m_featureType", FeatureType.FracturedDestruction, "m_supportedDevices", FeatureSupport.DeviceType.HighEnd));
 			FXPostProcess fx = Inactive(global.transform).AddComponent<FXPostProcess>();
@@ -217,27 +211,6 @@ public class SceneEffectsTests
 	}
 
 	[Fact]
-	public void TriangulationGivesNMinusTwoTrianglesCoveringThePolygon()
-	{
-		Polygon square = new Polygon(new PolygonPoint(0, 0), new PolygonPoint(1, 0), new PolygonPoint(1, 1), new PolygonPoint(0, 1));
-		Polygon lShape = new Polygon(new PolygonPoint(0, 0), new PolygonPoint(2, 0), new PolygonPoint(2, 1), new PolygonPoint(1, 1), new PolygonPoint(1, 2), new PolygonPoint(0, 2));
-		P2T.Triangulate(new PolygonSet(square));
-		P2T.Triangulate(lShape);
-		Assert.Equal(2, square.Triangles.Count);
-		Assert.Equal(4, lShape.Triangles.Count);
-		Assert.Equal(3.0, lShape.Triangles.Sum(t => ((t.Points[1].X - t.Points[0].X) * (t.Points[2].Y - t.Points[0].Y) - (t.Points[1].Y - t.Points[0].Y) * (t.Points[2].X - t.Points[0].X)) / 2), 6);
-
-		// A clockwise concave outline (a notch in the top edge) as a point set and a constrained one.
-		List<TriangulationPoint> notch = new List<TriangulationPoint> { new TriangulationPoint(0, 0), new TriangulationPoint(0, 2), new TriangulationPoint(1, 1), new TriangulationPoint(2, 2), new TriangulationPoint(2, 0) };
-		PointSet points = new PointSet(notch);
-		ConstrainedPointSet constrained = new ConstrainedPointSet(notch, new[] { 0, 1 });
-		P2T.Triangulate(points);
-		P2T.Triangulate(constrained);
-		Assert.Equal(3, points.Triangles.Count);
-		Assert.Equal(3, constrained.Triangles.Count);
-	}
-
-	[Fact]
 	public void QuestAndPlayerLevelFillTheirLabels()
 	{
 		using (TestGame game = new TestGame())
@@ -274,5 +247,26 @@ public class SceneEffectsTests
 			Assert.Equal("150/200", experience.text);
 			Assert.Equal(0.75f, experienceBar.fillAmount);
 		}
+	}
+
+	[Fact]
+	public void TriangulationGivesNMinusTwoTrianglesCoveringThePolygon()
+	{
+		Polygon square = new Polygon(new PolygonPoint(0, 0), new PolygonPoint(1, 0), new PolygonPoint(1, 1), new PolygonPoint(0, 1));
+		Polygon lShape = new Polygon(new PolygonPoint(0, 0), new PolygonPoint(2, 0), new PolygonPoint(2, 1), new PolygonPoint(1, 1), new PolygonPoint(1, 2), new PolygonPoint(0, 2));
+		P2T.Triangulate(new PolygonSet(square));
+		P2T.Triangulate(lShape);
+		Assert.Equal(2, square.Triangles.Count);
+		Assert.Equal(4, lShape.Triangles.Count);
+		Assert.Equal(3.0, lShape.Triangles.Sum(t => ((t.Points[1].X - t.Points[0].X) * (t.Points[2].Y - t.Points[0].Y) - (t.Points[1].Y - t.Points[0].Y) * (t.Points[2].X - t.Points[0].X)) / 2), 6);
+
+		// A clockwise concave outline (a notch in the top edge) as a point set and a constrained one.
+		List<TriangulationPoint> notch = new List<TriangulationPoint> { new TriangulationPoint(0, 0), new TriangulationPoint(0, 2), new TriangulationPoint(1, 1), new TriangulationPoint(2, 2), new TriangulationPoint(2, 0) };
+		PointSet points = new PointSet(notch);
+		ConstrainedPointSet constrained = new ConstrainedPointSet(notch, new[] { 0, 1 });
+		P2T.Triangulate(points);
+		P2T.Triangulate(constrained);
+		Assert.Equal(3, points.Triangles.Count);
+		Assert.Equal(3, constrained.Triangles.Count);
 	}
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -11,59 +10,25 @@ using Object = UnityEngine.Object;
 /// </summary>
 public class ShopTests
 {
-	private const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
 	private const string Skills = "UIScreen_ShopSkills.", Weapons = "UIScreen_ShopWeapons.";
-
-	private static FieldInfo Field(object target, string name)
-	{
-		for (Type t = target.GetType(); ; t = t.BaseType)
-			if (t.GetField(name, Any | BindingFlags.DeclaredOnly) is FieldInfo f)
-				return f;
-	}
-
-	private static object Get(object target, string field) { return Field(target, field).GetValue(target); }
-
-	private static void Set(object target, string field, object value) { Field(target, field).SetValue(target, value); }
 
 	private static bool On(object target, string field)
 	{
-		object value = Get(target, field);
+		object value = TestLevel.Get<object>(target, field);
 		return (value as GameObject ?? ((Component)value).gameObject).activeSelf;
-	}
-
-	/// <summary>
-	/// An object under parent with a T whose empty object fields hold child objects, as in the shop's prefabs.
-	/// </summary>
-	private static T Make<T>(Transform parent, string name) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent, false);
-		T component = go.AddComponent<T>();
-		foreach (FieldInfo f in typeof(T).GetFields(Any).Where(f => f.GetValue(component) == null))
-			if (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))
-			{
-				GameObject child = new GameObject(f.Name);
-				child.transform.SetParent(go.transform, false);
-				f.SetValue(component, f.FieldType == typeof(GameObject) ? child : (object)child.AddComponent(f.FieldType));
-			}
-		return component;
 	}
 
 	private static T[] Many<T>(Transform parent, int count) where T : Component
 	{
-		return Enumerable.Range(0, count).Select(i => Make<T>(parent, typeof(T).Name + i)).ToArray();
+		return Enumerable.Range(0, count).Select(i => TestLevel.Make<T>(parent, typeof(T).Name + i)).ToArray();
 	}
 
-	private static T Scene<T>() where T : Component
-	{
-		MethodInfo get = typeof(SSSceneManager).GetMethod("GetScene", Any);
-		return ((SSController)get.Invoke(GameSceneManager.GetInstance(), new object[] { typeof(T).Name })).GetComponent<T>();
-	}
+	private static T Scene<T>() where T : Component { return TestLevel.Scene<T>(typeof(T).Name); }
 
 	private static void EffectLabels(Component shop, int rows)
 	{
 		foreach (string labels in new[] { "m_effectNameLabel", "m_effectCurrentValueLabel", "m_effectNextValueLabel" })
-			Set(shop, labels, Many<UILabel>(shop.transform, rows));
+			TestLevel.Set(shop, labels, Many<UILabel>(shop.transform, rows));
 	}
 
 	/// <summary>
@@ -73,14 +38,14 @@ public class ShopTests
 	{
 		UIScreen_ShopSkills shop = Scene<UIScreen_ShopSkills>();
 		GameObject[] sets = Many<Transform>(shop.transform, 2).Select(t => t.gameObject).ToArray();
-		Set(shop, "m_skillSets", sets);
-		Set(shop, "m_tabs", Many<UIToggle>(shop.transform, 2));
+		TestLevel.Set(shop, "m_skillSets", sets);
+		TestLevel.Set(shop, "m_tabs", Many<UIToggle>(shop.transform, 2));
 		EffectLabels(shop, 1);
 		GameDataAssets assets = GameData.GetInstance().GetAssetsData();
-		Set(shop, "m_UISkills", Enumerable.Range(0, assets.GetSkillAssetsCount()).Select(i => assets.GetSkillAssetByIndex(i)).Select(def =>
+		TestLevel.Set(shop, "m_UISkills", Enumerable.Range(0, assets.GetSkillAssetsCount()).Select(i => assets.GetSkillAssetByIndex(i)).Select(def =>
 		{
-			UIShopSkill tile = Make<UIShopSkill>(sets[def is SkillSpellDef ? 1 : 0].transform, def.ID);
-			Set(tile, "m_skillDef", def);
+			UIShopSkill tile = TestLevel.Make<UIShopSkill>(sets[def is SkillSpellDef ? 1 : 0].transform, def.ID);
+			TestLevel.Set(tile, "m_skillDef", def);
 			return tile;
 		}).ToArray());
 		return sets;
@@ -93,21 +58,21 @@ public class ShopTests
 	private static UIScreen_ShopWeapons WeaponsShop()
 	{
 		UIScreen_ShopWeapons shop = Scene<UIScreen_ShopWeapons>();
-		Transform carousel = ((Component)Get(shop, "m_scrollView")).transform;
-		Set(shop, "m_weapons", GameData.GetInstance().GetAssetsData().GetWeapons().OrderBy(w => w.LevelRequired).Select((def, i) =>
+		Transform carousel = TestLevel.Get<Component>(shop, "m_scrollView").transform;
+		TestLevel.Set(shop, "m_weapons", GameData.GetInstance().GetAssetsData().GetWeapons().OrderBy(w => w.LevelRequired).Select((def, i) =>
 		{
-			UIShopWeapon tile = Make<UIShopWeapon>(carousel, def.ID);
-			Set(tile, "m_weapon", def);
+			UIShopWeapon tile = TestLevel.Make<UIShopWeapon>(carousel, def.ID);
+			TestLevel.Set(tile, "m_weapon", def);
 			tile.gameObject.tag = ThreeDefenders.TAG.WEAPON;
 			tile.gameObject.AddComponent<SphereCollider>();
 			tile.transform.localPosition = new Vector3(2 * i, 0, 0);
 			return tile;
 		}).ToArray());
 		EffectLabels(shop, 2);
-		UIShopWeaponSelector selector = Make<UIShopWeaponSelector>(shop.transform, "selector");
-		Set(selector, "m_shop", shop);
-		Set(selector, "m_onWeaponSelected", new EventDelegate[0]);
-		Set(selector, "m_notifyIfWeapon", new UIShopWeapon[0]);
+		UIShopWeaponSelector selector = TestLevel.Make<UIShopWeaponSelector>(shop.transform, "selector");
+		TestLevel.Set(selector, "m_shop", shop);
+		TestLevel.Set(selector, "m_onWeaponSelected", new EventDelegate[0]);
+		TestLevel.Set(selector, "m_notifyIfWeapon", new UIShopWeapon[0]);
 		selector.gameObject.AddComponent<SphereCollider>().isTrigger = true;
 		return shop;
 	}
@@ -217,7 +182,7 @@ public class ShopTests
 		{
 			SkillsShop();
 			Open(game, Skills);
-			SGUIButton buy = (SGUIButton)Get(Scene<UIScreen_ShopSkills>(), "m_buyButton");
+			SGUIButton buy = TestLevel.Get<SGUIButton>(Scene<UIScreen_ShopSkills>(), "m_buyButton");
 			Action<string, string> refused = (id, label) =>
 			{
 				game.Run(Press(Skills + "SelectSkill", Skill(id)), "press " + Skills + "BuySkill");
@@ -255,7 +220,7 @@ public class ShopTests
 			Assert.Equal(new[] { 3, 950, 950, 1425 }, new[] { SkillSystem.GetSkillCost(SkillDef("skill_criticalshot")),
 				UIScreen_ShopWeapons.GetWeaponCost(elven), UIScreen_ShopWeapons.GetWeaponCost(elven, 2), UIScreen_ShopWeapons.GetWeaponCost(elven, 3) });
 			Open(game, Skills);
-			Assert.Equal("95", ((UILabel)Get(Skill("skill_wall2"), "m_costLabel")).text);
+			Assert.Equal("95", TestLevel.Get<UILabel>(Skill("skill_wall2"), "m_costLabel").text);
 			game.Run(Press(Skills + "SelectSkill", Skill("skill_wall2")), "press " + Skills + "BuySkill");
 			Assert.Equal(new[] { 1, 0 }, new[] { Player.GetSkillLevel("skill_wall2"), Gold });
 		}
@@ -293,7 +258,7 @@ public class ShopTests
 			Assert.Contains("m_weaponNameLabel: ???\n", game.Screen());
 			Assert.False(On(shop, "m_buyButton"));
 			Scroll(game, "bow_bamboo");
-			Assert.True(On(shop, "m_buyButton") && !((SGUIButton)Get(shop, "m_buyButton")).isEnabled && !On(shop, "m_equipButton"));
+			Assert.True(On(shop, "m_buyButton") && !TestLevel.Get<SGUIButton>(shop, "m_buyButton").isEnabled && !On(shop, "m_equipButton"));
 			game.Run("press " + Weapons + "BuyWeapon");
 			Bows.EquipWeapon(Bow("bow_bamboo").GetWeaponDefinition());
 			Assert.False(Bows.HasWeapon("bow_bamboo"));
@@ -349,7 +314,7 @@ public class ShopTests
 		using (TestGame game = WorldMap(1, 0))
 		{
 			GameObject[] sets = SkillsShop();
-			UIShopSkill key = Make<UIShopSkill>(sets[0].transform, "premiumKey");
+			UIShopSkill key = TestLevel.Make<UIShopSkill>(sets[0].transform, "premiumKey");
 			UIScreen_ShopSkills shop = Scene<UIScreen_ShopSkills>();
 			Open(game, Skills);
 			shop.SelectTab(sets[1]);

@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -17,15 +16,6 @@ public class StoryTests
 	{
 		GameObject overlay = GameObject.Find(tutorialID);
 		return overlay != null && TestLevel.Get<bool>(overlay.GetComponent<BaseTutorial>(), "m_isTutorialActive");
-	}
-
-	/// <summary>
-	/// Gives Popup_Dialog its three portraits (Adonia, Peasant, Diri), as its scene holds them.
-	/// </summary>
-	private static void Portraits()
-	{
-		Popup_Dialog dialog = TestLevel.Scene<Popup_Dialog>("Popup_Dialog");
-		TestLevel.Set(dialog, "m_characters", Enumerable.Range(0, 3).Select(i => TestLevel.Make<Transform>(dialog.transform, "Portrait" + i).gameObject).ToArray());
 	}
 
 	/// <summary>
@@ -121,7 +111,7 @@ public class StoryTests
 		using (var game = new TestGame())
 		{
 			Profile(game, "S1F2");
-			Portraits();
+			TestLevel.Portraits();
 			UIScreen_ShopSkills shop = TestLevel.Scene<UIScreen_ShopSkills>("UIScreen_ShopSkills");
 			TestLevel.Set(shop, "m_skillSets", new[] { new GameObject("Skills"), new GameObject("Spells") });
 			TestLevel.Set(shop, "m_tabs", new[] { TestLevel.Make<UIToggle>(shop.transform, "Tab0"), TestLevel.Make<UIToggle>(shop.transform, "Tab1") });
@@ -173,7 +163,7 @@ public class StoryTests
 		{
 			GameDataLevel levels = Profile(game);
 			InterventionManager dialogs = InterventionManager.GetInstance();
-			Portraits();
+			TestLevel.Portraits();
 			game.Run("press UIScreen_MainMenu.OnPressedPlay", "wait 3");
 			Assert.False(dialogs.CheckForInterventions());
 			levels.UnlockLevel("S1F2");

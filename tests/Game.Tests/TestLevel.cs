@@ -56,10 +56,18 @@ public static class TestLevel
 		GameManager.SetSelectedLevelDifficulty(difficulty);
 		game.Run("press GameSceneManager.GoToGameplayScene " + levelId, "wait 3");
 		FillResults(Scene<Popup_LevelResults>("Popup_LevelResults"));
-		Popup_Dialog dialog = Scene<Popup_Dialog>("Popup_Dialog");
-		Set(dialog, "m_characters", Enumerable.Range(0, 3).Select(i => Make<Transform>(dialog.transform, "Portrait" + i).gameObject).ToArray());
+		Portraits();
 		game.Run("press UIScreen_Loading.OnClickScreen");
 		return GameManager.GetInstance();
+	}
+
+	/// <summary>
+	/// Gives Popup_Dialog its three portraits (Adonia, Peasant, Diri), as its scene holds them.
+	/// </summary>
+	public static void Portraits()
+	{
+		Popup_Dialog dialog = Scene<Popup_Dialog>("Popup_Dialog");
+		Set(dialog, "m_characters", Enumerable.Range(0, 3).Select(i => Make<Transform>(dialog.transform, "Portrait" + i).gameObject).ToArray());
 	}
 
 	/// <summary>

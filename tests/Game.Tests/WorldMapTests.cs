@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -13,20 +12,6 @@ using Xunit;
 /// </summary>
 public class WorldMapTests
 {
-	const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
-	static FieldInfo Field(object o, string name)
-	{
-		Type type = o.GetType();
-		while (type.GetField(name, All | BindingFlags.DeclaredOnly) == null)
-			type = type.BaseType;
-		return type.GetField(name, All | BindingFlags.DeclaredOnly);
-	}
-
-	static object Get(object o, string name) { return Field(o, name).GetValue(o); }
-
-	static void Set(object o, string name, object value) { Field(o, name).SetValue(o, value); }
-
 	static GameObject Child(GameObject parent, string name, float x = 0)
 	{
 		var child = new GameObject(name);
@@ -35,68 +20,63 @@ public class WorldMapTests
 		return child;
 	}
 
-	static GameObject Scene(string name)
-	{
-		return ((SSController)typeof(SSSceneManager).GetMethod("GetScene", All).Invoke(GameSceneManager.GetInstance(), new object[] { name })).gameObject;
-	}
-
 	static TestGame Start(out GameScene_WorldMap map)
 	{
 		var game = new TestGame(boot: false);
 		GameHost.Start(game.DataDir);
-		Set(SGFOWManager.Instance, "m_origin", new Vector3(-64, 0, -64));
-		map = Scene("Scene_Forest").GetComponent<GameScene_WorldMap>();
-		Set(map, "m_cameraPosition", new Vector3(0, 10, 0));
-		var camera = (Camera)Get(map, "m_camera");
+		TestLevel.Set(SGFOWManager.Instance, "m_origin", new Vector3(-64, 0, -64));
+		map = TestLevel.Scene<GameScene_WorldMap>("Scene_Forest");
+		TestLevel.Set(map, "m_cameraPosition", new Vector3(0, 10, 0));
+		var camera = TestLevel.Get<Camera>(map, "m_camera");
 		camera.transform.rotation = Quaternion.Euler(90, 0, 0);
-		Set(camera.GetComponent<CameraMovement>(), "bound", new Rect(-10, -10, 20, 20));
-		Set(camera.GetComponent<CameraMovement>(), "m_speed", 0.01f);
+		TestLevel.Set(camera.GetComponent<CameraMovement>(), "bound", new Rect(-10, -10, 20, 20));
+		TestLevel.Set(camera.GetComponent<CameraMovement>(), "m_speed", 0.01f);
 		foreach (string id in new[] { "S1F1", "S1F2" })
 		{
-			GameObject go = Child((GameObject)Get(map, "m_mapLevelsParent"), id, id == "S1F1" ? 0 : -2);
+			GameObject go = Child(TestLevel.Get<GameObject>(map, "m_mapLevelsParent"), id, id == "S1F1" ? 0 : -2);
 			go.AddComponent<SphereCollider>();
 			MapLevel level = go.AddComponent<MapLevel>();
-			Set(level, "m_levelDef", Resources.Load("Levels/" + id, typeof(LevelDef)));
-			Set(level, "m_earnedStarsNumber", Enumerable.Range(0, 10).Select(i => Child(go, "stars" + i)).ToArray());
+			TestLevel.Set(level, "m_levelDef", Resources.Load("Levels/" + id, typeof(LevelDef)));
+			TestLevel.Set(level, "m_earnedStarsNumber", Enumerable.Range(0, 10).Select(i => Child(go, "stars" + i)).ToArray());
 			foreach (string part in new[] { "m_progressPanel", "m_lock", "m_fowParent" })
-				Set(level, part, Child(go, part, go.transform.position.x));
-			Set(Part(map, id, "m_fowParent").AddComponent<SGFOWRevealer>(), "m_radius", (byte)1);
+				TestLevel.Set(level, part, Child(go, part, go.transform.position.x));
+			TestLevel.Set(Part(map, id, "m_fowParent").AddComponent<SGFOWRevealer>(), "m_radius", (byte)1);
 		}
-		GameObject gate = (GameObject)Get(map, "m_gateSwamp");
+		GameObject gate = TestLevel.Get<GameObject>(map, "m_gateSwamp");
 		gate.transform.position = new Vector3(2, 0, 0);
 		gate.AddComponent<SphereCollider>();
-		Set(gate.AddComponent<GateToNextRegion>(), "m_worldID", "Scene_Swamp");
+		TestLevel.Set(gate.AddComponent<GateToNextRegion>(), "m_worldID", "Scene_Swamp");
 		game.Wait(15);
 		return game;
 	}
 
 	static MapLevel Level(GameScene_WorldMap map, string id)
 	{
-		return ((GameObject)Get(map, "m_mapLevelsParent")).transform.Find(id).GetComponent<MapLevel>();
+		return TestLevel.Get<GameObject>(map, "m_mapLevelsParent").transform.Find(id).GetComponent<MapLevel>();
 	}
 
 	static GameObject Part(GameScene_WorldMap map, string level, string part)
 	{
-		return (GameObject)Get(Level(map, level), part);
+		return TestLevel.Get<GameObject>(Level(map, level), part);
 	}
 
 	static Popup_LevelPreview.LevelDifficulty[] PreviewRows()
 	{
-		GameObject popup = Scene("Popup_LevelPreview");
+		Popup_LevelPreview popup = TestLevel.Scene<Popup_LevelPreview>("Popup_LevelPreview");
 		var rows = new Popup_LevelPreview.LevelDifficulty[3];
 		for (int i = 0; i < 3; i++)
 		{
 			var row = rows[i] = new Popup_LevelPreview.LevelDifficulty();
-			GameObject parent = Child(popup, "difficulty" + i), stars = Child(parent, "stars");
+			GameObject parent = Child(popup.gameObject, "difficulty" + i), stars = Child(parent, "stars");
 			foreach (string part in new[] { "m_selection", "m_lock", "m_icon" })
-				Set(row, part, Child(parent, part));
-			Set(row, "m_reward", Child(parent, "reward" + i));
-			Set(row, "m_rewardLabel", ((GameObject)Get(row, "m_reward")).AddComponent<UILabel>());
-			Set(row, "m_stars", Enumerable.Range(0, 3).Select(k => Child(stars, "star" + k).AddComponent<UIStar>()).ToArray());
-			foreach (UIStar star in (UIStar[])Get(row, "m_stars"))
-				Set(star, "m_star", Child(star.gameObject, "lit"));
+				TestLevel.Set(row, part, Child(parent, part));
+			TestLevel.Set(row, "m_reward", Child(parent, "reward" + i));
+			TestLevel.Set(row, "m_rewardLabel", TestLevel.Get<GameObject>(row, "m_reward").AddComponent<UILabel>());
+			TestLevel.Set(row, "m_stars", Enumerable.Range(0, 3).Select(k => Child(stars, "star" + k).AddComponent<UIStar>()).ToArray());
+			foreach (UIStar star in TestLevel.Get<UIStar[]>(row, "m_stars"))
+				TestLevel.Set(star, "m_star", Child(star.gameObject, "lit"));
 		}
-		Set(popup.GetComponent<Popup_LevelPreview>(), "m_difficulties", rows);
+		TestLevel.Set(popup, "m_difficulties", rows);
 		return rows;
 	}
 
@@ -125,7 +105,7 @@ public class WorldMapTests
 			Assert.True(Part(map, "S1F2", "m_lock").activeSelf);
 			Assert.True(SGFOWManager.Instance.IsRevealed(Vector3.zero));
 			Assert.False(SGFOWManager.Instance.IsRevealed(new Vector3(-2, 0, 0)));
-			Assert.False(((GameObject)Get(map, "m_gateSwamp")).activeSelf);
+			Assert.False(TestLevel.Get<GameObject>(map, "m_gateSwamp").activeSelf);
 			Assert.Equal(new Vector3(0, 10, 0), Camera.main.transform.position);
 
 			GameDataLevel levels = GameData.GetInstance().LevelData;
@@ -136,7 +116,7 @@ public class WorldMapTests
 			Enter(game);
 			Assert.Equal(new Vector3(3, 10, 4), Camera.main.transform.position);
 			Assert.True(Part(map, "S1F1", "m_progressPanel").activeSelf);
-			Assert.Equal(2, Array.FindIndex((GameObject[])Get(Level(map, "S1F1"), "m_earnedStarsNumber"), stars => stars.activeSelf));
+			Assert.Equal(2, Array.FindIndex(TestLevel.Get<GameObject[]>(Level(map, "S1F1"), "m_earnedStarsNumber"), stars => stars.activeSelf));
 			Assert.False(Part(map, "S1F2", "m_lock").activeSelf);
 			Assert.True(SGFOWManager.Instance.IsRevealed(new Vector3(-2, 0, 0)));
 
@@ -207,11 +187,11 @@ public class WorldMapTests
 				new[] { "Scene_ElvenForest", "m_gate", "S5DF1" }, new[] { "Scene_DeadForest", "m_gate", "S6I1" } })
 			{
 				Enter(game, gate[0]);
-				Assert.False(((GameObject)Get(Scene(gate[0]).GetComponent<GameScene_WorldMap>(), gate[1])).activeSelf);
+				Assert.False(TestLevel.Get<GameObject>(TestLevel.Scene<GameScene_WorldMap>(gate[0]), gate[1]).activeSelf);
 				levels.UnlockLevel(gate[2]);
 				levels.SetLevelCompleted(gate[2]);
 				Enter(game);
-				Assert.True(((GameObject)Get(Scene(gate[0]).GetComponent<GameScene_WorldMap>(), gate[1])).activeSelf);
+				Assert.True(TestLevel.Get<GameObject>(TestLevel.Scene<GameScene_WorldMap>(gate[0]), gate[1]).activeSelf);
 			}
 		}
 	}
@@ -276,7 +256,7 @@ public class WorldMapTests
 			GameData.GetInstance().CreateNewProfile("Bob");
 			GameDataLevel levels = GameData.GetInstance().LevelData;
 			var boss = (LevelDef)Resources.Load("Levels/S1F7A", typeof(LevelDef));
-			Func<int> selected = () => Array.FindIndex(rows, r => ((GameObject)Get(r, "m_selection")).activeSelf);
+			Func<int> selected = () => Array.FindIndex(rows, r => TestLevel.Get<GameObject>(r, "m_selection").activeSelf);
 			levels.UnlockLevel("S1F7A");
 			GameSceneManager.GetInstance().ShowPopup("Popup_LevelPreview", boss);
 			Assert.Contains("reward0: 34", game.Screen());
@@ -291,7 +271,7 @@ public class WorldMapTests
 			Assert.Contains("reward0: 14", game.Screen());
 			Assert.Contains("reward2: 24", game.Screen());
 			Assert.Equal(2, selected());
-			Assert.Equal(2, ((UIStar[])Get(rows[0], "m_stars")).Count(star => ((GameObject)Get(star, "m_star")).activeSelf));
+			Assert.Equal(2, TestLevel.Get<UIStar[]>(rows[0], "m_stars").Count(star => TestLevel.Get<GameObject>(star, "m_star").activeSelf));
 			game.Run("press Popup_LevelPreview.SelectHard");
 			Assert.Equal(1, selected());
 		}
