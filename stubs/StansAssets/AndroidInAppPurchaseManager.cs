@@ -1,6 +1,9 @@
 // Stand-in for Stan's Android billing (AndroidInAppPurchaseManager, BillingResult, AndroidInventory, product/purchase templates):
-// the store connects and answers at once, but nothing is ever purchased; only a test may mark a product owned (SetProductOwnedForTest).
+// the store answers its setup and its product request each a few seconds of stepped time after it is asked, as a store does over
+// the network (real time: a paused game does not hold it up), but nothing is ever purchased;
+// only a test may mark a product owned (SetProductOwnedForTest).
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,6 +11,7 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 {
 	public const int BILLING_RESPONSE_RESULT_OK = 0;
 	public const int BILLING_RESPONSE_RESULT_ERROR = 6;
+	private const float AnswerSeconds = 4f;
 
 	public static Action<BillingResult> ActionBillingSetupFinished = delegate { };
 	public static Action<BillingResult> ActionRetrieveProducsFinished = delegate { };
@@ -19,12 +23,19 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 
 	public void LoadStore()
 	{
-		ActionBillingSetupFinished(new BillingResult(BILLING_RESPONSE_RESULT_OK, "Setup successful."));
+		StartCoroutine(AnswerLater(() => ActionBillingSetupFinished(new BillingResult(BILLING_RESPONSE_RESULT_OK, "Setup successful."))));
 	}
 
 	public void RetrieveProducDetails()
 	{
-		ActionRetrieveProducsFinished(new BillingResult(BILLING_RESPONSE_RESULT_OK, "Inventory refresh done."));
+		StartCoroutine(AnswerLater(() => ActionRetrieveProducsFinished(new BillingResult(BILLING_RESPONSE_RESULT_OK, "Inventory refresh done."))));
+	}
+
+	private IEnumerator AnswerLater(Action answer)
+	{
+		for (float waited = 0; waited < AnswerSeconds; waited += Time.unscaledDeltaTime)
+			yield return null;
+		answer();
 	}
 
 	public void Purchase(string SKU)

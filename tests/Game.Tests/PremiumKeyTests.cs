@@ -60,6 +60,23 @@ public class PremiumKeyTests
 	}
 
 	[Fact]
+	public void AKeySavedWithoutThePurchaseIsClearedByTheStoreAfterTheSavesLoad()
+	{
+		var first = new TestGame();
+		using (first)
+			first.Run("press GameData.CreateNewProfile Bob", "press GameData.SaveGame");
+		string file = System.IO.Path.Combine(first.DataDir, "save_main.dat");
+		System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(file).Replace("\"GameData.HasPremiumKey\": false", "\"GameData.HasPremiumKey\": true"));
+
+		using (var game = first.Restart())
+		{
+			game.Run("press GameData.SaveGame");
+			Assert.False(GameData.GetInstance().HasPremiumKey);
+			Assert.Contains("\"GameData.HasPremiumKey\": false", System.IO.File.ReadAllText(file));
+		}
+	}
+
+	[Fact]
 	public void TheStoreRestoresTheKeyAndTheMapGrantsThePackOnce()
 	{
 		TestGame first = new TestGame();
