@@ -46,6 +46,7 @@ public static class GameHost
 		Engine.Reset();
 		Engine.PersistentDataPath = Path.GetFullPath(dataDir);
 		Engine.SceneTable = Scenes;
+		Engine.Content = SceneContent.Objects;
 		Engine.LoadScene("GlobalScene");
 		GameSceneManager.GetInstance().GoToScreen("Scene_Boot", null, null, null);
 		Engine.Step();

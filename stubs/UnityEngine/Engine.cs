@@ -43,6 +43,8 @@ namespace UnityEngine
         public const float FrameTime = 1f / 30f;
         public static string PersistentDataPath = Path.Combine(Directory.GetCurrentDirectory(), "save");
         public static Dictionary<string, string[]> SceneTable = new Dictionary<string, string[]>();
+        /// <summary>The host's scene content: by scene name (or data prefab class), what it adds to the built root before it wakes.</summary>
+        public static Dictionary<string, Action<GameObject>> Content = new Dictionary<string, Action<GameObject>>();
 
         internal static readonly List<GameObject> s_objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
@@ -185,7 +187,7 @@ namespace UnityEngine
         }
 
         /// <summary>Builds a scene root (inactive), adds its components (SceneTable entry, else the class named like the scene, else SGScene),
-        /// fills null GameObject/Component fields with blank placeholders, then activates it if asked.</summary>
+        /// fills null GameObject/Component fields with blank placeholders, adds the host's content, then activates it if asked.</summary>
         public static GameObject LoadScene(string name, bool active = true)
         {
             GameObject root = new GameObject(name);
@@ -217,8 +219,15 @@ namespace UnityEngine
                 Component c = AddComponent(owner, t);
                 if (c != null) Serialization.FillPlaceholders(c, new List<Type> { t });
             }
+            AddContent(name, root);
             if (active) root.SetActive(true);
             return root;
+        }
+
+        internal static void AddContent(string name, GameObject root)
+        {
+            Action<GameObject> content;
+            if (Content != null && Content.TryGetValue(name, out content)) content(root);
         }
 
         // ---- lifecycle ----

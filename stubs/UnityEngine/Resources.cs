@@ -173,6 +173,7 @@ namespace UnityEngine
                     foreach (FieldInfo f in Serialization.DataFields(c.GetType()))
                         if (jo[f.Name] is JObject && f.GetValue(c) is Object && !(f.GetValue(c) is ScriptableObject))
                             (f.GetValue(c) is GameObject ? ((GameObject)f.GetValue(c)).transform : ((Component)f.GetValue(c)).transform).SetParent(go.transform, false);
+                Engine.AddContent(cls, go);
                 if (jo == null) s_prefabs[cls] = go;
             }
             if (type == typeof(GameObject)) return go;

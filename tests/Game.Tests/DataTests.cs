@@ -13,7 +13,7 @@ public class DataTests
 			GameDataAssets assets = GameData.GetInstance().GetAssetsData();
 
 			// Every level of GameDataLevel's table, and every level it unlocks.
-			var levels = TestLevel.Get<IDictionary>(new GameDataLevel(), "m_levels");
+			var levels = SceneContent.Get<IDictionary>(new GameDataLevel(), "m_levels");
 			foreach (string id in levels.Keys)
 			{
 				LevelDef level = assets.GetLevelDef(id);

@@ -13,7 +13,7 @@ public class DevMenuTests
 		using (var game = new TestGame())
 		{
 			game.Run("press GameData.CreateNewProfile Bob", "press UIScreen_MainMenu.OnPressedPlay", "wait 5");
-			Assert.True(TestLevel.Get<GameObject>(Object.FindObjectOfType<GameScene_WorldMap_Forest>(), "m_devButton").activeSelf);
+			Assert.True(SceneContent.Get<GameObject>(Object.FindObjectOfType<GameScene_WorldMap_Forest>(), "m_devButton").activeSelf);
 			game.Run("press GameScene_WorldMap_Forest.GoToDevMenu", "wait 1", "press UIScreen_DevMenu.GiveSoftCurrency1000",
 				"press UIScreen_DevMenu.GiveExp45", "press UIScreen_DevMenu.UnlockLevels", "wait 1");
 			Assert.Contains("m_softCurrencyLabel: 1000", game.Screen());
@@ -57,7 +57,7 @@ public class DevMenuTests
 		GameDataLevel levels = new GameDataLevel();
 		levels.SetLevelCompleted("S1F1", 3);
 		levels.UnlockAllLevels();
-		foreach (string id in TestLevel.Get<IDictionary>(levels, "m_levels").Keys)
+		foreach (string id in SceneContent.Get<IDictionary>(levels, "m_levels").Keys)
 			Assert.True(levels.IsLevelUnlocked(id) && !levels.IsLevelUnlocked(id, 2), id);
 		Assert.Equal(3, levels.GetLevelEarnedStars("S1F1"));
 	}

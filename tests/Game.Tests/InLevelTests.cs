@@ -11,39 +11,13 @@ public class InLevelTests
 {
 	/// <summary>
 	/// The profile (a new one if none is loaded) given the skills ("id" or "id:level"), then the level
-	/// entered with the content its scenes would hold: the terrain's ground on layer 8 (a wide sphere
-	/// whose near side lies at the enemies' depth), the spell prefabs' particles, trigger and body, and
-	/// InLevelContent on each load of the gameplay scene (a restart loads it anew). Dialogs are tapped away.
+	/// entered. Dialogs are tapped away.
 	/// </summary>
 	private static GameManager Enter(TestGame game, string level, params string[] skills)
 	{
 		GameDataPlayer player = GameData.GetInstance().IsGameSaveLoaded() ? GameData.GetInstance().GetPlayerData() : TestLevel.Profile(game);
 		foreach (string[] skill in skills.Select(s => s.Split(':')))
 			player.GiveSkill(skill[0], skill.Length > 1 ? int.Parse(skill[1]) : 1);
-		Engine.SceneTable = new Dictionary<string, string[]>(GameHost.Scenes);
-		Engine.SceneTable["Gameplay_Base"] = GameHost.Scenes["Gameplay_Base"].Concat(new[] { "InLevelContent" }).ToArray();
-		SphereCollider ground = TestLevel.Make<SphereCollider>(TestLevel.Scene<SGScene>("Terrain_Forest").transform, "Ground");
-		ground.gameObject.layer = 8;
-		ground.radius = 1000;
-		ground.transform.position = new Vector3(0, 0, TestLevel.SpawnPoint.z + 1000);
-		foreach (string id in new[] { "spell_explosion1", "spell_tornado1" })
-		{
-			SkillSpellDef spell = (SkillSpellDef)GameData.GetInstance().GetAssetsData().GetSkillAssetByID(id);
-			SpellMarker marker = spell.SpellMarker.GetComponent<SpellMarker>();
-			TestLevel.Set(marker, "m_particleSystem", marker.GetComponent<ParticleSystem>() ?? marker.gameObject.AddComponent<ParticleSystem>());
-			if (spell.ParticlePrefab.GetComponent<Collider>() == null)
-			{
-				SphereCollider trigger = spell.ParticlePrefab.AddComponent<SphereCollider>();
-				trigger.isTrigger = true;
-				trigger.radius = 2;
-			}
-			SpellMovable movable = spell.ParticlePrefab.GetComponent<SpellMovable>();
-			if (movable != null && movable.GetComponent<Rigidbody>() == null)
-			{
-				movable.gameObject.AddComponent<Rigidbody>();
-				TestLevel.Set(movable, "m_direction", Vector3.right);
-			}
-		}
 		GameManager gm = TestLevel.Enter(game, level);
 		game.Wait(1);
 		while (TestLevel.SkipDialog(game)) { }
@@ -61,7 +35,7 @@ public class InLevelTests
 
 	private static UISpellSlot Slot(int i)
 	{
-		return TestLevel.Get<UISpellSlot[]>(TestLevel.Scene<GameScene_Gameplay>("Gameplay_Base"), "m_spellSlot")[i];
+		return SceneContent.Get<UISpellSlot[]>(TestLevel.Scene<GameScene_Gameplay>("Gameplay_Base"), "m_spellSlot")[i];
 	}
 
 	private static int Markers()
@@ -77,7 +51,7 @@ public class InLevelTests
 			GameManager gm = Enter(game, "S1F1", "spell_explosion1");
 			game.Wait(3);
 			Player player = gm.GetPlayer();
-			Assert.Equal("spell_explosion1", TestLevel.Get<UISprite>(Slot(0), "m_icon").spriteName);
+			Assert.Equal("spell_explosion1", SceneContent.Get<UISprite>(Slot(0), "m_icon").spriteName);
 			Vector3 target = gm.GetEnemies()[0].transform.position;
 			game.Run("press UISpellSlot.OnClick");
 			Assert.Equal(1, Markers());
@@ -259,26 +233,5 @@ public class InLevelTests
 			Assert.Null(GameManager.GetInstance());
 			Assert.Equal(50, TestLevel.Enter(game).GetPlayer().MaxHealth);
 		}
-	}
-}
-
-/// <summary>
-/// Gameplay_Base's content as its scene file holds it, made each time the scene loads: the level's
-/// (TestLevel.FillGameplay), three spell slots and the player bar in the HUD.
-/// </summary>
-public class InLevelContent : MonoBehaviour
-{
-	private void Awake()
-	{
-		GameScene_Gameplay scene = GetComponent<GameScene_Gameplay>();
-		TestLevel.FillGameplay(scene);
-		Transform hud = TestLevel.Get<GameObject>(scene, "m_hud").transform;
-		TestLevel.Set(scene, "m_spellSlot", Enumerable.Range(0, 3).Select(i => TestLevel.Make<UISpellSlot>(hud, "SpellSlot" + i)).ToArray());
-		UIPlayerBar bar = TestLevel.Make<UIPlayerBar>(hud, "PlayerBar");
-		foreach (string made in new[] { "m_player", "m_manaTutorial", "m_topBar" })
-			Destroy(bar.transform.Find(made).gameObject);
-		TestLevel.Set(bar, "m_player", TestLevel.Get<Player>(scene, "m_player"));
-		TestLevel.Set(bar, "m_manaTutorial", TestLevel.Get<UITutorial>(scene, "m_manaTutorial"));
-		TestLevel.Set(bar, "m_topBar", TestLevel.Make<UITopBar>(hud, "TopBar"));
 	}
 }

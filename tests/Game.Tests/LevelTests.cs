@@ -39,12 +39,12 @@ public class LevelTests
 		{
 			Profile(game);
 			LevelDef level = Level("S1F1_2");
-			TestLevel.Set(level, "m_totalUnits", 3);
-			TestLevel.Set(level, "m_spawnTime", 2.0f);
-			TestLevel.Set(level, "m_hardTotalUnitsMultiplier", 2.0f);
-			TestLevel.Set(level, "m_hardTimeSpawnMultiplier", 0.5f);
-			TestLevel.Set(level, "m_bossPrefab", Level("S1F7A").GetBossPrefab());
-			TestLevel.Set(level, "m_bossTimeToSpawn", 4.0f);
+			SceneContent.Set(level, "m_totalUnits", 3);
+			SceneContent.Set(level, "m_spawnTime", 2.0f);
+			SceneContent.Set(level, "m_hardTotalUnitsMultiplier", 2.0f);
+			SceneContent.Set(level, "m_hardTimeSpawnMultiplier", 0.5f);
+			SceneContent.Set(level, "m_bossPrefab", Level("S1F7A").GetBossPrefab());
+			SceneContent.Set(level, "m_bossTimeToSpawn", 4.0f);
 			GameManager gm = TestLevel.Enter(game, "S1F1_2", difficulty);
 			Assert.Equal(units + 1, gm.GetNumberEnemiesToKill());
 			Assert.Equal(1, gm.GetNumberSpawnedEnemies());
@@ -131,8 +131,8 @@ public class LevelTests
 		{
 			Profile(game).GiveSkill("skill_multiplearrows", 15);
 			GameManager gm = TestLevel.Enter(game, "S1F1_2");
-			GameObject arrow = TestLevel.Get<GameObject>(gm.GetPlayer().GetComponent<PlayerShooting>(), "m_projectile");
-			TestLevel.Set(arrow.GetComponent<Projectile>(), "m_speed", 0f);
+			GameObject arrow = SceneContent.Get<GameObject>(gm.GetPlayer().GetComponent<PlayerShooting>(), "m_projectile");
+			SceneContent.Set(arrow.GetComponent<Projectile>(), "m_speed", 0f);
 			Vector3 p = Camera.main.WorldToScreenPoint(Enemies(gm)[0].transform.position);
 			game.Run($"click {p.x:F0} {p.y:F0}", "wait 0.2");
 			float[] shares = Object.FindObjectsOfType<Projectile>().Select(a => a.Damage).ToArray();
@@ -160,7 +160,7 @@ public class LevelTests
 			AIEnemy[] enemies = Enemies(gm);
 			enemies[0].transform.position = new Vector3(3, 0, 10);
 			enemies[1].transform.position = new Vector3(5, 0, 10);
-			GameObject prefab = TestLevel.Get<GameObject>(gm.GetPlayer().GetComponent<PlayerShooting>(), "m_projectile");
+			GameObject prefab = SceneContent.Get<GameObject>(gm.GetPlayer().GetComponent<PlayerShooting>(), "m_projectile");
 			Transform arrow = ProjectilesManager.Instance.CreateProjectile(prefab);
 			arrow.position = new Vector3(1, 0, 10);
 			arrow.LookAt(new Vector3(9, 0, 10));
@@ -209,10 +209,10 @@ public class LevelTests
 		using (var game = new TestGame())
 		{
 			Profile(game);
-			TestLevel.Set(Level("S1F1_2"), "m_totalUnits", 1);
+			SceneContent.Set(Level("S1F1_2"), "m_totalUnits", 1);
 			GameManager gm = TestLevel.Enter(game, "S1F1_2");
 			Player player = gm.GetPlayer();
-			TestLevel.Set(player, "m_currentHealth", player.MaxHealth * share);
+			SceneContent.Set(player, "m_currentHealth", player.MaxHealth * share);
 			TestLevel.KillAll(game);
 			GameDataLevelResult result = GameData.GetInstance().GetLevelResultData;
 			Assert.Equal(stars, result.EarnedStars);

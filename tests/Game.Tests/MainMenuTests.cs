@@ -17,7 +17,7 @@ public class MainMenuTests
 
 	internal static bool ButtonsShown()
 	{
-		return TestLevel.Get<GameObject>(Shown<UIScreen_MainMenu>(), "m_buttonsContent").activeSelf;
+		return SceneContent.Get<GameObject>(Shown<UIScreen_MainMenu>(), "m_buttonsContent").activeSelf;
 	}
 
 	internal static JObject Saved(TestGame game, string file)
@@ -35,8 +35,7 @@ public class MainMenuTests
 	}
 
 	/// <summary>
-	/// Two saved profiles, Ann then Bob, and the profiles popup's new-profile tile made as its prefab is
-	/// (a tile with no UIProfile), since scene content is not written.
+	/// Two saved profiles, Ann then Bob.
 	/// </summary>
 	internal static TestGame TwoProfiles()
 	{
@@ -46,7 +45,6 @@ public class MainMenuTests
 			GameData.GetInstance().CreateNewProfile(name);
 			GameData.GetInstance().SaveGame();
 		}
-		TestLevel.Set(TestLevel.Scene<Popup_Profiles>("Popup_Profiles"), "m_newProfileTemplate", new GameObject("NewProfile"));
 		return game;
 	}
 
@@ -57,11 +55,7 @@ public class MainMenuTests
 		{
 			game.Run("press UIScreen_MainMenu.OnPressedPlay", "wait 2");
 			Assert.False(ButtonsShown());
-			var popup = Shown<Popup_CreateNewProfile>();
-			// The prefab joins the input to the name label; the player types a name.
-			UIInput input = popup.GetComponentInChildren<UIInput>();
-			input.label = popup.GetComponentsInChildren<UILabel>().First(l => l.name == "m_playerNameLabel");
-			input.value = "Cid Two";
+			game.Run("press UIInput.set_value Cid Two");
 			Assert.Contains("m_playerNameLabel: Cid Two", game.Screen());
 
 			game.Run("press Popup_CreateNewProfile.CreateNewProfile", "press Popup_CreateNewProfile.PressPositiveButton", "wait 3", "pause");
@@ -126,7 +120,7 @@ public class MainMenuTests
 			Assert.Equal(new[] { "Bob", "Ann" }, tiles.Select(t => t.GetProfileData().PlayerName));
 			Assert.Matches(@"m_playerName: Bob\s+m_playerLevel: PLAYER_LEVEL\s+m_timeStamp: \d\d-\d\d-\d{4}\s+m_playerName: Ann", game.Screen());
 			// Bob is current: his tile has no delete button.
-			Assert.Equal(new[] { false, true }, tiles.Select(t => TestLevel.Get<UIButton>(t, "m_deleteButton").gameObject.activeSelf));
+			Assert.Equal(new[] { false, true }, tiles.Select(t => SceneContent.Get<UIButton>(t, "m_deleteButton").gameObject.activeSelf));
 
 			game.Run("press Popup_Profiles.CreateNewProfile", "press Popup_CreateNewProfile.PressNegativeButton");
 			Assert.True(GameSceneManager.GetInstance().IsPopUpActive("Popup_Profiles"));
@@ -181,9 +175,9 @@ public class MainMenuTests
 		{
 			game.Run("press UIScreen_MainMenu.OpenSettings");
 			var popup = Shown<Popup_Settings>();
-			TestLevel.Get<UISlider>(popup, "m_musicSlider").value = 0.4f;
-			TestLevel.Get<UISlider>(popup, "m_sfxSlider").value = 0.6f;
-			TestLevel.Get<UIPopupList>(popup, "m_languagePopup").value = "Deutsch";
+			SceneContent.Get<UISlider>(popup, "m_musicSlider").value = 0.4f;
+			SceneContent.Get<UISlider>(popup, "m_sfxSlider").value = 0.6f;
+			SceneContent.Get<UIPopupList>(popup, "m_languagePopup").value = "Deutsch";
 			game.Run("press Popup_Settings.OnMusicSliderValueChange", "press Popup_Settings.OnSfxSliderValueChange",
 				"press Popup_Settings.OnLanguageChanged", "press Popup_Settings.ToggleMusic");
 			Assert.Equal(SystemLanguage.German, SGLocalisation.GetLanguage());
@@ -206,7 +200,7 @@ public class MainMenuTests
 				Assert.Equal(0f, MasterAudio.MasterVolumeLevel);
 				// Unmuting gives back the kept volumes.
 				next.Run("press UIScreen_MainMenu.OpenSettings", "press Popup_Settings.ToggleMusic", "press Popup_Settings.ToggleSfx");
-				Assert.Equal(0.4f, TestLevel.Get<UISlider>(Shown<Popup_Settings>(), "m_musicSlider").value);
+				Assert.Equal(0.4f, SceneContent.Get<UISlider>(Shown<Popup_Settings>(), "m_musicSlider").value);
 				Assert.False(MasterAudio.PlaylistsMuted);
 				Assert.Equal(0.6f, MasterAudio.MasterVolumeLevel);
 			}
@@ -228,7 +222,7 @@ public class MainMenuTests
 			string screen = game.Screen();
 			Assert.Contains("m_counter: 1/" + rows.Length, screen);
 			Assert.Contains("m_title: ACH_KILL_TOTAL1_TITLE\n  m_description: ACH_KILL_TOTAL1_DESC\n  m_progressLabel: 30/100", screen.Replace("\r", ""));
-			Func<string, string> sprite = id => TestLevel.Get<UISprite>(rows.First(r => TestLevel.Get<SGAchievement>(r, "m_achievement").GetDefinition().GetID() == id), "m_sprite").spriteName;
+			Func<string, string> sprite = id => SceneContent.Get<UISprite>(rows.First(r => SceneContent.Get<SGAchievement>(r, "m_achievement").GetDefinition().GetID() == id), "m_sprite").spriteName;
 			Assert.Equal("achievement_unlocked", sprite("buy_first_bow"));
 			Assert.Equal("achievement_locked", sprite("kill_total1"));
 

@@ -27,25 +27,23 @@ public class ResultsTests
 	private static void End(TestGame game, bool won, float health = 1, float wait = 25)
 	{
 		GameManager gm = GameManager.GetInstance();
-		TestLevel.Set(gm.GetPlayer(), "m_currentHealth", health * gm.GetPlayer().MaxHealth);
+		SceneContent.Set(gm.GetPlayer(), "m_currentHealth", health * gm.GetPlayer().MaxHealth);
 		gm.EndGame(won);
 		game.Wait(wait);
 	}
 
 	/// <summary>
-	/// The press that restarts; the gameplay scene is loaded anew, so it is filled again before it shows.
+	/// The press that restarts; the gameplay scene is loaded anew.
 	/// </summary>
 	private static GameManager Restart(TestGame game, string press = "press Popup_LevelResults.RestartGame")
 	{
-		game.Run(press, "wait 0.1");
-		TestLevel.FillGameplay(TestLevel.Scene<GameScene_Gameplay>("Gameplay_Base"));
-		game.Run("wait 3", "press UIScreen_Loading.OnClickScreen");
+		game.Run(press, "wait 3.1", "press UIScreen_Loading.OnClickScreen");
 		return GameManager.GetInstance();
 	}
 
 	private static bool Shown(string field)
 	{
-		return TestLevel.Get<Component>(Popup, field).gameObject.activeSelf;
+		return SceneContent.Get<Component>(Popup, field).gameObject.activeSelf;
 	}
 
 	[Fact]
@@ -65,7 +63,7 @@ public class ResultsTests
 			Assert.Contains("m_totalRewardLabel: " + result.RewardTotal, screen);
 			Assert.Equal(20, result.RewardTotal);
 			Assert.True(Shown("m_continueButton") && Shown("m_restartButton"));
-			Assert.All(TestLevel.Get<UIStar[]>(Popup, "m_stars").Take(result.EarnedStars), s => Assert.True(TestLevel.Get<GameObject>(s, "m_star").activeSelf));
+			Assert.All(SceneContent.Get<UIStar[]>(Popup, "m_stars").Take(result.EarnedStars), s => Assert.True(SceneContent.Get<GameObject>(s, "m_star").activeSelf));
 			Assert.True(TutorialManager.GetInstance().IsTutorialActive("Tutorial_Popup_LevelResults_Continue"));
 			Assert.Equal(5, ((SGAchievementCounter)SGAchievementsManager.Instance.GetAchievement("kill_goblins_forest1")).GetCurrentCount());
 			int crystals = Crystals, gold = Player.GetCurrency(ECurrencyType.SoftCurrency);
@@ -209,7 +207,7 @@ public class ResultsTests
 				Data.LevelData.UnlockLevel(level);
 			game.Run("press GameSceneManager.ShowPopup Popup_Rewards");
 			Popup_Rewards popup = TestLevel.Scene<Popup_Rewards>("Popup_Rewards");
-			Func<string, bool> row = name => TestLevel.Get<GameObject>(popup, name).activeSelf;
+			Func<string, bool> row = name => SceneContent.Get<GameObject>(popup, name).activeSelf;
 			string screen = game.Screen();
 			foreach (string label in new[] { "likeFBPage", "followTwitter", "tellFBFriend", "rateGame" })
 				Assert.True(row("m_" + label));

@@ -18,7 +18,7 @@ public class SceneEffectsTests
 	private static T Set<T>(T target, params object[] fields)
 	{
 		for (int i = 0; i < fields.Length; i += 2)
-			TestLevel.Set(target, (string)fields[i], fields[i + 1]);
+			SceneContent.Set(target, (string)fields[i], fields[i + 1]);
 		return target;
 	}
 
@@ -133,7 +133,7 @@ public class SceneEffectsTests
 			FeatureSupport support = Set(global.AddComponent<FeatureSupport>(),
 				"m_lowEndMemoryCutoff", lowMemory, "m_mediumEndMemoryCutoff", mediumMemory, "m_mediumEndProcessorsCountCutoff", mediumCores);
 			Type feature = typeof(FeatureSupport).GetNestedType("Feature", BindingFlags.NonPublic);
-			System.Collections.IList features = TestLevel.Get<System.Collections.IList>(support, "m_features");
+			System.Collections.IList features = SceneContent.Get<System.Collections.IList>(support, "m_features");
 			features.Add(Set(Activator.CreateInstance(feature, true), "m_featureType", FeatureType.Vignette, "m_supportedDevices", FeatureSupport.DeviceType.MediumEnd));
 			features.Add(Set(Activator.CreateInstance(feature, true), "m_featureType", FeatureType.FracturedDestruction, "m_supportedDevices", FeatureSupport.DeviceType.HighEnd));
 			FXPostProcess fx = Inactive(global.transform).AddComponent<FXPostProcess>();

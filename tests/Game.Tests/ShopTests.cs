@@ -5,8 +5,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// The skills and bows shops. Their tiles are shop scene content: each test puts them, as the scene holds them (a tile
-/// per shipped SkillDef or WeaponDef), in the hidden shop scene that the world map preloads, then opens the shop.
+/// The skills and bows shops, with a tile per shipped SkillDef or WeaponDef as host/ gives their scenes.
 /// </summary>
 public class ShopTests
 {
@@ -14,67 +13,18 @@ public class ShopTests
 
 	private static bool On(object target, string field)
 	{
-		object value = TestLevel.Get<object>(target, field);
+		object value = SceneContent.Get<object>(target, field);
 		return (value as GameObject ?? ((Component)value).gameObject).activeSelf;
-	}
-
-	private static T[] Many<T>(Transform parent, int count) where T : Component
-	{
-		return Enumerable.Range(0, count).Select(i => TestLevel.Make<T>(parent, typeof(T).Name + i)).ToArray();
 	}
 
 	private static T Scene<T>() where T : Component { return TestLevel.Scene<T>(typeof(T).Name); }
 
-	private static void EffectLabels(Component shop, int rows)
-	{
-		foreach (string labels in new[] { "m_effectNameLabel", "m_effectCurrentValueLabel", "m_effectNextValueLabel" })
-			TestLevel.Set(shop, labels, Many<UILabel>(shop.transform, rows));
-	}
-
 	/// <summary>
-	/// Two tab sets (skills, spells) with their toggles, a tile per SkillDef in its set, one row of effect labels.
+	/// The skills shop's two tab sets (skills, spells).
 	/// </summary>
 	private static GameObject[] SkillsShop()
 	{
-		UIScreen_ShopSkills shop = Scene<UIScreen_ShopSkills>();
-		GameObject[] sets = Many<Transform>(shop.transform, 2).Select(t => t.gameObject).ToArray();
-		TestLevel.Set(shop, "m_skillSets", sets);
-		TestLevel.Set(shop, "m_tabs", Many<UIToggle>(shop.transform, 2));
-		EffectLabels(shop, 1);
-		GameDataAssets assets = GameData.GetInstance().GetAssetsData();
-		TestLevel.Set(shop, "m_UISkills", Enumerable.Range(0, assets.GetSkillAssetsCount()).Select(i => assets.GetSkillAssetByIndex(i)).Select(def =>
-		{
-			UIShopSkill tile = TestLevel.Make<UIShopSkill>(sets[def is SkillSpellDef ? 1 : 0].transform, def.ID);
-			TestLevel.Set(tile, "m_skillDef", def);
-			return tile;
-		}).ToArray());
-		return sets;
-	}
-
-	/// <summary>
-	/// A tile per WeaponDef in level order on the carousel, 2 apart, each with a collider tagged Weapon; the selector's
-	/// trigger at the carousel's centre; two rows of effect labels.
-	/// </summary>
-	private static UIScreen_ShopWeapons WeaponsShop()
-	{
-		UIScreen_ShopWeapons shop = Scene<UIScreen_ShopWeapons>();
-		Transform carousel = TestLevel.Get<Component>(shop, "m_scrollView").transform;
-		TestLevel.Set(shop, "m_weapons", GameData.GetInstance().GetAssetsData().GetWeapons().OrderBy(w => w.LevelRequired).Select((def, i) =>
-		{
-			UIShopWeapon tile = TestLevel.Make<UIShopWeapon>(carousel, def.ID);
-			TestLevel.Set(tile, "m_weapon", def);
-			tile.gameObject.tag = ThreeDefenders.TAG.WEAPON;
-			tile.gameObject.AddComponent<SphereCollider>();
-			tile.transform.localPosition = new Vector3(2 * i, 0, 0);
-			return tile;
-		}).ToArray());
-		EffectLabels(shop, 2);
-		UIShopWeaponSelector selector = TestLevel.Make<UIShopWeaponSelector>(shop.transform, "selector");
-		TestLevel.Set(selector, "m_shop", shop);
-		TestLevel.Set(selector, "m_onWeaponSelected", new EventDelegate[0]);
-		TestLevel.Set(selector, "m_notifyIfWeapon", new UIShopWeapon[0]);
-		selector.gameObject.AddComponent<SphereCollider>().isTrigger = true;
-		return shop;
+		return SceneContent.Get<GameObject[]>(Scene<UIScreen_ShopSkills>(), "m_skillSets");
 	}
 
 	/// <summary>
@@ -157,7 +107,6 @@ public class ShopTests
 	{
 		using (TestGame game = WorldMap(1, 30))
 		{
-			WeaponsShop();
 			Open(game, Weapons);
 			Assert.Contains("m_weaponNameLabel: BOW_DEFAULT\n", game.Screen());
 			Scroll(game, "bow_simple");
@@ -180,9 +129,8 @@ public class ShopTests
 	{
 		using (TestGame game = WorldMap(1, 2))
 		{
-			SkillsShop();
 			Open(game, Skills);
-			SGUIButton buy = TestLevel.Get<SGUIButton>(Scene<UIScreen_ShopSkills>(), "m_buyButton");
+			SGUIButton buy = SceneContent.Get<SGUIButton>(Scene<UIScreen_ShopSkills>(), "m_buyButton");
 			Action<string, string> refused = (id, label) =>
 			{
 				game.Run(Press(Skills + "SelectSkill", Skill(id)), "press " + Skills + "BuySkill");
@@ -213,14 +161,13 @@ public class ShopTests
 	{
 		using (TestGame game = WorldMap(5, 95))
 		{
-			SkillsShop();
 			Player.GiveSkill("skill_wall1");
 			Player.GiveSkill("skill_bargain");
 			WeaponDef elven = GameData.GetInstance().GetAssetsData().GetWeaponAsset("bow_elven");
 			Assert.Equal(new[] { 3, 950, 950, 1425 }, new[] { SkillSystem.GetSkillCost(SkillDef("skill_criticalshot")),
 				UIScreen_ShopWeapons.GetWeaponCost(elven), UIScreen_ShopWeapons.GetWeaponCost(elven, 2), UIScreen_ShopWeapons.GetWeaponCost(elven, 3) });
 			Open(game, Skills);
-			Assert.Equal("95", TestLevel.Get<UILabel>(Skill("skill_wall2"), "m_costLabel").text);
+			Assert.Equal("95", SceneContent.Get<UILabel>(Skill("skill_wall2"), "m_costLabel").text);
 			game.Run(Press(Skills + "SelectSkill", Skill("skill_wall2")), "press " + Skills + "BuySkill");
 			Assert.Equal(new[] { 1, 0 }, new[] { Player.GetSkillLevel("skill_wall2"), Gold });
 		}
@@ -231,7 +178,7 @@ public class ShopTests
 	{
 		using (TestGame game = WorldMap(1, 54))
 		{
-			UIScreen_ShopWeapons shop = WeaponsShop();
+			UIScreen_ShopWeapons shop = Scene<UIScreen_ShopWeapons>();
 			Open(game, Weapons);
 			Scroll(game, "bow_simple");
 			int[] gold = new[] { "BuyWeapon", "UpgradeWeapon", "UpgradeWeapon", "UpgradeWeapon" }.Select(m => { game.Run("press " + Weapons + m); return Gold; }).ToArray();
@@ -249,7 +196,7 @@ public class ShopTests
 	{
 		using (TestGame game = WorldMap(3, 100))
 		{
-			UIScreen_ShopWeapons shop = WeaponsShop();
+			UIScreen_ShopWeapons shop = Scene<UIScreen_ShopWeapons>();
 			Open(game, Weapons);
 			Assert.Equal(new[] { true, false, false }, new[] { "bow_bamboo", "bow_simple", "bow_archer" }.Select(id => On(Bow(id), "m_newRibbon")));
 			Assert.True(On(Bow("bow_archer"), "m_lock") && !On(Bow("bow_bamboo"), "m_lock"));
@@ -258,7 +205,7 @@ public class ShopTests
 			Assert.Contains("m_weaponNameLabel: ???\n", game.Screen());
 			Assert.False(On(shop, "m_buyButton"));
 			Scroll(game, "bow_bamboo");
-			Assert.True(On(shop, "m_buyButton") && !TestLevel.Get<SGUIButton>(shop, "m_buyButton").isEnabled && !On(shop, "m_equipButton"));
+			Assert.True(On(shop, "m_buyButton") && !SceneContent.Get<SGUIButton>(shop, "m_buyButton").isEnabled && !On(shop, "m_equipButton"));
 			game.Run("press " + Weapons + "BuyWeapon");
 			Bows.EquipWeapon(Bow("bow_bamboo").GetWeaponDefinition());
 			Assert.False(Bows.HasWeapon("bow_bamboo"));
@@ -272,7 +219,6 @@ public class ShopTests
 	{
 		using (TestGame game = WorldMap(7, 10, 40))
 		{
-			WeaponsShop();
 			Open(game, Weapons);
 			Scroll(game, "bow_simple");
 			game.Run("press " + Weapons + "BuyWeapon");
@@ -288,8 +234,6 @@ public class ShopTests
 	{
 		using (TestGame game = WorldMap(1, 10))
 		{
-			SkillsShop();
-			WeaponsShop();
 			Open(game, Skills);
 			game.Run("press GameSceneManager.KeyBack");
 			Assert.True(Shown(Skills));
@@ -314,9 +258,10 @@ public class ShopTests
 		using (TestGame game = WorldMap(1, 0))
 		{
 			GameObject[] sets = SkillsShop();
-			UIShopSkill key = TestLevel.Make<UIShopSkill>(sets[0].transform, "premiumKey");
 			UIScreen_ShopSkills shop = Scene<UIScreen_ShopSkills>();
+			GameData.GetInstance().HasPremiumKey = true;
 			Open(game, Skills);
+			UIShopSkill key = SceneContent.Get<GameObject>(shop, "m_premiumKey").GetComponent<UIShopSkill>();
 			shop.SelectTab(sets[1]);
 			Assert.Equal(new[] { false, true }, sets.Select(s => s.activeSelf));
 			shop.SelectTab(sets[0]);

@@ -15,7 +15,7 @@ public class StoryTests
 	private static bool Running(string tutorialID)
 	{
 		GameObject overlay = GameObject.Find(tutorialID);
-		return overlay != null && TestLevel.Get<bool>(overlay.GetComponent<BaseTutorial>(), "m_isTutorialActive");
+		return overlay != null && SceneContent.Get<bool>(overlay.GetComponent<BaseTutorial>(), "m_isTutorialActive");
 	}
 
 	/// <summary>
@@ -111,10 +111,6 @@ public class StoryTests
 		using (var game = new TestGame())
 		{
 			Profile(game, "S1F2");
-			TestLevel.Portraits();
-			UIScreen_ShopSkills shop = TestLevel.Scene<UIScreen_ShopSkills>("UIScreen_ShopSkills");
-			TestLevel.Set(shop, "m_skillSets", new[] { new GameObject("Skills"), new GameObject("Spells") });
-			TestLevel.Set(shop, "m_tabs", new[] { TestLevel.Make<UIToggle>(shop.transform, "Tab0"), TestLevel.Make<UIToggle>(shop.transform, "Tab1") });
 			game.Run("press UIScreen_MainMenu.OnPressedPlay", "wait 3");
 			Finish("Tutorial_UIScreen_World_PressButton_SkillsShop");
 			game.Run("press GameSceneManager.ShowPopup UIScreen_ShopSkills", "wait 2");
@@ -163,7 +159,6 @@ public class StoryTests
 		{
 			GameDataLevel levels = Profile(game);
 			InterventionManager dialogs = InterventionManager.GetInstance();
-			TestLevel.Portraits();
 			game.Run("press UIScreen_MainMenu.OnPressedPlay", "wait 3");
 			Assert.False(dialogs.CheckForInterventions());
 			levels.UnlockLevel("S1F2");
@@ -217,7 +212,7 @@ public class StoryTests
 			game.Run("press UIScreen_MainMenu.OnPressedPlay", "wait 2");
 			Finish("Tutorial_UIScreen_World_PressButton_SkillsShop");
 			GameManager level = TestLevel.Enter(game, "S1F2");
-			GameObject[] portraits = TestLevel.Get<GameObject[]>(TestLevel.Scene<Popup_Dialog>("Popup_Dialog"), "m_characters");
+			GameObject[] portraits = SceneContent.Get<GameObject[]>(TestLevel.Scene<Popup_Dialog>("Popup_Dialog"), "m_characters");
 			game.Wait(3);
 			Assert.Contains("m_textLabel: FOREST2_DIALOG1_1_1", game.Screen());
 			Assert.True(portraits[2].activeSelf);
@@ -236,7 +231,6 @@ public class StoryTests
 		using (var game = new TestGame())
 		{
 			game.Run(NewProfile);
-			TestLevel.FillGameplay(TestLevel.Scene<GameScene_Gameplay>("Gameplay_Base"));
 			game.Run("press GameSceneManager.GoToGameplayScene S1F1", "wait 3");
 			InterventionManager dialogs = InterventionManager.GetInstance();
 			Assert.True(dialogs.CheckForInterventions());

@@ -4,80 +4,31 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// World map (issue 5). The map's content, which scenes hold and placeholders lack, is made here as the
-/// scene would hold it, on the scenes the manager has loaded and not yet shown: the forest camera looking
-/// down from 10 units up, levels S1F1 (x 0) and S1F2 (x -2) and the swamp gate (x 2) on the ground, so a
-/// point at x shows at screen x 640 + 100 (x - camera x); fog tiles around the origin, revealed a tile around
-/// an open level; and the level preview's three difficulty rows.
+/// World map (issue 5), on the map content host/ gives: the forest camera looking down from 10 units up, level S1F1 at
+/// screen point (140, 660), S1F2 at (340, 660) and the swamp gate at (1140, 160) (SceneContent.WorldMap).
 /// </summary>
 public class WorldMapTests
 {
-	static GameObject Child(GameObject parent, string name, float x = 0)
-	{
-		var child = new GameObject(name);
-		child.transform.SetParent(parent.transform, false);
-		child.transform.position = new Vector3(x, 0, 0);
-		return child;
-	}
-
 	static TestGame Start(out GameScene_WorldMap map)
 	{
-		var game = new TestGame(boot: false);
-		GameHost.Start(game.DataDir);
-		TestLevel.Set(SGFOWManager.Instance, "m_origin", new Vector3(-64, 0, -64));
+		var game = new TestGame();
 		map = TestLevel.Scene<GameScene_WorldMap>("Scene_Forest");
-		TestLevel.Set(map, "m_cameraPosition", new Vector3(0, 10, 0));
-		var camera = TestLevel.Get<Camera>(map, "m_camera");
-		camera.transform.rotation = Quaternion.Euler(90, 0, 0);
-		TestLevel.Set(camera.GetComponent<CameraMovement>(), "bound", new Rect(-10, -10, 20, 20));
-		TestLevel.Set(camera.GetComponent<CameraMovement>(), "m_speed", 0.01f);
-		foreach (string id in new[] { "S1F1", "S1F2" })
-		{
-			GameObject go = Child(TestLevel.Get<GameObject>(map, "m_mapLevelsParent"), id, id == "S1F1" ? 0 : -2);
-			go.AddComponent<SphereCollider>();
-			MapLevel level = go.AddComponent<MapLevel>();
-			TestLevel.Set(level, "m_levelDef", Resources.Load("Levels/" + id, typeof(LevelDef)));
-			TestLevel.Set(level, "m_earnedStarsNumber", Enumerable.Range(0, 10).Select(i => Child(go, "stars" + i)).ToArray());
-			foreach (string part in new[] { "m_progressPanel", "m_lock", "m_fowParent" })
-				TestLevel.Set(level, part, Child(go, part, go.transform.position.x));
-			TestLevel.Set(Part(map, id, "m_fowParent").AddComponent<SGFOWRevealer>(), "m_radius", (byte)1);
-		}
-		GameObject gate = TestLevel.Get<GameObject>(map, "m_gateSwamp");
-		gate.transform.position = new Vector3(2, 0, 0);
-		gate.AddComponent<SphereCollider>();
-		TestLevel.Set(gate.AddComponent<GateToNextRegion>(), "m_worldID", "Scene_Swamp");
-		game.Wait(15);
 		return game;
 	}
 
 	static MapLevel Level(GameScene_WorldMap map, string id)
 	{
-		return TestLevel.Get<GameObject>(map, "m_mapLevelsParent").transform.Find(id).GetComponent<MapLevel>();
+		return SceneContent.Get<GameObject>(map, "m_mapLevelsParent").transform.Find(id).GetComponent<MapLevel>();
 	}
 
 	static GameObject Part(GameScene_WorldMap map, string level, string part)
 	{
-		return TestLevel.Get<GameObject>(Level(map, level), part);
+		return SceneContent.Get<GameObject>(Level(map, level), part);
 	}
 
 	static Popup_LevelPreview.LevelDifficulty[] PreviewRows()
 	{
-		Popup_LevelPreview popup = TestLevel.Scene<Popup_LevelPreview>("Popup_LevelPreview");
-		var rows = new Popup_LevelPreview.LevelDifficulty[3];
-		for (int i = 0; i < 3; i++)
-		{
-			var row = rows[i] = new Popup_LevelPreview.LevelDifficulty();
-			GameObject parent = Child(popup.gameObject, "difficulty" + i), stars = Child(parent, "stars");
-			foreach (string part in new[] { "m_selection", "m_lock", "m_icon" })
-				TestLevel.Set(row, part, Child(parent, part));
-			TestLevel.Set(row, "m_reward", Child(parent, "reward" + i));
-			TestLevel.Set(row, "m_rewardLabel", TestLevel.Get<GameObject>(row, "m_reward").AddComponent<UILabel>());
-			TestLevel.Set(row, "m_stars", Enumerable.Range(0, 3).Select(k => Child(stars, "star" + k).AddComponent<UIStar>()).ToArray());
-			foreach (UIStar star in TestLevel.Get<UIStar[]>(row, "m_stars"))
-				TestLevel.Set(star, "m_star", Child(star.gameObject, "lit"));
-		}
-		TestLevel.Set(popup, "m_difficulties", rows);
-		return rows;
+		return SceneContent.Get<Popup_LevelPreview.LevelDifficulty[]>(TestLevel.Scene<Popup_LevelPreview>("Popup_LevelPreview"), "m_difficulties");
 	}
 
 	static void Enter(TestGame game, string world = null)
@@ -103,9 +54,9 @@ public class WorldMapTests
 			Assert.True(GameScene_WorldMap.IsHUDShown());
 			Assert.False(Part(map, "S1F1", "m_lock").activeSelf);
 			Assert.True(Part(map, "S1F2", "m_lock").activeSelf);
-			Assert.True(SGFOWManager.Instance.IsRevealed(Vector3.zero));
-			Assert.False(SGFOWManager.Instance.IsRevealed(new Vector3(-2, 0, 0)));
-			Assert.False(TestLevel.Get<GameObject>(map, "m_gateSwamp").activeSelf);
+			Assert.True(SGFOWManager.Instance.IsRevealed(Level(map, "S1F1").transform.position));
+			Assert.False(SGFOWManager.Instance.IsRevealed(Level(map, "S1F2").transform.position));
+			Assert.False(SceneContent.Get<GameObject>(map, "m_gateSwamp").activeSelf);
 			Assert.Equal(new Vector3(0, 10, 0), Camera.main.transform.position);
 
 			GameDataLevel levels = GameData.GetInstance().LevelData;
@@ -116,9 +67,9 @@ public class WorldMapTests
 			Enter(game);
 			Assert.Equal(new Vector3(3, 10, 4), Camera.main.transform.position);
 			Assert.True(Part(map, "S1F1", "m_progressPanel").activeSelf);
-			Assert.Equal(2, Array.FindIndex(TestLevel.Get<GameObject[]>(Level(map, "S1F1"), "m_earnedStarsNumber"), stars => stars.activeSelf));
+			Assert.Equal(2, Array.FindIndex(SceneContent.Get<GameObject[]>(Level(map, "S1F1"), "m_earnedStarsNumber"), stars => stars.activeSelf));
 			Assert.False(Part(map, "S1F2", "m_lock").activeSelf);
-			Assert.True(SGFOWManager.Instance.IsRevealed(new Vector3(-2, 0, 0)));
+			Assert.True(SGFOWManager.Instance.IsRevealed(Level(map, "S1F2").transform.position));
 
 			game.Run("drag 640 360 440 360", "press GameScene_WorldMap.GoToMainMenu", "wait 2");
 			Assert.Equal(new Vector3(5, 10, 4), levels.GetCameraPosition());
@@ -162,7 +113,7 @@ public class WorldMapTests
 			NoTutorialsOrDialogs();
 			game.Run("press UIScreen_MainMenu.OnPressedPlay", "wait 3");
 			Enter(game);
-			game.Run("click 840 360", "wait 1");
+			game.Run("click 1140 160", "wait 1");
 			Assert.Contains("m_title: GATE_TO_NEXT_REGION_ENTER_TITLE", game.Screen());
 			game.Run("press Popup_Simple.PressPositiveButton", "wait 3");
 			Assert.Contains("UIScreen_Loading", game.Screen());
@@ -187,11 +138,11 @@ public class WorldMapTests
 				new[] { "Scene_ElvenForest", "m_gate", "S5DF1" }, new[] { "Scene_DeadForest", "m_gate", "S6I1" } })
 			{
 				Enter(game, gate[0]);
-				Assert.False(TestLevel.Get<GameObject>(TestLevel.Scene<GameScene_WorldMap>(gate[0]), gate[1]).activeSelf);
+				Assert.False(SceneContent.Get<GameObject>(TestLevel.Scene<GameScene_WorldMap>(gate[0]), gate[1]).activeSelf);
 				levels.UnlockLevel(gate[2]);
 				levels.SetLevelCompleted(gate[2]);
 				Enter(game);
-				Assert.True(TestLevel.Get<GameObject>(TestLevel.Scene<GameScene_WorldMap>(gate[0]), gate[1]).activeSelf);
+				Assert.True(SceneContent.Get<GameObject>(TestLevel.Scene<GameScene_WorldMap>(gate[0]), gate[1]).activeSelf);
 			}
 		}
 	}
@@ -233,11 +184,10 @@ public class WorldMapTests
 	{
 		using (TestGame game = Start(out GameScene_WorldMap map))
 		{
-			PreviewRows();
 			GameData.GetInstance().CreateNewProfile("Bob");
-			game.Run("press UIScreen_MainMenu.OnPressedPlay", "wait 3", "click 440 360", "wait 1");
+			game.Run("press UIScreen_MainMenu.OnPressedPlay", "wait 3", "click 340 660", "wait 1");
 			Assert.DoesNotContain("Popup_LevelPreview", game.Screen());
-			game.Run("click 640 360", "wait 1");
+			game.Run("click 140 660", "wait 1");
 			Assert.Contains("m_title: LEVEL_S1F1", game.Screen());
 			Assert.Contains("reward0: 10", game.Screen());
 			game.Run("press Popup_LevelPreview.SelectHard", "press Popup_LevelPreview.EnterLevel", "wait 3");
@@ -256,7 +206,7 @@ public class WorldMapTests
 			GameData.GetInstance().CreateNewProfile("Bob");
 			GameDataLevel levels = GameData.GetInstance().LevelData;
 			var boss = (LevelDef)Resources.Load("Levels/S1F7A", typeof(LevelDef));
-			Func<int> selected = () => Array.FindIndex(rows, r => TestLevel.Get<GameObject>(r, "m_selection").activeSelf);
+			Func<int> selected = () => Array.FindIndex(rows, r => SceneContent.Get<GameObject>(r, "m_selection").activeSelf);
 			levels.UnlockLevel("S1F7A");
 			GameSceneManager.GetInstance().ShowPopup("Popup_LevelPreview", boss);
 			Assert.Contains("reward0: 34", game.Screen());
@@ -271,7 +221,7 @@ public class WorldMapTests
 			Assert.Contains("reward0: 14", game.Screen());
 			Assert.Contains("reward2: 24", game.Screen());
 			Assert.Equal(2, selected());
-			Assert.Equal(2, TestLevel.Get<UIStar[]>(rows[0], "m_stars").Count(star => TestLevel.Get<GameObject>(star, "m_star").activeSelf));
+			Assert.Equal(2, SceneContent.Get<UIStar[]>(rows[0], "m_stars").Count(star => SceneContent.Get<GameObject>(star, "m_star").activeSelf));
 			game.Run("press Popup_LevelPreview.SelectHard");
 			Assert.Equal(1, selected());
 		}
@@ -289,14 +239,13 @@ public class WorldMapTests
 			NoTutorialsOrDialogs();
 			game.Run("press UIScreen_MainMenu.OnPressedPlay", "wait 3");
 			Enter(game);
-			PreviewRows();
-			game.Run("drag 840 360 846 360", "wait 1");
+			game.Run("drag 1140 160 1146 160", "wait 1");
 			Assert.DoesNotContain("Popup_Simple", game.Screen());
-			game.Run("drag 640 360 700 360", "wait 1");
+			game.Run("drag 140 660 200 660", "wait 1");
 			Assert.DoesNotContain("Popup_LevelPreview", game.Screen());
-			game.Run("drag 640 360 646 360", "wait 1");
+			game.Run("drag 140 660 146 660", "wait 1");
 			Assert.Contains("Popup_LevelPreview", game.Screen());
-			game.Run("press Popup_LevelPreview.Close", "drag 840 360 844 360", "wait 1");
+			game.Run("press Popup_LevelPreview.Close", "drag 1140 160 1144 160", "wait 1");
 			Assert.Contains("Popup_Simple", game.Screen());
 		}
 	}
