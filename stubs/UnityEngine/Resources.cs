@@ -152,7 +152,8 @@ namespace UnityEngine
             return tok.ToObject(type);
         }
 
-        /// <summary>A data prefab: an object named after the component class it carries (default field values, or those given inline).</summary>
+        /// <summary>A data prefab: an object named after the component class it carries (default field values, or those given inline),
+        /// with the host's content for that class (Engine.Content).</summary>
         static object Prefab(JToken tok, Type type, string where)
         {
             JObject jo = tok as JObject;

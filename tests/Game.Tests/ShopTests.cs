@@ -55,14 +55,6 @@ public class ShopTests
 	private static UIShopWeapon Bow(string id) { return Object.FindObjectsOfType<UIShopWeapon>().First(t => t.GetWeaponDefinition().ID == id); }
 
 	/// <summary>
-	/// The host command passing a shown tile: its index among the shown tiles.
-	/// </summary>
-	private static string Press(string method, Component arg)
-	{
-		return "press " + method + " " + Array.IndexOf(Object.FindObjectsOfType(arg.GetType()), arg);
-	}
-
-	/// <summary>
 	/// Scrolls the carousel until that bow sits in the selector.
 	/// </summary>
 	private static void Scroll(TestGame game, string id)
@@ -81,17 +73,15 @@ public class ShopTests
 	{
 		using (TestGame game = WorldMap(1, 20))
 		{
-			GameObject[] sets = SkillsShop();
 			Open(game, Skills);
-			game.Run(Press(Skills + "SelectSkill", Skill("skill_criticalshot")));
+			game.Run("press " + Skills + "SelectSkill skill_criticalshot");
 			Assert.Contains("m_titleLabel: SKILL_CRITICALSHOT\n", game.Screen());
 			Assert.Contains("m_label: BUY\n", game.Screen());
 			game.Run("press " + Skills + "BuySkill", "press " + Skills + "BuySkill", "wait 1");
 			Assert.Contains("m_label: UPGRADE\n", game.Screen());
 			Assert.Contains("m_softCurrencyLabel: 11\n", game.Screen());
 			Assert.Contains("m_levelLabel: 2\n", game.Screen());
-			Scene<UIScreen_ShopSkills>().SelectTab(sets[1]);
-			game.Run(Press(Skills + "SelectSkill", Skill("spell_explosion1")), "press " + Skills + "BuySkill");
+			game.Run("press " + Skills + "SelectTab Spells", "press " + Skills + "SelectSkill spell_explosion1", "press " + Skills + "BuySkill");
 			Assert.Equal(1, Progress("buy_first_spell"));
 			game.Run("press " + Skills + "GoBackToWorldScreen");
 			Assert.False(Shown(Skills));
@@ -133,7 +123,7 @@ public class ShopTests
 			SGUIButton buy = SceneContent.Get<SGUIButton>(Scene<UIScreen_ShopSkills>(), "m_buyButton");
 			Action<string, string> refused = (id, label) =>
 			{
-				game.Run(Press(Skills + "SelectSkill", Skill(id)), "press " + Skills + "BuySkill");
+				game.Run("press " + Skills + "SelectSkill " + id, "press " + Skills + "BuySkill");
 				Assert.False(UIScreen_ShopSkills.CheckBuyRequirements(SkillDef(id)));
 				Assert.Contains(label, game.Screen());
 				Assert.False(buy.gameObject.activeSelf && buy.isEnabled);
@@ -147,7 +137,7 @@ public class ShopTests
 
 			// Bought up to its max level (3 + 6 + 9 + 12 + 15), then refused.
 			Player.AddCurrency(ECurrencyType.Gold, 43);
-			game.Run(Enumerable.Repeat("press " + Skills + "BuySkill", 5).Prepend(Press(Skills + "SelectSkill", Skill("skill_wall1"))).ToArray());
+			game.Run(Enumerable.Repeat("press " + Skills + "BuySkill", 5).Prepend("press " + Skills + "SelectSkill skill_wall1").ToArray());
 			Assert.Equal(new[] { 5, 0, 1 }, new[] { Player.GetSkillLevel("skill_wall1"), Gold, Progress("upgrade_wall1_max") });
 			Player.AddCurrency(ECurrencyType.Gold, 100);
 			refused("skill_wall1", "m_requirementLabel: \n");
@@ -168,7 +158,7 @@ public class ShopTests
 				UIScreen_ShopWeapons.GetWeaponCost(elven), UIScreen_ShopWeapons.GetWeaponCost(elven, 2), UIScreen_ShopWeapons.GetWeaponCost(elven, 3) });
 			Open(game, Skills);
 			Assert.Equal("95", SceneContent.Get<UILabel>(Skill("skill_wall2"), "m_costLabel").text);
-			game.Run(Press(Skills + "SelectSkill", Skill("skill_wall2")), "press " + Skills + "BuySkill");
+			game.Run("press " + Skills + "SelectSkill skill_wall2", "press " + Skills + "BuySkill");
 			Assert.Equal(new[] { 1, 0 }, new[] { Player.GetSkillLevel("skill_wall2"), Gold });
 		}
 	}
@@ -261,11 +251,9 @@ public class ShopTests
 			UIScreen_ShopSkills shop = Scene<UIScreen_ShopSkills>();
 			GameData.GetInstance().HasPremiumKey = true;
 			Open(game, Skills);
-			UIShopSkill key = SceneContent.Get<GameObject>(shop, "m_premiumKey").GetComponent<UIShopSkill>();
-			shop.SelectTab(sets[1]);
+			game.Run("press " + Skills + "SelectTab Spells");
 			Assert.Equal(new[] { false, true }, sets.Select(s => s.activeSelf));
-			shop.SelectTab(sets[0]);
-			game.Run(Press(Skills + "SelectPremiumKey", key));
+			game.Run("press " + Skills + "SelectTab Skills", "press " + Skills + "SelectPremiumKey premiumKey");
 			Assert.Contains("m_titleLabel: PREMIUM_KEY\n", game.Screen());
 			Assert.True(On(shop, "m_premiumKeyDescLabel"));
 			game.Run("press " + Skills + "DeselectSkill");
