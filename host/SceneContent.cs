@@ -44,7 +44,7 @@ public static class SceneContent
 		{ "Popup_LevelResults", Results },
 		{ "Popup_Dialog", root => Set(root.GetComponent<Popup_Dialog>(), "m_characters", Enumerable.Range(0, 3).Select(i => Child(root, "Portrait" + i)).ToArray()) },
 		{ "Popup_LevelPreview", LevelPreview },
-		{ "Popup_CreateNewProfile", root => Get<UIInput>(root.GetComponent<Popup_CreateNewProfile>(), "m_input").label = Get<UILabel>(root.GetComponent<Popup_CreateNewProfile>(), "m_playerNameLabel") },
+		{ "Popup_CreateNewProfile", NameInput },
 		{ "Popup_Profiles", Profiles },
 		{ "UIScreen_ShopSkills", SkillsShop },
 		{ "UIScreen_ShopWeapons", WeaponsShop },
@@ -264,6 +264,15 @@ public static class SceneContent
 			Set(row, "m_stars", Enumerable.Range(0, 3).Select(k => Make<UIStar>(stars.transform, "star" + k)).ToArray());
 		}
 		Set(root.GetComponent<Popup_LevelPreview>(), "m_difficulties", rows);
+	}
+
+	/// <summary>
+	/// The name input writes to the label the popup reads the name from.
+	/// </summary>
+	private static void NameInput(GameObject root)
+	{
+		Popup_CreateNewProfile popup = root.GetComponent<Popup_CreateNewProfile>();
+		Get<UIInput>(popup, "m_input").label = Get<UILabel>(popup, "m_playerNameLabel");
 	}
 
 	/// <summary>

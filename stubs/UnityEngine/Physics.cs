@@ -194,13 +194,15 @@ namespace UnityEngine
                         }
                     }
             List<Collider> all = Colliders();
+            // only a trigger or a body gets contacts: a pair of neither is skipped
+            bool[] reacts = all.ConvertAll(c => c.isTrigger || c.attachedRigidbody != null).ToArray();
             HashSet<long> now = new HashSet<long>();
             List<KeyValuePair<Collider, Collider>> entered = new List<KeyValuePair<Collider, Collider>>();
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
                 {
                     Collider a = all[i], b = all[j];
-                    if (!a.isTrigger && !b.isTrigger && a.attachedRigidbody == null && b.attachedRigidbody == null) continue;
+                    if (!reacts[i] && !reacts[j]) continue;
                     if (a.gameObject == b.gameObject) continue;
                     long k = Key(a, b);
                     float r = a.WorldRadius + b.WorldRadius;
