@@ -24,9 +24,12 @@ public static class SceneContent
 	/// A world map's camera looks down from (0, 10, 0): its level markers stand in rows of this many, one unit (100 pixels)
 	/// apart, in the order of the game's level table, the first at screen point (140, 660); its gate at (1140, 160).
 	/// </summary>
-	public const int MapColumns = 11;
-	public static readonly Vector3 Gate = new Vector3(5, 0, -2);
+	private const int MapColumns = 11;
+	private static readonly Vector3 Gate = new Vector3(5, 0, -2);
 
+	/// <summary>
+	/// What each scene (by name) and data prefab (by its class) holds.
+	/// </summary>
 	public static readonly Dictionary<string, Action<GameObject>> Objects = new Dictionary<string, Action<GameObject>>
 	{
 		{ "GlobalScene", root => Set(root.GetComponent<SGFOWManager>(), "m_origin", new Vector3(-64, 0, -64)) },
@@ -80,7 +83,7 @@ public static class SceneContent
 	/// <summary>
 	/// An object under parent with a T, given those field values ("name", value, …), whose other empty object fields hold child objects.
 	/// </summary>
-	public static T Make<T>(Transform parent, string name, params object[] values) where T : Component
+	private static T Make<T>(Transform parent, string name, params object[] values) where T : Component
 	{
 		GameObject go = Child(parent.gameObject, name);
 		T component = go.GetComponent<T>() ?? go.AddComponent<T>();
@@ -150,7 +153,7 @@ public static class SceneContent
 	/// <summary>
 	/// The levels a map shows (those whose level scene is of its world), in the order of the game's level table.
 	/// </summary>
-	public static string[] MapLevels(string world)
+	private static string[] MapLevels(string world)
 	{
 		string scene = "Level_" + world.Substring("Scene_".Length);
 		return Get<IDictionary>(new GameDataLevel(), "m_levels").Keys.Cast<string>()
