@@ -275,7 +275,7 @@ public static class SceneContent
 	private static void NameInput(GameObject root)
 	{
 		Popup_CreateNewProfile popup = root.GetComponent<Popup_CreateNewProfile>();
-		Get<UIInput>(popup, "m_input").label = Get<UILabel>(popup, "m_playerNameLabel");
+		Replace(Get<UIInput>(popup, "m_input"), "label", Get<UILabel>(popup, "m_playerNameLabel"));
 	}
 
 	/// <summary>
