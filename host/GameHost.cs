@@ -147,11 +147,10 @@ public static class GameHost
 		if (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))
 		{
 			// The N-th active object of that type, or the one of that name (a hidden child of a shown object too, as a tab's set).
-			Transform[] shown = Object.FindObjectsOfType<Transform>();
 			int index;
 			if (int.TryParse(arg, out index))
-				return type == typeof(GameObject) ? shown.Select(t => t.gameObject).ElementAtOrDefault(index) : Object.FindObjectsOfType(type).ElementAtOrDefault(index);
-			Transform named = shown.Select(t => t.name == arg ? t : t.Find(arg)).FirstOrDefault(t => t != null);
+				return type == typeof(GameObject) ? Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).ElementAtOrDefault(index) : Object.FindObjectsOfType(type).ElementAtOrDefault(index);
+			Transform named = Object.FindObjectsOfType<Transform>().Select(t => t.name == arg ? t : t.Find(arg)).FirstOrDefault(t => t != null);
 			return named == null ? null : type == typeof(GameObject) ? named.gameObject : (object)named.GetComponent(type);
 		}
 		if (typeof(ScriptableObject).IsAssignableFrom(type))

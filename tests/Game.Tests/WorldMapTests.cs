@@ -38,6 +38,20 @@ public class WorldMapTests
 		game.Run("press GameSceneManager.GoToWorldScene", "wait 3", "press UIScreen_Loading.OnClickScreen", "wait 2");
 	}
 
+	/// <summary>
+	/// A profile on the forest map with the swamp gate shown (S2S1 open, S1F7A done), no tutorials or dialogs.
+	/// </summary>
+	static void GateOpen(TestGame game)
+	{
+		GameData data = GameData.GetInstance();
+		data.CreateNewProfile("Bob");
+		data.LevelData.UnlockLevel("S2S1");
+		data.LevelData.SetLevelCompleted("S1F7A");
+		NoTutorialsOrDialogs();
+		game.Run("press UIScreen_MainMenu.OnPressedPlay", "wait 3");
+		Enter(game);
+	}
+
 	static void NoTutorialsOrDialogs()
 	{
 		TutorialManager.GetInstance().IsEnabled = false;
@@ -104,15 +118,9 @@ public class WorldMapTests
 	[Fact]
 	public void TappingTheSwampGateTravelsThereThroughTheLoadingScreen()
 	{
-		using (TestGame game = Start(out GameScene_WorldMap map))
+		using (TestGame game = new TestGame())
 		{
-			GameData data = GameData.GetInstance();
-			data.CreateNewProfile("Bob");
-			data.LevelData.UnlockLevel("S2S1");
-			data.LevelData.SetLevelCompleted("S1F7A");
-			NoTutorialsOrDialogs();
-			game.Run("press UIScreen_MainMenu.OnPressedPlay", "wait 3");
-			Enter(game);
+			GateOpen(game);
 			game.Run("click 1140 160", "wait 1");
 			Assert.Contains("m_title: GATE_TO_NEXT_REGION_ENTER_TITLE", game.Screen());
 			game.Run("press Popup_Simple.PressPositiveButton", "wait 3");
@@ -230,15 +238,9 @@ public class WorldMapTests
 	[Fact]
 	public void OnlyAPressReleasedNearWhereItBeganIsATap()
 	{
-		using (TestGame game = Start(out GameScene_WorldMap map))
+		using (TestGame game = new TestGame())
 		{
-			GameData data = GameData.GetInstance();
-			data.CreateNewProfile("Bob");
-			data.LevelData.UnlockLevel("S2S1");
-			data.LevelData.SetLevelCompleted("S1F7A");
-			NoTutorialsOrDialogs();
-			game.Run("press UIScreen_MainMenu.OnPressedPlay", "wait 3");
-			Enter(game);
+			GateOpen(game);
 			game.Run("drag 1140 160 1146 160", "wait 1");
 			Assert.DoesNotContain("Popup_Simple", game.Screen());
 			game.Run("drag 140 660 200 660", "wait 1");
