@@ -843,10 +843,8 @@ public class GameData : MonoBehaviour
             CreateDefault();
         }
 
-        SaveGame();
-        // Set after SaveGame, so the save call inside this method returns early whenever no game
-        // save was loaded before.
         m_isGameSaveLoaded = true;
+        SaveGame();
 	}
 
     public void DeleteProfile(GameDataProfile profile)

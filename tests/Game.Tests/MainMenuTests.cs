@@ -41,10 +41,7 @@ public class MainMenuTests
 	{
 		var game = new TestGame();
 		foreach (string name in new[] { "Ann", "Bob" })
-		{
 			GameData.GetInstance().CreateNewProfile(name);
-			GameData.GetInstance().SaveGame();
-		}
 		return game;
 	}
 
