@@ -38,7 +38,7 @@ public class DevMenuTests
 		{
 			game.Run(OpenDevMenu);
 			game.Run("press UIScreen_DevMenu.DisableSaving", "press UIScreen_DevMenu.GiveHardCurrency100", "press GameData.SaveGame");
-			Assert.Empty(Directory.GetFiles(game.DataDir, "Bob*"));
+			Assert.Contains("\"GameDataPlayer.HardCurrency\": 0", File.ReadAllText(Directory.GetFiles(game.DataDir, "Bob*")[0]));
 			game.Run("press UIScreen_DevMenu.EnableSaving", "press UIScreen_DevMenu.GiveHardCurrency10");
 			Assert.Contains("\"GameDataPlayer.HardCurrency\": 110", File.ReadAllText(Directory.GetFiles(game.DataDir, "Bob*")[0]));
 
