@@ -127,9 +127,14 @@ public static class GameHost
 		Type type = Engine.FindType(target.Substring(0, dot));
 		string name = target.Substring(dot + 1);
 		Object instance = type == null ? null : Object.FindObjectsOfType(type).FirstOrDefault();
-		MethodInfo method = type?.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
-			.Where(m => m.Name == name && m.GetParameters().Length >= (arg == null ? 0 : 1))
-			.OrderBy(m => m.GetParameters().Length).FirstOrDefault();
+		GameObject shown = type == null ? GameObject.Find(target.Substring(0, dot)) : null;
+		if (shown != null)
+		{
+			// A shown object's name in place of the type (a tutorial overlay): its component that has the method.
+			instance = shown.GetComponents<Component>().FirstOrDefault(c => Methods(c.GetType(), name, arg).Any());
+			type = instance?.GetType();
+		}
+		MethodInfo method = type == null ? null : Methods(type, name, arg).OrderBy(m => m.GetParameters().Length).FirstOrDefault();
 		if (method == null || (instance == null && !method.IsStatic))
 		{
 			output.WriteLine("nothing to press: " + target);
@@ -140,6 +145,12 @@ public static class GameHost
 		for (int i = 0; i < parameters.Length; i++)
 			values[i] = i == 0 && arg != null ? Convert(arg, parameters[0].ParameterType) : parameters[i].HasDefaultValue ? parameters[i].DefaultValue : null;
 		method.Invoke(method.IsStatic ? null : instance, values);
+	}
+
+	private static IEnumerable<MethodInfo> Methods(Type type, string name, string arg)
+	{
+		return type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+			.Where(m => m.Name == name && m.GetParameters().Length >= (arg == null ? 0 : 1));
 	}
 
 	private static object Convert(string arg, Type type)

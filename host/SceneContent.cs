@@ -28,6 +28,15 @@ public static class SceneContent
 	private static readonly Vector3 Gate = new Vector3(5, 0, -2);
 
 	/// <summary>
+	/// The markers that hold the map's tutorial overlay a tap on them finishes.
+	/// </summary>
+	private static readonly Dictionary<string, string> MarkerTutorials = new Dictionary<string, string>
+	{
+		{ "S1F1", "Tutorial_Scene_Forest_EnterVillage1" },
+		{ "S1F1_2", "Tutorial_Scene_Forest_EnterVillage2" },
+	};
+
+	/// <summary>
 	/// What each scene (by name) and data prefab (by its class) holds.
 	/// </summary>
 	public static readonly Dictionary<string, Action<GameObject>> Objects = new Dictionary<string, Action<GameObject>>
@@ -141,6 +150,9 @@ public static class SceneContent
 			foreach (string part in new[] { "m_progressPanel", "m_lock", "m_fowParent" })
 				Set(level, part, Child(marker, part));
 			Set(Get<GameObject>(level, "m_fowParent").AddComponent<SGFOWRevealer>(), "m_radius", (byte)1);
+			string overlay;
+			if (MarkerTutorials.TryGetValue(levels[i], out overlay))
+				Set(level, "m_tutorial", root.transform.Find(overlay).GetComponent<BaseTutorial>());
 		}
 		if (gate == null)
 			return;

@@ -58,18 +58,24 @@ public class StoryTests
 		{
 			game.Run(NewProfile);
 			Assert.True(Running("Tutorial_Scene_Forest_EnterVillage1"));
-			game.Run("press Tutorial.FinishTutorial", "wait 1");
+			game.Run("click 140 660", "wait 1");
 			Assert.False(Running("Tutorial_Scene_Forest_EnterVillage1"));
 			Assert.False(TutorialManager.GetInstance().IsTutorialActive());
 			Assert.False(Saved("GameDataTutorials.Data", "tutorial1_forest1_enter_village1"));
-			TestLevel.Enter(game);
+			game.Run("press Popup_LevelPreview.EnterLevel", "wait 5", "press UIScreen_Loading.OnClickScreen");
 			TestLevel.KillAll(game);
 			for (int i = 0; i < 30 && !Running("Tutorial_Popup_LevelResults_Continue"); i++)
 				game.Wait(1);
-			Assert.True(Running("Tutorial_Popup_LevelResults_Continue"));
-			game.Restart().Run("press UIScreen_MainMenu.OnPressedPlay", "wait 3");
+			game.Run("press Tutorial_Popup_LevelResults_Continue.FinishTutorial", "press Popup_LevelResults.Continue", "wait 5",
+				"press UIScreen_Loading.OnClickScreen", "wait 3");
+			Assert.False(Saved("GameDataTutorials.Data", "tutorial2_forest1_continue"));
 			Assert.True(Running("Tutorial_Scene_Forest_EnterVillage2"));
 			Assert.False(Running("Tutorial_Scene_Forest_EnterVillage1"));
+			game.Run("click 140 660", "wait 1");
+			Assert.False(GameSceneManager.GetInstance().IsPopUpActive("Popup_LevelPreview"));
+			game.Run("click 240 660", "wait 1");
+			Assert.Contains("m_title: LEVEL_S1F1_2", game.Screen());
+			Assert.False(Running("Tutorial_Scene_Forest_EnterVillage2"));
 		}
 	}
 
