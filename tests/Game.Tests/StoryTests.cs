@@ -19,14 +19,6 @@ public class StoryTests
 	}
 
 	/// <summary>
-	/// What the overlay's highlighted button does.
-	/// </summary>
-	private static void Finish(string tutorialID)
-	{
-		GameObject.Find(tutorialID).GetComponent<BaseTutorial>().FinishTutorial();
-	}
-
-	/// <summary>
 	/// A profile that has won the first two forest levels and reached the given ones.
 	/// </summary>
 	private static GameDataLevel Profile(TestGame game, params string[] unlocked)
@@ -66,6 +58,7 @@ public class StoryTests
 			TestLevel.KillAll(game);
 			for (int i = 0; i < 30 && !Running("Tutorial_Popup_LevelResults_Continue"); i++)
 				game.Wait(1);
+			Assert.True(Running("Tutorial_Popup_LevelResults_Continue"));
 			game.Run("press Tutorial_Popup_LevelResults_Continue.FinishTutorial", "press Popup_LevelResults.Continue", "wait 5",
 				"press UIScreen_Loading.OnClickScreen", "wait 3");
 			Assert.False(Saved("GameDataTutorials.Data", "tutorial2_forest1_continue"));
@@ -97,10 +90,10 @@ public class StoryTests
 			game.Wait(1);
 			Assert.True(Running("Tutorial_UIScreen_World_PressButton_WeaponsShop"));
 			Assert.False(Running("Tutorial_UIScreen_World_PressButton_SkillsShop"));
-			Finish("Tutorial_UIScreen_World_PressButton_WeaponsShop");
+			game.Run("press Tutorial_UIScreen_World_PressButton_WeaponsShop.FinishTutorial");
 			game.Run("press GameSceneManager.ShowPopup UIScreen_ShopWeapons", "wait 1");
 			Assert.True(Running("Tutorial_UIScreen_ShopWeapons_BuyBow"));
-			Finish("Tutorial_UIScreen_ShopWeapons_BuyBow");
+			game.Run("press Tutorial_UIScreen_ShopWeapons_BuyBow.FinishTutorial");
 			Assert.False(Saved("GameDataTutorials.Data", "tutorial12_forest3_buy_first_bow"));
 			Assert.False(Saved("GameDataTutorials.Data", "tutorial11_forest3_enter_weapons_shop"));
 			Assert.Null(tutorials.GetTutorialSequence("tutorial12_forest3_buy_first_bow"));
@@ -118,7 +111,7 @@ public class StoryTests
 		{
 			Profile(game, "S1F2");
 			game.Run("press UIScreen_MainMenu.OnPressedPlay", "wait 3");
-			Finish("Tutorial_UIScreen_World_PressButton_SkillsShop");
+			game.Run("press Tutorial_UIScreen_World_PressButton_SkillsShop.FinishTutorial");
 			game.Run("press GameSceneManager.ShowPopup UIScreen_ShopSkills", "wait 2");
 			string[] skills = { "skill_criticalshot", "skill_wall1", "spell_explosion1" };
 			string[] overlays = { "BuyDamageSkill", "BuyDefensiveSkill", "BuySpell" };
@@ -129,14 +122,14 @@ public class StoryTests
 					continue;
 				Assert.True(Running("Tutorial_UIScreen_ShopSkills_" + overlays[i]));
 				GameData.GetInstance().GetPlayerData().GiveSkill(skills[i]);
-				Finish("Tutorial_UIScreen_ShopSkills_" + overlays[i]);
+				game.Run("press Tutorial_UIScreen_ShopSkills_" + overlays[i] + ".FinishTutorial");
 				game.Run("press UIScreen_ShopSkills.CheckForTutorial", "wait 2");
 			}
 			Assert.Contains("m_textLabel: FOREST1_DIALOG8_1_1", game.Screen());
 			while (TestLevel.SkipDialog(game))
 				continue;
 			Assert.True(Running("Tutorial_UIScreen_ShopSkills_Exit"));
-			Finish("Tutorial_UIScreen_ShopSkills_Exit");
+			game.Run("press Tutorial_UIScreen_ShopSkills_Exit.FinishTutorial");
 			game.Run("press UIScreen_ShopSkills.GoBackToWorldScreen", "press UIActions.CheckForInterventions", "wait 2");
 			Assert.Contains("m_textLabel: FOREST1_DIALOG9_1_1", game.Screen());
 		}
@@ -185,7 +178,7 @@ public class StoryTests
 		using (var game = new TestGame())
 		{
 			game.Run(NewProfile);
-			game.Run("press Tutorial.FinishTutorial");
+			game.Run("press Tutorial_Scene_Forest_EnterVillage1.FinishTutorial");
 			GameManager level = TestLevel.Enter(game);
 			game.Wait(3);
 			Assert.Contains("m_characterNameLabel: CHARACTER_ADONIA", game.Screen());
@@ -216,7 +209,7 @@ public class StoryTests
 		{
 			Profile(game, "S1F2");
 			game.Run("press UIScreen_MainMenu.OnPressedPlay", "wait 2");
-			Finish("Tutorial_UIScreen_World_PressButton_SkillsShop");
+			game.Run("press Tutorial_UIScreen_World_PressButton_SkillsShop.FinishTutorial");
 			GameManager level = TestLevel.Enter(game, "S1F2");
 			GameObject[] portraits = SceneContent.Get<GameObject[]>(TestLevel.Scene<Popup_Dialog>("Popup_Dialog"), "m_characters");
 			game.Wait(3);
