@@ -311,7 +311,7 @@ public static class SceneContent
 
 	/// <summary>
 	/// Two tab sets (skills, spells) with their toggles, a tile per SkillDef in its set, the premium key's tile in the
-	/// skills set, one row of effect labels.
+	/// skills set, one row of effect labels; the three buy overlays lead on to the shop's next dialog when they finish.
 	/// </summary>
 	private static void SkillsShop(GameObject root)
 	{
@@ -323,6 +323,9 @@ public static class SceneContent
 		Set(shop, "m_UISkills", Resources.LoadAll<SkillDef>("Skills")
 			.Select(def => Make<UIShopSkill>(sets[def is SkillSpellDef ? 1 : 0].transform, def.ID, "m_skillDef", def)).ToArray());
 		Replace(shop, "m_premiumKey", Make<UIShopSkill>(sets[0].transform, "premiumKey").gameObject);
+		foreach (string buy in new[] { "BuyDamageSkill", "BuyDefensiveSkill", "BuySpell" })
+			Set(root.transform.Find("Tutorial_UIScreen_ShopSkills_" + buy).GetComponent<BaseTutorial>(), "m_onFinish",
+				new[] { new EventDelegate(shop.CheckForTutorial) });
 	}
 
 	/// <summary>

@@ -110,6 +110,7 @@ public class StoryTests
 		using (var game = new TestGame())
 		{
 			Profile(game, "S1F2");
+			GameData.GetInstance().GetPlayerData().AddCurrency(ECurrencyType.SoftCurrency, 9);
 			game.Run("press UIScreen_MainMenu.OnPressedPlay", "wait 3");
 			game.Run("press Tutorial_UIScreen_World_PressButton_SkillsShop.FinishTutorial");
 			game.Run("press GameSceneManager.ShowPopup UIScreen_ShopSkills", "wait 2");
@@ -121,16 +122,18 @@ public class StoryTests
 				while (TestLevel.SkipDialog(game))
 					continue;
 				Assert.True(Running("Tutorial_UIScreen_ShopSkills_" + overlays[i]));
-				GameData.GetInstance().GetPlayerData().GiveSkill(skills[i]);
-				game.Run("press Tutorial_UIScreen_ShopSkills_" + overlays[i] + ".FinishTutorial");
-				game.Run("press UIScreen_ShopSkills.CheckForTutorial", "wait 2");
+				if (i == 2)
+					game.Run("press UIScreen_ShopSkills.SelectTab Spells");
+				game.Run("press UIScreen_ShopSkills.SelectSkill " + skills[i], "press UIScreen_ShopSkills.BuySkill");
+				game.Run("press Tutorial_UIScreen_ShopSkills_" + overlays[i] + ".FinishTutorial", "wait 2");
 			}
 			Assert.Contains("m_textLabel: FOREST1_DIALOG8_1_1", game.Screen());
 			while (TestLevel.SkipDialog(game))
 				continue;
 			Assert.True(Running("Tutorial_UIScreen_ShopSkills_Exit"));
-			game.Run("press Tutorial_UIScreen_ShopSkills_Exit.FinishTutorial");
-			game.Run("press UIScreen_ShopSkills.GoBackToWorldScreen", "press UIActions.CheckForInterventions", "wait 2");
+			game.Run("press Tutorial_UIScreen_ShopSkills_Exit.FinishTutorial", "press GameSceneManager.KeyBack", "wait 2");
+			Assert.DoesNotContain("UIScreen_ShopSkills", game.Screen());
+			game.Run("press GameScene_WorldMap_Forest.GoToMainMenu", "wait 2", "press UIScreen_MainMenu.OnPressedPlay", "wait 3");
 			Assert.Contains("m_textLabel: FOREST1_DIALOG9_1_1", game.Screen());
 		}
 	}
