@@ -93,6 +93,12 @@ namespace RENNOTIA.CombineMeshes
 						// submesh 1 for the third material.
 						instance.subMeshIndex = Math.Min(m, instance.mesh.subMeshCount - 1);
 
+						// An empty material slot is left out: a null key cannot be looked up
+						if (materials[m] == null)
+						{
+							continue;
+						}
+
 						// Get the pair for a specific material (in the hashtables list)
 						ArrayList combineInstances = (ArrayList)materialToMesh[materials[m]];
 
