@@ -4,8 +4,8 @@ using System.Collections.Generic;
 namespace RENNOTIA.FracturedDestruction
 {
 	/// <summary>
-	/// Registers the chunks found under it at Awake and calls each registered chunk's Update every
-	/// frame.
+	/// Registers the chunks found under it at Awake and calls each registered chunk's UpdateChunk
+	/// every frame.
 	/// </summary>
 	public class ChunksManager : MonoBehaviour
 	{
@@ -83,7 +83,7 @@ namespace RENNOTIA.FracturedDestruction
 		{
 			for (int i = 0; i < m_chunks.Count; i++)
 			{
-				m_chunks[i].Update();
+				m_chunks[i].UpdateChunk();
 			}
 		}
 

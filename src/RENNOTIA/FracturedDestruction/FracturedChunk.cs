@@ -61,7 +61,11 @@ namespace RENNOTIA.FracturedDestruction
 			m_deltaTime = 0;
 		}
 
-		public void Update()
+		/// <summary>
+		/// Called once a frame by the chunk's manager. It is not named Update, so the engine does not
+		/// call it a second time.
+		/// </summary>
+		public void UpdateChunk()
 		{
 			if (m_state == ChunkState.SettlingOnGround)
 			{
@@ -89,7 +93,7 @@ namespace RENNOTIA.FracturedDestruction
 			else if (m_state == ChunkState.Disappearing)
 			{
 				Vector3 positionNew = m_transformCached.position;
-				// SinkSpeed is in units per Update call, not per second.
+				// SinkSpeed is in units per frame, not per second.
 				positionNew.y -= m_manager.SinkSpeed;
 				m_transformCached.position = positionNew;
 
