@@ -81,7 +81,8 @@ namespace RENNOTIA.FracturedDestruction
 
 		private void Update()
 		{
-			for (int i = 0; i < m_chunks.Count; i++)
+			// From the end, so a chunk that removes itself shifts none that are still to run.
+			for (int i = m_chunks.Count - 1; i >= 0; i--)
 			{
 				m_chunks[i].UpdateChunk();
 			}
