@@ -26,9 +26,8 @@ namespace RENNOTIA.CombineMeshes
 					continue;
 				}
 
-				// Only the root's active state is checked here. This call still skips inactive
-				// children of an active root.
-				MeshFilter[] objectsMeshesFilter = m_objectsToCombine[i].GetComponentsInChildren<MeshFilter>();
+				// With inactive combining on, inactive objects and their children are searched too.
+				MeshFilter[] objectsMeshesFilter = m_objectsToCombine[i].GetComponentsInChildren<MeshFilter>(m_combineInactiveObjects);
 
 				for (int j = 0; j < objectsMeshesFilter.Length; j++)
 				{
