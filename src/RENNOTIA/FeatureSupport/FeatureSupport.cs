@@ -121,7 +121,7 @@ namespace RENNOTIA.FeatureSupport
 			switch (deviceType)
 			{
 				case DeviceType.HighEnd:
-					QualitySettings.masterTextureLimit = 2;
+					QualitySettings.masterTextureLimit = 0;
 					QualitySettings.blendWeights = BlendWeights.TwoBones;
 					break;
 				case DeviceType.MediumEnd:
