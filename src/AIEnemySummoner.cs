@@ -78,4 +78,10 @@ public class AIEnemySummoner : AIEnemy {
 	{
 		get{ return m_summonAmount;}
 	}
+
+	public int CurrentlySummoned
+	{
+		get{ return m_currentlySummoned;}
+		set{ m_currentlySummoned = value;}
+	}
 }

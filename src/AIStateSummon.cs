@@ -17,9 +17,14 @@ public class AIStateSummon : AIStateAttack
 		// Only summoners enter this state; any other enemy type would fail when its spawn position
 		// is read.
 		AIEnemySummoner enemySummoner = enemy as AIEnemySummoner;
+		// Each attack summons one unit until the summoner has summoned its amount.
+		if (enemySummoner.CurrentlySummoned >= enemySummoner.SummonAmount)
+		{
+			return;
+		}
 		Vector3 spawnPos = enemySummoner.SpawnPosition.position;
 
-		Transform summonedEnemy = PoolBoss.SpawnInPool(enemySummoner.SummonUnit.transform, spawnPos, new Quaternion());
+		Transform summonedEnemy = PoolBoss.SpawnInPool(enemySummoner.SummonUnit.transform, spawnPos, Quaternion.identity);
 		// Summoned units face -x like all enemies.
 		summonedEnemy.transform.LookAt(summonedEnemy.position + Vector3.left);
 
@@ -27,5 +32,6 @@ public class AIStateSummon : AIStateAttack
 		// shows.
 		GameManager.GetInstance().OnEnemySummoned(summonedEnemy.gameObject);
 		enemySummoner.PlaySpawnEffect();
+		enemySummoner.CurrentlySummoned++;
 	}
 }

@@ -197,6 +197,25 @@ public class LevelTests
 	}
 
 	/// <summary>
+	/// A summoner at the wall summons one unit per attack, up to its summon amount.
+	/// </summary>
+	[Fact]
+	public void SummonerSummonsUpToItsAmount()
+	{
+		using (var game = new TestGame())
+		{
+			Profile(game);
+			GameObject summoner = Level("S4EF1").HardUnits[1];
+			SceneContent.Set(summoner.GetComponent<AIEnemySummoner>(), "m_summonAmount", 2);
+			SceneContent.Set(Level("S1F1_2"), "m_totalUnits", 1);
+			SceneContent.Set(Level("S1F1_2"), "m_easyUnits", new[] { summoner });
+			GameManager gm = TestLevel.Enter(game, "S1F1_2");
+			game.Wait(40);
+			Assert.Equal(3, Enemies(gm).Length);
+		}
+	}
+
+	/// <summary>
 	/// Stars by the health left (80% three, 50% two, else one); the health reward is that share of the
 	/// base reward, the total their sum times the hard currency multiplier.
 	/// </summary>
