@@ -106,13 +106,13 @@ public class Player : MonoBehaviour
             return;
         }
 
-        // Only one tick is applied per frame. Subtracting the interval keeps the leftover time
-        // instead of dropping it. If the interval is clamped to 0, a tick runs every frame and the
-        // elapsed time never grows.
+        // Only one tick is applied per frame. The tick frame's time is counted too, and subtracting
+        // the interval keeps the leftover time instead of dropping it. If the interval is clamped
+        // to 0, a tick runs every frame.
         if (m_manaRegenElapsedTime >= m_manaRegenTime)
         {
             RegenerateMana();
-            m_manaRegenElapsedTime -= m_manaRegenTime;
+            m_manaRegenElapsedTime += Time.deltaTime - m_manaRegenTime;
         }
         else
         {

@@ -197,6 +197,23 @@ public class LevelTests
 	}
 
 	/// <summary>
+	/// Mana comes back by ManaRegenAmount every ManaRegenTime seconds.
+	/// </summary>
+	[Fact]
+	public void ManaRegeneratesAtItsInterval()
+	{
+		using (var game = new TestGame())
+		{
+			Profile(game);
+			Player player = TestLevel.Enter(game, "S1F1_2").GetPlayer();
+			player.SpendMana(20);
+			game.Wait(11);
+			float expected = 11 / player.ManaRegenTime * player.ManaRegenAmount;
+			Assert.InRange(player.CurrentMana - 5, expected - 0.1f, expected + 0.1f);
+		}
+	}
+
+	/// <summary>
 	/// A summoner at the wall summons one unit per attack, up to its summon amount.
 	/// </summary>
 	[Fact]
