@@ -176,11 +176,10 @@ public class Player : MonoBehaviour
 
     public void RegenerateMana()
     {
-        // Checked before adding, so the last tick can push mana slightly above the maximum.
-        // IsMaxMana then compares exactly and returns false.
+        // The last tick stops at the maximum, so IsMaxMana's exact comparison holds.
         if (m_currentMana < m_maxMana)
         {
-            m_currentMana += m_manaRegenAmount;
+            m_currentMana = Mathf.Min(m_currentMana + m_manaRegenAmount, m_maxMana);
         }
     }
     
