@@ -312,7 +312,7 @@ public class Player : MonoBehaviour
             int randomValue = UnityEngine.Random.Range(0, BASE_CRITICAL_DAMAGE);
 
             // check if successfull stun percentage make stun
-            if (randomValue <= stunPercentage)
+            if (randomValue < stunPercentage)
             {
                 return true;
             }
