@@ -240,7 +240,7 @@ public class GameScene_Gameplay : SGScene
         // Shooting stays off while the spell marker is being placed.
         m_player.SetShootingEnabled(false);
 
-        Transform spellMarker = PoolBoss.SpawnInPool(spellSlot.SpellDef.SpellMarker.transform, new Vector3(0, 0, 0), new Quaternion(0, 0, 0, 0));
+        Transform spellMarker = PoolBoss.SpawnInPool(spellSlot.SpellDef.SpellMarker.transform, new Vector3(0, 0, 0), Quaternion.identity);
         SpellMarker marker = spellMarker.GetComponent<SpellMarker>();
         marker.SpellSlot = spellSlot;
 

@@ -116,13 +116,13 @@ public class MineSpawner : MonoBehaviour
         }
 
         Vector3 randomPoint = new Vector3(x, 0, z);
-        PoolBoss.SpawnInPool(m_minePrefab.transform, randomPoint, default(Quaternion));
+        PoolBoss.SpawnInPool(m_minePrefab.transform, randomPoint, Quaternion.identity);
     }
 
     private void SpawnWithinBoxCollider()
     {
         Vector3 randomPoint = GetPointInCollider(m_cachedCollider as BoxCollider, UnityEngine.Random.Range(1.5f, 2.0f));
-        PoolBoss.SpawnInPool(m_minePrefab.transform, randomPoint, default(Quaternion));
+        PoolBoss.SpawnInPool(m_minePrefab.transform, randomPoint, Quaternion.identity);
     }
 
     /// <summary>

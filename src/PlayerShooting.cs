@@ -109,8 +109,7 @@ public class PlayerShooting : MonoBehaviour
         m_weaponObj = (GameObject)Instantiate(m_weaponDef.WeaponPrefab);
         m_weaponObj.transform.parent = m_weaponAttachment;
         m_weaponObj.transform.localPosition = Vector3.zero;
-        // Every component is zero, which is not a valid rotation.
-        m_weaponObj.transform.localRotation = new Quaternion(0, 0, 0, 0);
+        m_weaponObj.transform.localRotation = Quaternion.identity;
         m_weaponObj.transform.localScale = Vector3.one;
 
         m_weaponAnimation = m_weaponObj.GetComponent<Animation>();

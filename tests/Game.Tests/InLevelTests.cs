@@ -115,6 +115,28 @@ public class InLevelTests
 		}
 	}
 
+	/// <summary>
+	/// The spell marker a slot's touch puts out, the equipped bow and the mines come in the identity rotation.
+	/// </summary>
+	[Fact]
+	public void MarkerBowAndMinesStandInTheIdentityRotation()
+	{
+		using (var game = new TestGame())
+		{
+			GameManager gm = Enter(game, "S1F1", "spell_explosion1", "skill_mines1");
+			MineSpawner mines = SceneContent.Get<MineSpawner>(gm, "m_mineSpawner");
+			mines.MinesPerSpawn = 2;
+			mines.MaxMines = 3;
+			game.Run("press GameScene_Gameplay.OnSpellSlotTouched 0", "wait 0.5");
+			Assert.Equal(Quaternion.identity, UnityEngine.Object.FindObjectOfType<SpellMarker>().transform.rotation);
+			Assert.Equal(Quaternion.identity, SceneContent.Get<GameObject>(gm.GetPlayer().GetComponent<PlayerShooting>(), "m_weaponObj").transform.localRotation);
+			// The spawner's own mine (its prefab) and two spawned.
+			TrapMine[] spawned = UnityEngine.Object.FindObjectsOfType<TrapMine>();
+			Assert.Equal(3, spawned.Length);
+			Assert.All(spawned, m => Assert.Equal(Quaternion.identity, m.transform.rotation));
+		}
+	}
+
 	[Fact]
 	public void ManaIsRefilledForCrystals()
 	{
