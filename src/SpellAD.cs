@@ -73,11 +73,11 @@ public class SpellAD : Spell
 			{
 				GameObject effect;
 				
-				effect = PoolBoss.SpawnInPool(m_effect.transform, enemy.CachedTransform.localPosition, new Quaternion()).gameObject;
+				effect = PoolBoss.SpawnInPool(m_effect.transform, enemy.CachedTransform.position, Quaternion.identity).gameObject;
 				// Parenting makes the effect follow the enemy; position is set after parenting,
-				// from the enemy's local position.
+				// at the enemy's world position.
 				effect.transform.parent = enemy.CachedTransform;
-				effect.transform.position = enemy.CachedTransform.localPosition;
+				effect.transform.position = enemy.CachedTransform.position;
 				
 				Effect spellEffect;
 				
