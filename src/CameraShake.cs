@@ -14,7 +14,7 @@ public class CameraShake : MonoBehaviour
 
 	/// <summary>
 	/// Rocks the camera around its local X axis in a looping shake. A second tween eases the
-	/// amplitude from m_degrees down to 0 over m_settleDownDuration.
+	/// amplitude from m_degrees down to 0 over m_settleDownDuration, then stops the camera's tweens.
 	/// </summary>
 	public void ShakeCamera()
 	{
@@ -24,6 +24,11 @@ public class CameraShake : MonoBehaviour
 			{
 				shakeTween.setTo(Vector3.right * val);
 			}
-		).setEase(LeanTweenType.easeOutQuad);
+		).setEase(LeanTweenType.easeOutQuad).setOnComplete(
+			() =>
+			{
+				LeanTween.cancel(m_camera.gameObject);
+			}
+		);
 	}
 }
