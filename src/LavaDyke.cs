@@ -56,8 +56,8 @@ public class LavaDyke : MonoBehaviour
         AIEnemy enemy = collider.GetComponent<AIEnemy>();
         if (enemy != null)
         {
-            // Uses the current speed. Example: 30% of speed 10 takes away 3. The amount restored
-            // on exit is worked out again from the speed at that moment.
+            // Uses the base speed, which ReduceSpeed leaves alone. Example: 30% of speed 10 takes
+            // away 3, and exit works out the same 3 to give back.
             float speedReductionVal = m_speedReductionPct * enemy.Speed / 100.0f;
             enemy.ReduceSpeed(speedReductionVal);
             m_enemies.Add(enemy);

@@ -14,8 +14,8 @@ public class Moat : MonoBehaviour
         AIEnemy enemy = collider.GetComponent<AIEnemy>();
         if (enemy != null)
         {
-            // The percentage applies to current speed, for example 50% of 4 takes away 2. The exit
-            // amount is worked out again from the speed at exit.
+            // The percentage applies to the base speed, which ReduceSpeed leaves alone, for example
+            // 50% of 4 takes away 2, and exit gives the same 2 back.
             float speedReductionVal = m_speedReductionPct * enemy.Speed / 100.0f;
             enemy.ReduceSpeed(speedReductionVal);
         }
