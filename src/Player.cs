@@ -106,13 +106,13 @@ public class Player : MonoBehaviour
             return;
         }
 
-        // Only one tick is applied per frame. Subtracting the interval keeps the leftover time
-        // instead of dropping it. If the interval is clamped to 0, a tick runs every frame and the
-        // elapsed time never grows.
+        // Only one tick is applied per frame. The tick frame's time is counted too, and subtracting
+        // the interval keeps the leftover time instead of dropping it. If the interval is clamped
+        // to 0, a tick runs every frame.
         if (m_manaRegenElapsedTime >= m_manaRegenTime)
         {
             RegenerateMana();
-            m_manaRegenElapsedTime -= m_manaRegenTime;
+            m_manaRegenElapsedTime += Time.deltaTime - m_manaRegenTime;
         }
         else
         {
@@ -176,11 +176,10 @@ public class Player : MonoBehaviour
 
     public void RegenerateMana()
     {
-        // Checked before adding, so the last tick can push mana slightly above the maximum.
-        // IsMaxMana then compares exactly and returns false.
+        // The last tick stops at the maximum, so IsMaxMana's exact comparison holds.
         if (m_currentMana < m_maxMana)
         {
-            m_currentMana += m_manaRegenAmount;
+            m_currentMana = Mathf.Min(m_currentMana + m_manaRegenAmount, m_maxMana);
         }
     }
     
@@ -313,7 +312,7 @@ public class Player : MonoBehaviour
             int randomValue = UnityEngine.Random.Range(0, BASE_CRITICAL_DAMAGE);
 
             // check if successfull stun percentage make stun
-            if (randomValue <= stunPercentage)
+            if (randomValue < stunPercentage)
             {
                 return true;
             }
