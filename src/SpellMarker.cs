@@ -165,7 +165,7 @@ public class SpellMarker : MonoBehaviour
 		
 		GameObject spellEffect	= PoolBoss.SpawnInPool(spellDef.ParticlePrefab.transform, 
 			                                         m_cachedTransform.position, 
-			                                         new Quaternion()).gameObject;													/// Step one get a hold on the projectile
+			                                         Quaternion.identity).gameObject;													/// Step one get a hold on the projectile
 
 		Spell spell	= spellEffect.GetComponent<Spell>();											/// Get a hold on the Spell component of the projectile. Needed for calculations and settings
 		

@@ -65,8 +65,8 @@ public class SpellMovable : Spell
 			{
 				GameObject effect;
 				
-				// Unlike SpellAD, the effect spawns at the enemy's world position.
-				effect = PoolBoss.SpawnInPool(m_effect.transform, enemy.CachedTransform.position, new Quaternion()).gameObject;
+				// As in SpellAD, the effect spawns at the enemy's world position.
+				effect = PoolBoss.SpawnInPool(m_effect.transform, enemy.CachedTransform.position, Quaternion.identity).gameObject;
 				effect.transform.parent = enemy.CachedTransform;
 				
 				Effect spellEffect;
