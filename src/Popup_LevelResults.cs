@@ -352,9 +352,9 @@ public class Popup_LevelResults : Popup
         // Continue goes through without an ad.
         m_isSeenInterstitial = true;
         GameData gameData = GameData.GetInstance();
-        // The reward is credited as hard currency on both win and loss, even though on a loss it
-        // is also used as a health boost.
-        m_playerData.AddCurrency(ECurrencyType.HardCurrency, (int)m_videoReward);
+        // The reward is credited as hard currency on a win only; on a loss it is the health boost.
+        if (m_levelResult.GameSucceeded)
+            m_playerData.AddCurrency(ECurrencyType.HardCurrency, (int)m_videoReward);
         gameData.SaveGame();
     }
 

@@ -192,7 +192,7 @@ public class ResultsTests
 			GameManager gm = Restart(game, "press Popup_Simple.PressPositiveButton");
 			int boost = Mathf.CeilToInt(health * 20 / 100);
 			Assert.Equal(health + boost, gm.GetPlayer().MaxHealth);
-			Assert.Equal(boost, Crystals);
+			Assert.Equal(0, Crystals);
 			Assert.True(gm.IsGameRunning());
 		}
 	}
