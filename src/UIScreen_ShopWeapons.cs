@@ -149,7 +149,7 @@ public class UIScreen_ShopWeapons : UIScreen
 				m_previousEquippedWeapon = m_weapons[i];
 				m_weapons[i].SetEquipped(true);
 				// Centres the scroll view on the equipped bow on open; if no bow matches,
-				// m_previousEquippedWeapon stays null and EquipWeapon will fail on it.
+				// m_previousEquippedWeapon stays null and EquipWeapon has none to clear.
 				FocusOnWeapon(m_weapons[i].gameObject);
 			}
 		}
@@ -458,7 +458,7 @@ public class UIScreen_ShopWeapons : UIScreen
 			}
 			
 			// Set the equip button
-			if(m_playerInventory.GetEquippedWeapon().ID != weaponDef.ID)
+			if(m_playerInventory.GetEquippedWeapon() != weaponDef)
 			{
 				m_equipButton.SetActive(true);
 			}
@@ -611,6 +611,8 @@ public class UIScreen_ShopWeapons : UIScreen
 					m_weapon.ShowCost(false);
 
 					m_nextDamageLabel.gameObject.SetActive(false);
+					m_upgradeIconGold.SetActive(false);
+					m_upgradeIconCrystals.SetActive(false);
 
 					m_buttonsGrid.Reposition();
 				}
@@ -699,8 +701,9 @@ public class UIScreen_ShopWeapons : UIScreen
 		
 		m_equipButton.SetActive(false);
 		
-		// Depends on OnEnable having found an equipped weapon; otherwise this is null.
-		m_previousEquippedWeapon.SetEquipped(false);
+		// Null when OnEnable found no equipped weapon.
+		if(m_previousEquippedWeapon != null)
+			m_previousEquippedWeapon.SetEquipped(false);
 		
 		m_weapon.SetEquipped(true);
 		
@@ -975,6 +978,10 @@ public class UIScreen_ShopWeapons : UIScreen
 	/// </summary>
 	private void UpdateAchievements()
 	{
+		// Both are null when OnEnable returned before a save was loaded.
+		if(m_playerInventory == null || m_achievementManager == null)
+			return;
+
 		if(m_playerInventory.HasWeapon("bow_simple"))
 		{
 			m_achievementManager.IncrementProgress("buy_first_bow", 1);

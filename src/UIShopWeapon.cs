@@ -47,7 +47,6 @@ public class UIShopWeapon : MonoBehaviour
 
 		// All weapons should be set off by default; only the selected
 		// weapon has this set after it is established by the shop
-		SetSelected(false);
 		SetIsNew(false);
 		SetEquipped(false);
 
@@ -63,6 +62,8 @@ public class UIShopWeapon : MonoBehaviour
 		{
 			SetUnlocked(true);
 		}
+		// After the lock state, so an unlocked weapon takes the unselected grey tint.
+		SetSelected(false);
 	}
 
 	public void SetEquipped( bool isEquipped )

@@ -261,4 +261,18 @@ public class ShopTests
 			Assert.False(On(shop, "m_premiumKeyDescLabel"));
 		}
 	}
+
+	[Fact]
+	public void WithNoBowEquippedTheFirstBowBoughtIsEquipped()
+	{
+		using (TestGame game = WorldMap(1, 30))
+		{
+			SceneContent.Set(Bows, "m_equippedWeapon", null);
+			Open(game, Weapons);
+			Scroll(game, "bow_simple");
+			Assert.DoesNotContain("Exception", game.Run("press " + Weapons + "BuyWeapon", "press " + Weapons + "EquipWeapon"));
+			Assert.True(On(Bow("bow_simple"), "m_equippedLabel"));
+			Assert.Equal("bow_simple", Bows.GetEquippedWeapon().ID);
+		}
+	}
 }
