@@ -172,9 +172,9 @@ public class UITopBar : MonoBehaviour
 		}
 
 		int nextLevelExp		= SkillSystem.GetNextLevelExperience(m_currentLevel);
-		// After a level-up the tween value keeps counting in old-level units, so the old threshold
-		// is subtracted to get progress within the new level.
-		int previousNextLevelExp = nextLevelExp;	// Used to make sure that we show the correct progress when levelling up.
+		// After a level-up the tween value keeps counting from the old level, so the thresholds
+		// passed are subtracted to get progress within the new level.
+		int previousNextLevelExp = 0;				// Used to make sure that we show the correct progress when levelling up.
 		bool nextLevel			= false;			// We can use this to know that we have reached the next level.
 
 		// "Icecream" label animation using Levitaty - http://dentedpixel.com/LeanTweenDocumentation/pages/lean.html
@@ -186,7 +186,7 @@ public class UITopBar : MonoBehaviour
 				int testVal = (int)val;
 
 				// We have leveled up.
-				if(testVal >= nextLevelExp)
+				if(testVal - previousNextLevelExp >= nextLevelExp)
 				{
 					// Only one level-up is detected per update frame. A single large frame step
 					// can therefore cross a threshold without raising the level again.
@@ -194,7 +194,7 @@ public class UITopBar : MonoBehaviour
 
 					// Actualise level label.
 					m_levelLabel.text= string.Format(SGLocalisation.GetLocalisedString("PLAYER_LEVEL_COLON"), m_currentLevel.ToString());
-					previousNextLevelExp = nextLevelExp;
+					previousNextLevelExp += nextLevelExp;
 					nextLevelExp = SkillSystem.GetNextLevelExperience(m_currentLevel);
 					nextLevel = true;
 				}
@@ -225,7 +225,7 @@ public class UITopBar : MonoBehaviour
 			if(m_softCurrencyLabel != null)
 			{
 				// Cancels any running soft tween first, so two tweens do not fight over the label.
-				// The hard branch does not do this.
+				// The hard branch does the same.
 				LeanTween.cancel(m_softCurrencyLabel.gameObject);
 				// "Icecream" label animation using Levitaty - http://dentedpixel.com/LeanTweenDocumentation/pages/lean.html
 				LeanTween.value(m_softCurrencyLabel.gameObject, (float)previousAmount, (float)newAmount, duration)
@@ -240,6 +240,7 @@ public class UITopBar : MonoBehaviour
 		}
 		else
 		{
+			LeanTween.cancel(m_hardCurrencyLabel.gameObject);
 			// "Icecream" label animation using Levitaty - http://dentedpixel.com/LeanTweenDocumentation/pages/lean.html
 			LeanTween.value(m_hardCurrencyLabel.gameObject, (float)previousAmount, (float)newAmount, duration)
 				.setIgnoreTimeScale(true)

@@ -251,4 +251,19 @@ public class WorldMapTests
 			Assert.Contains("Popup_Simple", game.Screen());
 		}
 	}
+
+	[Fact]
+	public void TheTopBarCountsExperiencePastOneLevelWithinTheNextOne()
+	{
+		using (var game = new TestGame())
+		{
+			TestLevel.Profile(game);
+			UITopBar bar = UIScreen.GetTopBar();
+			// Level 1 needs 44 and level 2 needs 93: 100 ends at level 2 with 56.
+			bar.UpdateExperience(100);
+			game.Wait(1);
+			Assert.Equal(2, SceneContent.Get<int>(bar, "m_currentLevel"));
+			Assert.Equal(56f / 93, SceneContent.Get<UISlider>(bar, "m_expBar").value, 3);
+		}
+	}
 }
