@@ -27,6 +27,10 @@ public class UILevelIntro : MonoBehaviour
         if (active)
         {
             m_background.GetComponent<UIButton>().enabled = true;
+            // A close left the alphas and the fill at zero: they start full again.
+            TweenAlpha.Begin(m_background.gameObject, 0f, 1f);
+            m_label.alpha = 1f;
+            m_panel.fillAmount = 1f;
             // Ping-pong between full and zero alpha makes the label pulse until it closes.
             TweenAlpha alpha = TweenAlpha.Begin(m_label.gameObject, 0.5f, 0);
             alpha.style = UITweener.Style.PingPong;

@@ -60,10 +60,11 @@ public class UIScreenAnimation : MonoBehaviour
             case EState.Show:
                 // IsPlaying turns false when the clip ends or is stopped, so stopping it early
                 // also counts as finished.
-                if (!m_cachedAnimation.IsPlaying(m_animClipIn.name))
+                if (m_animClipIn == null || !m_cachedAnimation.IsPlaying(m_animClipIn.name))
                 {
                     m_state = EState.Idle;
                     m_IsEndAnim = true;
+                    m_IsPlaying = false;
                     if (m_onFinished != null)
                     {
                         m_onFinished();
@@ -72,10 +73,11 @@ public class UIScreenAnimation : MonoBehaviour
                 }
                 break;
             case EState.Hide:
-                if (!m_cachedAnimation.IsPlaying(m_animClipOut.name))
+                if (m_animClipOut == null || !m_cachedAnimation.IsPlaying(m_animClipOut.name))
                 {
                     m_state = EState.Idle;
                     m_IsEndAnim = true;
+                    m_IsPlaying = false;
                     if (m_onFinished != null)
                     {
                         m_onFinished();
@@ -147,10 +149,15 @@ public class UIScreenAnimation : MonoBehaviour
 
     /// <summary>
     /// Stop comes before Play so a clip still running from the other direction does not linger.
+    /// With no clip nothing plays, and Update reports it finished.
     /// </summary>
     private void Play(AnimationClip anim)
     {
         PlayPrepare(anim);
+        if (anim == null)
+        {
+            return;
+        }
         m_cachedAnimation.Stop();
         PlayAnimation(anim.name);
     }
@@ -197,6 +204,7 @@ public class UIScreenAnimation : MonoBehaviour
     private void PlayAnimation(string clip)
     {
         m_IsEndAnim = false;
+        m_IsPlaying = true;
 
 		m_cachedAnimation.Play(clip);
     }

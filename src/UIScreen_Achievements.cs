@@ -24,8 +24,7 @@ public class UIScreen_Achievements : UIScreen
         base.Awake();
 
         m_achievementsManager = SGAchievementsManager.Instance;
-        // Without the manager no rows are built, and OnEnable would then fail when it reads the
-        // counter from the null manager.
+        // Without the manager no rows are built, and OnEnable skips the refresh and the counter.
         if (m_achievementsManager == null)
         {
             return;
@@ -45,7 +44,7 @@ public class UIScreen_Achievements : UIScreen
     {
         base.OnEnable();
 
-        if (m_achievements == null)
+        if (m_achievementsManager == null)
         {
             return;
         }
