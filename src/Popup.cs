@@ -5,15 +5,17 @@ public class Popup : SGScene
 	public override void OnEnable()
 	{
 		base.OnEnable();
-		// World map input stays blocked for as long as any popup is enabled, and OnDisable turns
-		// it back on.
+		// World map input stays blocked for as long as any popup is enabled, and OnDisable of the
+		// last one turns it back on.
 		GameScene_WorldMap.SetMapInputEnabled(false);
 	}
 
 	public override void OnDisable()
 	{
 		base.OnDisable();
-		GameScene_WorldMap.SetMapInputEnabled(true);
+		// Only once no other popup is still shown.
+		if(FindObjectOfType<Popup>() == null)
+			GameScene_WorldMap.SetMapInputEnabled(true);
 	}
 
 	public override void OnSet(object data)

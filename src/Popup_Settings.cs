@@ -43,6 +43,11 @@ public class Popup_Settings : Popup
         {
             return;
         }
+        // Slider and language callbacks are ignored until OnShow sets this, so the values set
+        // during OnEnable are not written back as user changes.
+        m_isInitialised = false;
+        m_isMusicTogglePressed = false;
+        m_isSfxTogglePressed = false;
         // Sliders show 0 while muted but keep the stored volume, so unmuting can restore it.
         if (GameSettings.IsMusicMuted())
         {
@@ -71,11 +76,6 @@ public class Popup_Settings : Popup
         }
         DisplayMusicMuted(GameSettings.IsMusicMuted());
         DisplaySfxMuted(GameSettings.IsSfxMuted());
-        // Slider and language callbacks are ignored until OnShow sets this, so the values set
-        // during OnEnable are not written back as user changes.
-        m_isInitialised = false;
-        m_isMusicTogglePressed = false;
-        m_isSfxTogglePressed = false;
         if (!(m_languageLabel == null))
         {
             string text = ParseLanguage(SGLocalisation.GetLanguage());
@@ -109,8 +109,9 @@ public class Popup_Settings : Popup
 
     public void ToggleMusic()
     {
-        // Setting the slider value below raises one value-change event. This flag makes that event
-        // be skipped so it does not overwrite the toggled mute state.
+        // Setting the slider value below raises one value-change event, or none when the value is
+        // unchanged. This flag makes that event be skipped so it does not overwrite the toggled
+        // mute state, and is cleared after it.
         m_isMusicTogglePressed = true;
         if (GameSettings.IsMusicMuted())
         {
@@ -126,6 +127,7 @@ public class Popup_Settings : Popup
         {
             m_musicSlider.value = 0f;
         }
+        m_isMusicTogglePressed = false;
         // The display uses the negated current state because the mute flag is only flipped on the
         // next line.
         DisplayMusicMuted(!GameSettings.IsMusicMuted());
@@ -147,6 +149,7 @@ public class Popup_Settings : Popup
         {
             m_sfxSlider.value = 0f;
         }
+        m_isSfxTogglePressed = false;
         DisplaySfxMuted(!GameSettings.IsSfxMuted());
         GameSettings.SetSfxMuted(!GameSettings.IsSfxMuted());
     }

@@ -43,6 +43,7 @@ public class UIEnemyHealthBar : MonoBehaviour {
 		if(m_healthBarObj != null)
 		{
 			m_healthBarObj.SetActive(false);
+			m_isHidden = true;
 		}
 	}
 
