@@ -72,8 +72,8 @@ public class BaseTutorial : MonoBehaviour
 
         TutorialManager tutorialManager = TutorialManager.GetInstance();
 
-        // If this tutorial is not the current one, m_isFinishing stays true and later calls do
-        // nothing.
+        // If this tutorial is not the current one, nothing is finished and a later call may try
+        // again.
         if (tutorialManager.IsTutorialActive(gameObject.name))
         {
             // The manager advances first; the next step may already be starting in a coroutine
@@ -99,8 +99,8 @@ public class BaseTutorial : MonoBehaviour
                     m_onFinish[i].Execute();
                 }
             }
-
-            m_isFinishing = false;
         }
+
+        m_isFinishing = false;
     }
 }

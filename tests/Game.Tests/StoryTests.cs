@@ -73,6 +73,22 @@ public class StoryTests
 	}
 
 	[Fact]
+	public void AMarkerTappedWhileItsTutorialIsNotRunningStillFinishesItWhenItRunsForTheNextProfile()
+	{
+		using (var game = new TestGame())
+		{
+			Profile(game);
+			game.Run("press UIScreen_MainMenu.OnPressedPlay", "wait 3", "click 140 660", "wait 1", "press GameSceneManager.ClosePopup",
+				"press GameScene_WorldMap_Forest.GoToMainMenu", "wait 2", "press UIScreen_MainMenu.ShowProfiles", "wait 2",
+				"press Popup_Profiles.CreateNewProfile", "press UIInput.set_value Ann", "press Popup_CreateNewProfile.CreateNewProfile",
+				"press Popup_CreateNewProfile.PressPositiveButton", "wait 3", "press UIScreen_Loading.OnClickScreen", "wait 3");
+			Assert.True(Running("Tutorial_Scene_Forest_EnterVillage1"));
+			game.Run("click 140 660", "wait 1");
+			Assert.False(Running("Tutorial_Scene_Forest_EnterVillage1"));
+		}
+	}
+
+	[Fact]
 	public void AScreenOffersItsFirstEligibleTutorialAndOnlyRepeatableOnesStayOnOffer()
 	{
 		using (var game = new TestGame())
