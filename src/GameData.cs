@@ -871,6 +871,8 @@ public class GameData : MonoBehaviour
     public void SelectProfile(GameDataProfile profile)
     {
         m_currentProfile = profile;
+        // The player data is the previous profile's until LoadGameSave reads this one's save.
+        m_isGameSaveLoaded = false;
 
         //save this new selection on main save file
         m_mainSaveFile.StartWrite();
@@ -1001,15 +1003,17 @@ public class GameData : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The current profile's level is refreshed from player data before writing, and the list is
-	/// sorted newest first so indices in the file match load order.
+	/// The current profile's level is refreshed from player data before writing while its save is
+	/// loaded, and the list is sorted newest first so indices in the file match load order.
 	/// </summary>
 	private void SaveProfiles()
 	{
         if (m_currentProfile != null)
         {
-            // Needs m_playerData loaded whenever a current profile exists.
-            m_currentProfile.PlayerLevel = m_playerData.GetLevel();
+            if (m_isGameSaveLoaded)
+            {
+                m_currentProfile.PlayerLevel = m_playerData.GetLevel();
+            }
             m_currentProfile.Save(m_mainSaveFile, m_mainCloudSave, "GameData.CurrentProfile");
 
 			for (int i = 0; i < m_profilesData.Count; i++)
@@ -1017,7 +1021,7 @@ public class GameData : MonoBehaviour
                 //update the current profile if match
 				if (m_currentProfile.SaveFileName == m_profilesData[i].SaveFileName)
 				{
-					m_profilesData[i].PlayerLevel = m_playerData.GetLevel();
+					m_profilesData[i].PlayerLevel = m_currentProfile.PlayerLevel;
 					m_profilesData[i].Save(m_mainSaveFile, m_mainCloudSave, "GameData.Profile" + i);
 					break;
 				}

@@ -123,8 +123,11 @@ public class MainMenuTests
 			Assert.True(GameSceneManager.GetInstance().IsPopUpActive("Popup_Profiles"));
 			Assert.Equal(2, GameData.GetInstance().GetProfilesCount());
 
+			GameData.GetInstance().GetPlayerData().SetLevel(3);
 			game.Run("press Popup_Profiles.SelectProfile 1");
 			Assert.Equal("Ann", GameData.GetInstance().GetPlayerData().PlayerName);
+			// Ann keeps her own level, not Bob's.
+			Assert.Equal(1, (int)Saved(game, "save_main")["GameData.CurrentProfile.PlayerLevel"]);
 			Assert.False(GameSceneManager.GetInstance().IsMainMenuActive());
 			Assert.True(GameSceneManager.GetInstance().IsLoadingScreenActive());
 			Assert.Equal("Ann", (string)Saved(game, "save_main")["GameData.CurrentProfile.PlayerName"]);
