@@ -107,9 +107,13 @@ public class GameSettings
         GameDataSettings settings = gameData.GetSettings();
 
 		settings.SFXVolume = volume;
-		// The same value sets the MasterAudio master volume and the NGUI UI sound volume.
-		MasterAudio.MasterVolumeLevel = volume;
-		NGUITools.soundVolume = volume;
+		// The same value sets the MasterAudio master volume and the NGUI UI sound volume, unless
+		// muted; unmuting then restores it.
+		if (!settings.IsSfxMuted)
+		{
+			MasterAudio.MasterVolumeLevel = volume;
+			NGUITools.soundVolume = volume;
+		}
 
 		gameData.SaveSettings();
 	}

@@ -186,6 +186,13 @@ public class MainMenuTests
 			Assert.Equal(0.4f, MasterAudio.PlaylistMasterVolume);
 			Assert.Equal(0.6f, MasterAudio.MasterVolumeLevel);
 			Assert.Equal(0.6f, NGUITools.soundVolume);
+			// A slider under half a percent mutes the effects, and its volume does not reach them.
+			SceneContent.Get<UISlider>(popup, "m_sfxSlider").value = 0.004f;
+			game.Run("press Popup_Settings.OnSfxSliderValueChange");
+			Assert.True(GameSettings.IsSfxMuted());
+			Assert.Equal(new[] { 0f, 0f }, new[] { MasterAudio.MasterVolumeLevel, NGUITools.soundVolume });
+			SceneContent.Get<UISlider>(popup, "m_sfxSlider").value = 0.6f;
+			game.Run("press Popup_Settings.OnSfxSliderValueChange");
 			game.Run("press Popup_Settings.ToggleSfx");
 			Assert.Equal(0f, MasterAudio.MasterVolumeLevel);
 			Assert.Equal(0f, NGUITools.soundVolume);
