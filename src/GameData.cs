@@ -560,7 +560,7 @@ public class GameData : MonoBehaviour
 
 	/// <summary>
 	/// Polls each frame until a loaded callback clears m_loadingCloudSave; after CLOUD_SAVE_TIMEOUT
-	/// seconds of frame time it gives up and clears m_mainCloudSave even when loading a game save.
+	/// seconds of frame time it gives up, and clears m_mainCloudSave when loading the main save.
 	/// </summary>
 	private IEnumerator LoadCloudSave(string fileName, System.Action<string> onCloudSaveLoaded, RENNOTIA.Social.GooglePlayManager.ResolveCloudSaveConflict onResolveConflict = null)
 	{
@@ -576,9 +576,12 @@ public class GameData : MonoBehaviour
             if (m_cloudSaveElapsedTime >= CLOUD_SAVE_TIMEOUT)
             {
                 m_cloudSaveElapsedTime = 0.0f;
-				// Only the main cloud save is cleared on timeout; m_gameCloudSave keeps its
-				// previous value.
-				m_mainCloudSave = null;
+				// Only the main cloud save is cleared on its own timeout; m_gameCloudSave is cleared
+				// before each game save's load.
+				if (fileName == m_mainSaveFile.FileName)
+				{
+					m_mainCloudSave = null;
+				}
                 m_loadingCloudSave = false;
                 break;
             }
@@ -651,8 +654,8 @@ public class GameData : MonoBehaviour
         }
         m_mainSaveFile.EndWrite();
 
-		// m_mainCloudSave is null when the cloud load timed out and LoadMainGameDataFromCloud has
-		// not run since; in that case only the local file is written.
+		// m_mainCloudSave is null until the main cloud load has finished; in that case only the
+		// local file is written.
 		if (m_mainCloudSave != null)
 		{
 			m_GPGManager.SaveCloudSave(m_mainSaveFile.FileName, m_mainCloudSave.ToString(), null);
@@ -699,9 +702,9 @@ public class GameData : MonoBehaviour
 
             profileSaveFile.EndRead();
 
+            // Cleared first, so it stays null if this load times out or returns nothing.
+            m_gameCloudSave = null;
             yield return StartCoroutine(LoadCloudSave(profileSaveFile.FileName, OnGameCloudSaveLoaded, OnResolveGameCloudSaveConflict));
-            // m_gameCloudSave still holds the last loaded value if this load timed out or returned
-            // nothing, so a previous profile's cloud data can be compared here.
             if (m_gameCloudSave != null)
             {
                 int cloudPlayerLevel = RENNOTIA.Saves.Utilities.GetIntFromJson(m_gameCloudSave, "GameDataPlayer.PlayerLevel", 0);
@@ -864,8 +867,11 @@ public class GameData : MonoBehaviour
         SaveProfiles();
         m_mainSaveFile.EndWrite();
 
-        // Uses m_mainCloudSave directly; it is null after a main cloud load timeout.
-        m_GPGManager.SaveCloudSave(m_mainSaveFile.FileName, m_mainCloudSave.ToString());
+        // m_mainCloudSave is null until the main cloud load has finished.
+        if (m_mainCloudSave != null)
+        {
+            m_GPGManager.SaveCloudSave(m_mainSaveFile.FileName, m_mainCloudSave.ToString());
+        }
     }
 
     public void SelectProfile(GameDataProfile profile)
