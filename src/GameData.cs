@@ -260,6 +260,12 @@ public class GameData : MonoBehaviour
                         if (newProfiles[i] != null && ES2.Exists(newProfiles[i]))
                         {
                             ES2Reader s_reader = ES2Reader.Create(newProfiles[i]);
+                            // A file without the player's keys is not a profile and is skipped.
+                            if (!s_reader.TagExists("GameDataPlayer.PlayerName") || !s_reader.TagExists("GameDataPlayer.PlayerLevel") || !s_reader.TagExists("GameDataPlayer.PlayerDataTimeStamp"))
+                            {
+                                s_reader.Dispose();
+                                continue;
+                            }
                             string playerName = s_reader.Read<string>("GameDataPlayer.PlayerName");
                             int playerLevel = s_reader.Read<int>("GameDataPlayer.PlayerLevel");
                             System.DateTime playerDataTimeStamp = System.DateTime.FromBinary(s_reader.Read<long>("GameDataPlayer.PlayerDataTimeStamp"));
@@ -331,6 +337,12 @@ public class GameData : MonoBehaviour
                         if (newProfiles[i] != null && ES2.Exists(newProfiles[i]))
                         {
                             ES2Reader s_reader = ES2Reader.Create(newProfiles[i]);
+                            // A file without the player's keys is not a profile and is skipped.
+                            if (!s_reader.TagExists("GameDataPlayer.PlayerName") || !s_reader.TagExists("GameDataPlayer.PlayerLevel") || !s_reader.TagExists("GameDataPlayer.PlayerDataTimeStamp"))
+                            {
+                                s_reader.Dispose();
+                                continue;
+                            }
                             string playerName = s_reader.Read<string>("GameDataPlayer.PlayerName");
                             int playerLevel = s_reader.Read<int>("GameDataPlayer.PlayerLevel");
                             System.DateTime playerDataTimeStamp = System.DateTime.FromBinary(s_reader.Read<long>("GameDataPlayer.PlayerDataTimeStamp"));

@@ -118,7 +118,7 @@ public class BootRuleTests
 	}
 
 	[Fact]
-	public void LoadingMainDataDropsADuplicateProfileAndTakesTheFirstAsCurrent()
+	public void LoadingMainDataDropsADuplicateProfileAndAStrayFileAndTakesTheFirstAsCurrent()
 	{
 		string dir;
 		using (var game = new TestGame())
@@ -138,6 +138,8 @@ public class BootRuleTests
 			copy.Save(main, null, "GameData.Profile2", false);
 			main.Write("GameData.ProfilesCount", 3);
 			main.EndWrite();
+			// A .dat file without a player's keys is no profile.
+			File.WriteAllText(Path.Combine(dir, "notes.dat"), "{\"note\": 1}");
 		}
 		using (var game = new TestGame(dir))
 		{
