@@ -161,7 +161,7 @@ public class GameDataPlayer
 		m_skillLevels = cloudSave.GetDictionaryIntFromJson("GameDataPlayer.SkillLevels", m_skillLevels);
 
 		// old save that was not able to validate the max level the specific skill
-		if (GameData.GameDataVersion < 11)
+		if (GameData.GameDataVersion < 15)
 		{
 			CorrectSkillLevels();
 		}

@@ -22,8 +22,8 @@ public class GameDataTutorials
             m_tutorialSequences = new List<TutorialSequence>();
         }
 
-        // Every call appends a new sequence for each asset found, so calling this twice duplicates
-        // the list.
+        // Every call rebuilds the list with a new sequence for each asset found.
+        m_tutorialSequences.Clear();
         TutorialSequenceDef[] defs = Resources.LoadAll<TutorialSequenceDef>("Tutorials");
 
         for(int i = 0; i < defs.Length; i++)
@@ -76,7 +76,7 @@ public class GameDataTutorials
     /// <param name="saveFile"></param>
     public void Load(SGSaveFile saveFile)
     {
-        // Load rebuilds sequences from resources each time, so the list grows on repeated loads.
+        // Load rebuilds sequences from resources each time.
         Initialise();
 
         m_tutorialsData = saveFile.ReadDictionary<string, bool>("GameDataTutorials.Data", m_tutorialsData);
