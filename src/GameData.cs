@@ -260,6 +260,12 @@ public class GameData : MonoBehaviour
                         if (newProfiles[i] != null && ES2.Exists(newProfiles[i]))
                         {
                             ES2Reader s_reader = ES2Reader.Create(newProfiles[i]);
+                            // A file without the player's keys is not a profile and is skipped.
+                            if (!s_reader.TagExists("GameDataPlayer.PlayerName") || !s_reader.TagExists("GameDataPlayer.PlayerLevel") || !s_reader.TagExists("GameDataPlayer.PlayerDataTimeStamp"))
+                            {
+                                s_reader.Dispose();
+                                continue;
+                            }
                             string playerName = s_reader.Read<string>("GameDataPlayer.PlayerName");
                             int playerLevel = s_reader.Read<int>("GameDataPlayer.PlayerLevel");
                             System.DateTime playerDataTimeStamp = System.DateTime.FromBinary(s_reader.Read<long>("GameDataPlayer.PlayerDataTimeStamp"));
@@ -331,6 +337,12 @@ public class GameData : MonoBehaviour
                         if (newProfiles[i] != null && ES2.Exists(newProfiles[i]))
                         {
                             ES2Reader s_reader = ES2Reader.Create(newProfiles[i]);
+                            // A file without the player's keys is not a profile and is skipped.
+                            if (!s_reader.TagExists("GameDataPlayer.PlayerName") || !s_reader.TagExists("GameDataPlayer.PlayerLevel") || !s_reader.TagExists("GameDataPlayer.PlayerDataTimeStamp"))
+                            {
+                                s_reader.Dispose();
+                                continue;
+                            }
                             string playerName = s_reader.Read<string>("GameDataPlayer.PlayerName");
                             int playerLevel = s_reader.Read<int>("GameDataPlayer.PlayerLevel");
                             System.DateTime playerDataTimeStamp = System.DateTime.FromBinary(s_reader.Read<long>("GameDataPlayer.PlayerDataTimeStamp"));
@@ -560,7 +572,7 @@ public class GameData : MonoBehaviour
 
 	/// <summary>
 	/// Polls each frame until a loaded callback clears m_loadingCloudSave; after CLOUD_SAVE_TIMEOUT
-	/// seconds of frame time it gives up and clears m_mainCloudSave even when loading a game save.
+	/// seconds of frame time it gives up, and clears m_mainCloudSave when loading the main save.
 	/// </summary>
 	private IEnumerator LoadCloudSave(string fileName, System.Action<string> onCloudSaveLoaded, RENNOTIA.Social.GooglePlayManager.ResolveCloudSaveConflict onResolveConflict = null)
 	{
@@ -576,9 +588,12 @@ public class GameData : MonoBehaviour
             if (m_cloudSaveElapsedTime >= CLOUD_SAVE_TIMEOUT)
             {
                 m_cloudSaveElapsedTime = 0.0f;
-				// Only the main cloud save is cleared on timeout; m_gameCloudSave keeps its
-				// previous value.
-				m_mainCloudSave = null;
+				// Only the main cloud save is cleared on its own timeout; m_gameCloudSave is cleared
+				// before each game save's load.
+				if (fileName == m_mainSaveFile.FileName)
+				{
+					m_mainCloudSave = null;
+				}
                 m_loadingCloudSave = false;
                 break;
             }
@@ -651,8 +666,8 @@ public class GameData : MonoBehaviour
         }
         m_mainSaveFile.EndWrite();
 
-		// m_mainCloudSave is null when the cloud load timed out and LoadMainGameDataFromCloud has
-		// not run since; in that case only the local file is written.
+		// m_mainCloudSave is null until the main cloud load has finished; in that case only the
+		// local file is written.
 		if (m_mainCloudSave != null)
 		{
 			m_GPGManager.SaveCloudSave(m_mainSaveFile.FileName, m_mainCloudSave.ToString(), null);
@@ -699,9 +714,9 @@ public class GameData : MonoBehaviour
 
             profileSaveFile.EndRead();
 
+            // Cleared first, so it stays null if this load times out or returns nothing.
+            m_gameCloudSave = null;
             yield return StartCoroutine(LoadCloudSave(profileSaveFile.FileName, OnGameCloudSaveLoaded, OnResolveGameCloudSaveConflict));
-            // m_gameCloudSave still holds the last loaded value if this load timed out or returned
-            // nothing, so a previous profile's cloud data can be compared here.
             if (m_gameCloudSave != null)
             {
                 int cloudPlayerLevel = RENNOTIA.Saves.Utilities.GetIntFromJson(m_gameCloudSave, "GameDataPlayer.PlayerLevel", 0);
@@ -864,13 +879,18 @@ public class GameData : MonoBehaviour
         SaveProfiles();
         m_mainSaveFile.EndWrite();
 
-        // Uses m_mainCloudSave directly; it is null after a main cloud load timeout.
-        m_GPGManager.SaveCloudSave(m_mainSaveFile.FileName, m_mainCloudSave.ToString());
+        // m_mainCloudSave is null until the main cloud load has finished.
+        if (m_mainCloudSave != null)
+        {
+            m_GPGManager.SaveCloudSave(m_mainSaveFile.FileName, m_mainCloudSave.ToString());
+        }
     }
 
     public void SelectProfile(GameDataProfile profile)
     {
         m_currentProfile = profile;
+        // The player data is the previous profile's until LoadGameSave reads this one's save.
+        m_isGameSaveLoaded = false;
 
         //save this new selection on main save file
         m_mainSaveFile.StartWrite();
@@ -1001,15 +1021,17 @@ public class GameData : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The current profile's level is refreshed from player data before writing, and the list is
-	/// sorted newest first so indices in the file match load order.
+	/// The current profile's level is refreshed from player data before writing while its save is
+	/// loaded, and the list is sorted newest first so indices in the file match load order.
 	/// </summary>
 	private void SaveProfiles()
 	{
         if (m_currentProfile != null)
         {
-            // Needs m_playerData loaded whenever a current profile exists.
-            m_currentProfile.PlayerLevel = m_playerData.GetLevel();
+            if (m_isGameSaveLoaded)
+            {
+                m_currentProfile.PlayerLevel = m_playerData.GetLevel();
+            }
             m_currentProfile.Save(m_mainSaveFile, m_mainCloudSave, "GameData.CurrentProfile");
 
 			for (int i = 0; i < m_profilesData.Count; i++)
@@ -1017,7 +1039,7 @@ public class GameData : MonoBehaviour
                 //update the current profile if match
 				if (m_currentProfile.SaveFileName == m_profilesData[i].SaveFileName)
 				{
-					m_profilesData[i].PlayerLevel = m_playerData.GetLevel();
+					m_profilesData[i].PlayerLevel = m_currentProfile.PlayerLevel;
 					m_profilesData[i].Save(m_mainSaveFile, m_mainCloudSave, "GameData.Profile" + i);
 					break;
 				}

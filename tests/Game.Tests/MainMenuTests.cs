@@ -123,8 +123,11 @@ public class MainMenuTests
 			Assert.True(GameSceneManager.GetInstance().IsPopUpActive("Popup_Profiles"));
 			Assert.Equal(2, GameData.GetInstance().GetProfilesCount());
 
+			GameData.GetInstance().GetPlayerData().SetLevel(3);
 			game.Run("press Popup_Profiles.SelectProfile 1");
 			Assert.Equal("Ann", GameData.GetInstance().GetPlayerData().PlayerName);
+			// Ann keeps her own level, not Bob's.
+			Assert.Equal(1, (int)Saved(game, "save_main")["GameData.CurrentProfile.PlayerLevel"]);
 			Assert.False(GameSceneManager.GetInstance().IsMainMenuActive());
 			Assert.True(GameSceneManager.GetInstance().IsLoadingScreenActive());
 			Assert.Equal("Ann", (string)Saved(game, "save_main")["GameData.CurrentProfile.PlayerName"]);
@@ -183,6 +186,13 @@ public class MainMenuTests
 			Assert.Equal(0.4f, MasterAudio.PlaylistMasterVolume);
 			Assert.Equal(0.6f, MasterAudio.MasterVolumeLevel);
 			Assert.Equal(0.6f, NGUITools.soundVolume);
+			// A slider under half a percent mutes the effects, and its volume does not reach them.
+			SceneContent.Get<UISlider>(popup, "m_sfxSlider").value = 0.004f;
+			game.Run("press Popup_Settings.OnSfxSliderValueChange");
+			Assert.True(GameSettings.IsSfxMuted());
+			Assert.Equal(new[] { 0f, 0f }, new[] { MasterAudio.MasterVolumeLevel, NGUITools.soundVolume });
+			SceneContent.Get<UISlider>(popup, "m_sfxSlider").value = 0.6f;
+			game.Run("press Popup_Settings.OnSfxSliderValueChange");
 			game.Run("press Popup_Settings.ToggleSfx");
 			Assert.Equal(0f, MasterAudio.MasterVolumeLevel);
 			Assert.Equal(0f, NGUITools.soundVolume);
